@@ -1,0 +1,9 @@
+namespace JallaTro.Account
+{
+    /// <summary>
+    /// Has no members, so it carries no data.
+    /// </summary>
+    public class GetMojeResponseData
+    {
+    }
+}

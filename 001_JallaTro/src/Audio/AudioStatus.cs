@@ -1,0 +1,12 @@
+namespace JallaTro.Audio
+{
+	/// <summary>
+	/// Playback state of audio.
+	/// </summary>
+	public enum AudioStatus
+	{
+		Stopped,
+		Loading,
+		Playing
+	}
+}

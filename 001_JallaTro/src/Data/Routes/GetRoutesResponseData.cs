@@ -1,0 +1,16 @@
+using JallaTro.Data.DTO;
+using Newtonsoft.Json;
+using Lanvatec.AppXam.CaliburnMicro.MessageAggregator;
+
+namespace JallaTro.Data.Routes
+{
+	/// <summary>
+	/// No members; it carries nothing beyond its type.
+	/// </summary>
+	public class GetRoutesResponseData
+	{
+		public GetRoutesResponseData()
+		{
+		}
+	}
+}

@@ -1,0 +1,9 @@
+using Xamarin.Forms;
+
+namespace JallaTro.Resources.Themes
+{
+    public partial class BaseTheme : ResourceDictionary
+    {
+
+    }
+}

@@ -1,0 +1,15 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace JallaTro.Resources.Themes
+{
+    [XamlFilePath("Resources/Themes/BaseTheme.xaml")]
+    public partial class BaseTheme : ResourceDictionary
+    {
+        public BaseTheme()
+        {
+            // Loads the styles from the markup; without this call the dictionary stays empty.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using Lanvatec.Owin.Common.GeoJSON;
+using JallaTro.Data.DTO;
+using JallaTro.Localization;
+using JallaTro.ViewModels.Item;
+
+namespace JallaTro.Service
+{
+    public class SearchResultItem : ItemPlainDescriptionViewModel<Feature<GCFeatureProperties>>, IGeoCodingItem
+    {
+    }
+}

@@ -1,0 +1,17 @@
+using JallaTro.Abstract;
+using JallaTro.Classes;
+
+namespace JallaTro.Views.Content
+{
+    //one separate view for each case
+    public class PocivaliscaView : ListContentView
+    {
+        /// <summary>
+        /// ListContentView supplies all layout and behavior; this type adds nothing.
+        /// </summary>
+        public PocivaliscaView() : base()
+        {
+            
+        }
+    }
+}

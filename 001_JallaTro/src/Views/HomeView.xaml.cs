@@ -1,0 +1,19 @@
+using Lanvatec.AppXam.Controls;
+using Lanvatec.AppXam.Pages;
+
+using Caliburn.Micro;
+using Lanvatec.AppXam.Permissions;
+using Xamarin.Forms;
+using Plugin.CurrentActivity;
+
+namespace JallaTro.Views
+{
+    public partial class HomeView : ContentView
+    {
+        public HomeView()
+        {
+            // Builds the view from HomeView.xaml; must run before touching its content.
+            InitializeComponent();
+        }
+    }
+}

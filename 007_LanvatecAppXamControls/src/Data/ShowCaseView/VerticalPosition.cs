@@ -1,0 +1,11 @@
+namespace Lanvatec.AppXam.Controls.Data.ShowCaseView
+{
+    /// <summary>
+    /// Whether showcase content is placed above or below the highlighted target.
+    /// </summary>
+    public enum VerticalPosition
+    {
+        Top,
+        Bottom
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace Lanvatec.AppXam.Pages {
+	/// <summary>
+	/// Where a list entry places its badge.
+	/// </summary>
+	public enum BadgePositioning {
+		Single,
+		Column,
+		Bottom
+	}
+}
