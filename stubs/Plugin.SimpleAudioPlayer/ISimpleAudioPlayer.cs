@@ -1,0 +1,22 @@
+// Stand-in for Xam.Plugin.SimpleAudioPlayer: the player contract; the platform (or the host) supplies the implementation.
+using System;
+using System.IO;
+
+namespace Plugin.SimpleAudioPlayer
+{
+    public interface ISimpleAudioPlayer
+    {
+        /// <summary>Length of the loaded audio in seconds.</summary>
+        double Duration { get; }
+
+        bool IsPlaying { get; }
+
+        event EventHandler PlaybackEnded;
+
+        bool Load(Stream audioStream);
+
+        void Play();
+
+        void Stop();
+    }
+}

@@ -1,0 +1,56 @@
+// Stand-in for Toasts.Forms.Plugin: the notificator contract and its options; the platform (or the host) shows them.
+using System.Threading.Tasks;
+
+namespace Plugin.Toasts
+{
+    public interface IToastNotificator
+    {
+        Task<INotificationResult> Notify(INotificationOptions options);
+    }
+
+    public interface INotificationOptions
+    {
+        string Title { get; }
+
+        string Description { get; }
+
+        bool ClearFromHistory { get; }
+
+        AndroidOptions AndroidOptions { get; }
+    }
+
+    public class NotificationOptions : INotificationOptions
+    {
+        public string Title { get; set; }
+
+        public string Description { get; set; }
+
+        public bool ClearFromHistory { get; set; }
+
+        public AndroidOptions AndroidOptions { get; set; }
+    }
+
+    public class AndroidOptions
+    {
+        /// <summary>Accent colour, e.g. "#FF0000".</summary>
+        public string HexColor { get; set; }
+    }
+
+    public enum NotificationAction
+    {
+        Timeout,
+        Clicked,
+        Dismissed,
+        Failed
+    }
+
+    public interface INotificationResult
+    {
+        NotificationAction Action { get; }
+    }
+
+    public class NotificationResult : INotificationResult
+    {
+        public NotificationAction Action { get; set; }
+    }
+}
