@@ -10,11 +10,15 @@ namespace Lanvatec.AppXam.Aggregators.PublishTypes
     public class AggregatorAttribute : Attribute
     {
         /// <summary>
-        /// Defaults: no periodic refresh, no request each time, cached to the database.
+        /// Defaults: no periodic refresh, no request each time, cached to the database. The named
+        /// parameters after cacheToDatabase are the forms of other versions that the app uses; of
+        /// those only dataType, the content name, is kept.
         /// </summary>
-        public AggregatorAttribute(string contentName, bool periodicalRefresh = false, bool requestsEachTime = false, bool cacheToDatabase = true)
+        public AggregatorAttribute(string contentName = null, bool periodicalRefresh = false, bool requestsEachTime = false, bool cacheToDatabase = true,
+            bool serializeAsFeatureCollection = false, bool writeChanges = false, bool deserializeFromMemoryStream = false,
+            string dataType = null, bool isCached = false, bool dbSave = false, bool report = false)
         {
-            ContentName = contentName;
+            ContentName = contentName ?? dataType;
             PeriodicalRefresh = periodicalRefresh;
             RequestsEachTime = requestsEachTime;
             CacheToDatabase = cacheToDatabase;

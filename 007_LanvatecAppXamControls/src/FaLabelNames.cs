@@ -1037,6 +1037,14 @@ namespace Lanvatec.AppXam.Controls
         /// This is the last member. New names added after it keep every existing numeric value
         /// unchanged.
         /// </summary>
-        [FaUnicodeValue("\uf166")] fa_youtube_square
+        [FaUnicodeValue("\uf166")] fa_youtube_square,
+        // Names the app uses from another version of this list, each with the glyph of its nearest name above.
+        [FaUnicodeValue("\uf10c")] circle,
+        [FaUnicodeValue("\uf111")] solidCircle,
+        [FaUnicodeValue("\uf062")] fa_thin_arrow_up,
+        [FaUnicodeValue("\uf063")] fa_thin_arrow_down,
+        [FaUnicodeValue("\uf0c7")] Save,
+        [FaUnicodeValue("\uf188")] fa_debug,
+        [FaUnicodeValue("\uf00d")] icon_close
     }
 }

@@ -20,5 +20,14 @@ namespace Lanvatec.AppXam.Controls
 
         [MaterialUnicodeValue("\ue5c8")]
         mat_forward,
+
+        [MaterialUnicodeValue("\ue5d3")]
+        activity_horizontal,
+
+        [MaterialUnicodeValue("\ue5cb")]
+        chevron_left,
+
+        [MaterialUnicodeValue("\ue5cd")]
+        Close,
     }
 }

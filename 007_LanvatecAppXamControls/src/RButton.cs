@@ -4,7 +4,7 @@ using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 
 namespace Lanvatec.AppXam.Controls
 {
-    public class RButton : Button
+    public class RButton : Xamarin.Forms.Button
     {
         /// <summary>
         /// On Android, keeps the default padding, shadow and legacy color mode.

@@ -7,6 +7,11 @@ namespace Lanvatec.AppXam.Pages {
 	public enum BadgePositioning {
 		Single,
 		Column,
-		Bottom
+		Bottom,
+		LeftOfTitle,
+		Left,
+		Right,
+		TopBottomSplit,
+		TopBottomNewRows
 	}
 }

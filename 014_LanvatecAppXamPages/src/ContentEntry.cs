@@ -54,48 +54,48 @@ namespace Lanvatec.AppXam.Pages {
 
 		public static ContentEntry FormatEntry(
 			string title,
-			object bindedData,
+			object data,
 			string description,
-			string imagePath,
-			string imagePathFallback,
-			string contentName,
+			string icon,
+			string fallbackIcon,
+			string contentType,
 			string id,
-			string sourceNoticeText,
-			string sourceNoticeIcon,
-			string sourceNoticeLink,
+			string noticeText,
+			string noticeIcon,
+			string noticeLink,
 			string externalUrl,
-			Type detailViewModelType = null,
+			Type detailViewType = null,
 			string additionalInfoUrl = null,
 			string odsek = null,
 			double? stacionaza = null,
-			int? smerStacionaza = null
+			int? smer = null
 		) {
 
 			// ImageSize and RowSpan always start at 30 and 1; callers adjust them afterwards if a
 			// row needs otherwise.
 			return new ContentEntry() {
 				Title = title,
-				BindedData = bindedData,
+				BindedData = data,
 				Description = description,
-				ImagePath = imagePath,
-				ImagePathFallback = imagePathFallback,
+				ImagePath = icon,
+				ImagePathFallback = fallbackIcon,
 				ImageSize = 30,
 				RowSpan = 1,
 
-				ContentName = contentName,
+				ContentName = contentType,
 				Id = id,
 
-				SourceNoticeText = sourceNoticeText,
-				SourceNoticeIcon = sourceNoticeIcon,
-				SourceNoticeLink = sourceNoticeLink,
+				SourceNoticeText = noticeText,
+				SourceNoticeIcon = noticeIcon,
+				SourceNoticeLink = noticeLink,
 				ExternalUrl = externalUrl,
 
 				AdditionalInfoUrl = additionalInfoUrl,
-				DetailViewModelType = detailViewModelType,
+				DetailViewModelType = detailViewType,
 
 				Odsek = odsek,
 				Stacionaza = stacionaza,
-				SmerStacionaza = smerStacionaza,
+				SmerStacionaza = smer,
 			};
 
 		}

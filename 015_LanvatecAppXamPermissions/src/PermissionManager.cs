@@ -8,6 +8,8 @@ using NLog;
 
 namespace Lanvatec.AppXam.Permissions
 {
+    using Permissions = Xamarin.Essentials.Permissions;
+
     /// <summary>
     /// Checks and requests location permission. The "always" (background) and "when in use"
     /// variants are handled separately.
@@ -44,7 +46,7 @@ namespace Lanvatec.AppXam.Permissions
         /// With gdpr set, permission counts only if the stored MonitorLocation setting is also on.
         /// Otherwise the system status alone decides.
         /// </summary>
-        public async Task<bool> HasLocationPermission(bool gdpr)
+        public async Task<bool> HasLocationPermission(bool gdpr = true)
         {
             try
             {
@@ -68,6 +70,11 @@ namespace Lanvatec.AppXam.Permissions
                 return false;
             }
         }
+
+        /// <summary>
+        /// Older name of the gdpr flag, kept for callers that pass it by name.
+        /// </summary>
+        public Task<bool> HasLocationPermission(bool? request) => HasLocationPermission(request ?? true);
 
         public async void BackgroundLocationPermissionCheck(Action<bool> result = null)
         {

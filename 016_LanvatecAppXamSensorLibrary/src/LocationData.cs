@@ -47,9 +47,9 @@ namespace Lanvatec.AppXam.SensorLibrary
             double altitudeAccuracy,
             DateTimeOffset time,
             string provider,
-            string road,
-            double? station,
-            bool? direction)
+            string road = null,
+            double? station = null,
+            bool? direction = null)
         {
             this.Longitude = longitude;
             this.Latitude = latitude;

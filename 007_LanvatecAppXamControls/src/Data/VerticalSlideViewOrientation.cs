@@ -12,6 +12,7 @@ namespace Lanvatec.AppXam.Controls.Data
         /// <summary>
         /// Opens from top to bottom.
         /// </summary>
-        TopToBottom
+        TopToBottom,
+        Top = TopToBottom
     }
 }

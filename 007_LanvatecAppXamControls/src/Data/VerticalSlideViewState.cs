@@ -20,6 +20,13 @@ namespace Lanvatec.AppXam.Controls.Data
         /// <summary>
         /// The UI is moved by the user currently.
         /// </summary>
-        Dragging
+        Dragging,
+        /// <summary>
+        /// Other names the app uses for the states above.
+        /// </summary>
+        Opened = Open,
+        Expanded = Open,
+        Normal = Anchored,
+        Collapsed = Closed
     }
 }

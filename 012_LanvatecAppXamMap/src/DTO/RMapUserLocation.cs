@@ -8,6 +8,6 @@ namespace Lanvatec.AppXam.Map.DTO
     public class RMapUserLocation
     {
         public DateTime Time { get; set; }
-        public RMapUserLocationCoordinates Coordinates { get; set; }
+        public RMapUserLocationCoordinates Coordinates { get; set; } = new RMapUserLocationCoordinates();
     }
 }

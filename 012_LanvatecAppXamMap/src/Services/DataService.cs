@@ -188,7 +188,7 @@ namespace Lanvatec.AppXam.Map.Services
             {
                 throw new Exception(string.Format("Not connected to database."));
             }
-            using (var client = new HttpClient())
+            using (var client = new System.Net.Http.HttpClient())
             {
                 // The database file is opened for reading while the SQLite connection is still
                 // open.

@@ -79,11 +79,15 @@ namespace Lanvatec.AppXam.Map.Views
             {
                 grid = BL;
             }
+            else if (position == RMapControlPosition.Upper_right)
+            {
+                grid = TR;
+            }
             else
             {
                 throw new System.NotImplementedException();
             }
-            if (grid == BL || grid == BR)
+            if (grid == BL || grid == BR || grid == TR)
             {
                 if (!grid.Children.Contains(control))
                 {
@@ -143,13 +147,13 @@ namespace Lanvatec.AppXam.Map.Views
             return btn;
         }
         /// <summary>
-        /// Does nothing when the control is in neither corner grid. After fading out, the controls
+        /// Does nothing when the control is in no corner grid. After fading out, the controls
         /// above it in the same column move down one row to close the gap.
         /// </summary>
         public async Task RemoveControl(RMapControlView control, uint duration = 250u)
         {
             Grid found = null;
-            foreach (var grid in new[] { BL, BR })
+            foreach (var grid in new[] { BL, BR, TR })
                 if (grid.Children.Contains(control))
                 {
                     found = grid;
@@ -162,7 +166,7 @@ namespace Lanvatec.AppXam.Map.Views
                 {
                     await HideControl(control, duration);
 
-                    if (found == BR || found == BL)
+                    if (found == BR || found == BL || found == TR)
                     {
                         var row = Grid.GetRow(control);
                         var col = Grid.GetColumn(control);

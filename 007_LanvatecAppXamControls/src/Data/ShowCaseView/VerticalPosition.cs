@@ -6,6 +6,8 @@ namespace Lanvatec.AppXam.Controls.Data.ShowCaseView
     public enum VerticalPosition
     {
         Top,
-        Bottom
+        Bottom,
+        Above = Top,
+        Under = Bottom
     }
 }

@@ -26,7 +26,7 @@ namespace Lanvatec.Rmap.Gis.CoordinateSystems.Core.Projection
 		/// <summary>
 		/// Constructor for a Google Mercator projection that uses a spherical earth.
 		/// </summary>
-		public RGoogleMercatorProjection() : base(new REllipsoid(1.0, 0.0), 0.0, 0.0, 1.0, 0.0, 0.0, RUnit.createLinearUnit(RUnit.METERS))
+		public RGoogleMercatorProjection() : base(new REllipsoid(1.0, 0.0), 0.0, 0.0, 1.0, 0.0, 0.0, RUnit.createLinearUnit(RUnit.METER))
 		{
 		}
 

@@ -36,7 +36,7 @@ namespace Lanvatec.Rmap.Gis.CoordinateSystems.Core.Projection
         /// </summary>
         public REnvelope minMaxLonLat = new REnvelope(new RCoordinate(-Math.PI, Math.PI / 2), new RCoordinate(Math.PI, -Math.PI / 2));
 
-        protected internal static readonly RUnit degrees = RUnit.createAngularUnit(RUnit.DEGREES);
+        protected internal static readonly RUnit degrees = RUnit.createAngularUnit(RUnit.DEGREE);
 
         public const int PROJECTIONID_MERCATOR1SP = 1;
 

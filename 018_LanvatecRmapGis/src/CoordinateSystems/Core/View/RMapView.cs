@@ -243,21 +243,21 @@ namespace Lanvatec.Rmap.Gis.CoordinateSystems.Core.View
 			}
 
 			// Move the projection center if possible to get projected coordinates for geographic data
-			if (targetCs.CrsType == RCoordinateSystem.PROJECTED)
+			if (targetCs.CrsType == RCoordinateSystem.CRS_TYPE_PROJECTED)
 			{
 				try
 				{
 					RCoordinate centerLL = null;
 
 					// if the source is projected then use the current projection center as the target projection center after the transform
-					if (viewCs.CrsType == RCoordinateSystem.PROJECTED || viewCs.CrsType == RCoordinateSystem.UNIFIED)
+					if (viewCs.CrsType == RCoordinateSystem.CRS_TYPE_PROJECTED || viewCs.CrsType == RCoordinateSystem.CRS_TYPE_AUTOPROJECTED)
 					{
-						// A unified system is cast to a projected system here, so it must derive
+						// An auto-projected system is cast to a projected system here, so it must derive
 						// from RProjectedCoordinateSystem.
 						centerLL = ((RProjectedCoordinateSystem)viewCs).projection.getProjectionCenterLonLat();
 					}
 					// if the source is Geographic then use the current world center as the target projection center after the transform
-					if (viewCs.CrsType == RCoordinateSystem.GEOGRAPHIC)
+					if (viewCs.CrsType == RCoordinateSystem.CRS_TYPE_GEOGRAPHIC)
 					{
 						centerLL = worldCenter;
 					}
@@ -413,7 +413,7 @@ namespace Lanvatec.Rmap.Gis.CoordinateSystems.Core.View
 		/// </summary>
 		private void setAutoProjected()
 		{
-			if (viewCs.CrsType == RCoordinateSystem.PROJECTED)
+			if (viewCs.CrsType == RCoordinateSystem.CRS_TYPE_PROJECTED)
 			{
 				try
 				{

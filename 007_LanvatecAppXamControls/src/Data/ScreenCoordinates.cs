@@ -1,0 +1,15 @@
+// A touch point in screen coordinates.
+namespace Lanvatec.AppXam.Controls.Data
+{
+    public class ScreenCoordinates
+    {
+        public double X { get; }
+        public double Y { get; }
+
+        public ScreenCoordinates(double x, double y)
+        {
+            X = x;
+            Y = y;
+        }
+    }
+}

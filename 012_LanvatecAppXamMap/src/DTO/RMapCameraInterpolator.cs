@@ -1,0 +1,8 @@
+namespace Lanvatec.AppXam.Map.DTO
+{
+    public enum RMapCameraInterpolator
+    {
+        EaseInOut,
+        Linear
+    }
+}

@@ -1,0 +1,6 @@
+namespace Lanvatec.AppXam.Map.DTO
+{
+    public class RMapRotateOptions : RMapCameraChangeOptions
+    {
+    }
+}

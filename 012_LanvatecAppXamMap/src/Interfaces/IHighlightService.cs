@@ -1,0 +1,16 @@
+// Highlight overlays of the platform map (see Services.HighlightService).
+using Lanvatec.AppXam.Map.DTO;
+using Lanvatec.Owin.Common.GeoJSON.Geometry;
+
+namespace Lanvatec.AppXam.Map.Interfaces
+{
+    public interface IHighlightService
+    {
+        void Highlight(IGeometry highlight, RMapHighlightOptions opts);
+        void DrawMarker(Point point, RMapMarkerHighlightOptions opts);
+        void DrawLine(LineString lineString, RMapLineHighlightOptions opts);
+        void DrawLine(MultiLineString lineString, RMapLineHighlightOptions opts);
+        void DrawCircle(Point point, RMapCircleHighlightOptions opts);
+        void ClearCircles();
+    }
+}

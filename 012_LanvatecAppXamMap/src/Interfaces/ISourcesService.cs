@@ -1,0 +1,12 @@
+// GeoJSON sources of the platform map.
+using System;
+using Lanvatec.Owin.Common.GeoJSON;
+
+namespace Lanvatec.AppXam.Map.Interfaces
+{
+    public interface ISourcesService
+    {
+        void SourceExists(string sourceId, Action<bool> result);
+        void SetSourceData(string sourceId, FeatureCollection<object, object> data);
+    }
+}

@@ -1,0 +1,17 @@
+// User location display and tracking of the platform map (see Services.UserLocationTrackingService).
+using System;
+using Lanvatec.AppXam.Map.DTO;
+
+namespace Lanvatec.AppXam.Map.Interfaces
+{
+    public interface IUserLocationTrackingService
+    {
+        EventHandler<RMapUserTrackingMode> TrackingModeChange { get; set; }
+        EventHandler<RMapUserTrackingMode> TrackingModeBreak { get; set; }
+        void SetUserLocationVisibility(bool visible, RMapUserLocationOptions options = null);
+        bool GetUserLocationVisibility();
+        void SetUserTrackingMode(RMapUserTrackingMode mode, bool animate = true, RMapUserTrackingModeOptions options = null);
+        RMapUserTrackingMode GetUserTrackingMode();
+        void ApplyOptions(RMapUserLocationOptions options);
+    }
+}

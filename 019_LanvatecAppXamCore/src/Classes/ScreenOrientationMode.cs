@@ -1,0 +1,18 @@
+// Screen orientation as the app and the sensor library name it.
+namespace Lanvatec.AppXam.Core.Classes
+{
+    public enum ScreenOrientationMode
+    {
+        Undefined,
+        Portrait,
+        PortraitUp = Portrait,
+        RotationUp = Portrait,
+        UpsideDown,
+        PortraitDown = UpsideDown,
+        RotationDown = UpsideDown,
+        LandscapeLeft,
+        RotationLeft = LandscapeLeft,
+        LandscapeRight,
+        RotationRight = LandscapeRight
+    }
+}

@@ -1,0 +1,14 @@
+// Moves the published location along the loaded route between fixes (implemented by the app).
+namespace Lanvatec.AppXam.Core.Interfaces
+{
+    public interface IRouteExtrapolation
+    {
+        bool Enabled { get; }
+        ILocationData LastPublished { get; }
+        bool CalculateBearingForUnsnappedLocations { get; set; }
+        bool ShowDebugMostProbableRoute { get; set; }
+        void Start();
+        void Stop();
+        void Update(ILocationData input);
+    }
+}

@@ -1,0 +1,7 @@
+// Marks a route snapping implementation.
+namespace Lanvatec.AppXam.Core.Interfaces
+{
+    public interface IRouteSnappingProvider
+    {
+    }
+}

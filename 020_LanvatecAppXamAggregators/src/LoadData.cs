@@ -1,0 +1,19 @@
+// Asks the DataAggregator for a content's data; Refresh forces a fetch from the server.
+using System;
+
+namespace Lanvatec.AppXam.Aggregators
+{
+    public class LoadData
+    {
+        public Type Type { get; protected set; }
+        public bool Refresh { get; set; }
+    }
+
+    public class LoadData<T> : LoadData where T : class
+    {
+        public LoadData()
+        {
+            Type = typeof(T);
+        }
+    }
+}

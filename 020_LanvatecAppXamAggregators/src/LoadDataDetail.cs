@@ -1,0 +1,10 @@
+// One entry of a detail request (a list of these is published); answered with NewDataDetail.
+namespace Lanvatec.AppXam.Aggregators
+{
+    public class LoadDataDetail
+    {
+        public string ContentName { get; set; }
+        public string ContentId { get; set; }
+        public bool FocusOnSelect { get; set; }
+    }
+}

@@ -1,0 +1,25 @@
+// Uploads Data to the aggregator as the content named by T's Aggregator attribute.
+using System;
+
+namespace Lanvatec.AppXam.Aggregators
+{
+    public class PostData
+    {
+        public Type Type { get; protected set; }
+        public object Data { get; set; }
+    }
+
+    public class PostData<T> : PostData where T : class
+    {
+        public PostData()
+        {
+            Type = typeof(T);
+        }
+
+        public new T Data
+        {
+            get => (T)base.Data;
+            set => base.Data = value;
+        }
+    }
+}

@@ -1,0 +1,17 @@
+// Settings of the DataAggregator, filled in by the app at start.
+using System;
+
+namespace Lanvatec.AppXam.Aggregators
+{
+    public class Settings
+    {
+        public string Url { get; set; }
+        public Serializer DataSerializer { get; set; }
+        public string DeviceManufacturer { get; set; }
+        public string Language { get; set; }
+        public int ModelVersion { get; set; }
+        public Func<string> getRunId { get; set; }
+        public string Application { get; set; }
+        public TimeSpan RefreshInterval { get; set; }
+    }
+}

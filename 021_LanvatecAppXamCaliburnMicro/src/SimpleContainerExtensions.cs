@@ -1,0 +1,11 @@
+// Container helpers: register an instance in place of any earlier registration of its type.
+using Caliburn.Micro;
+
+namespace Lanvatec.AppXam.CaliburnMicro {
+    public static class SimpleContainerExtensions {
+        public static SimpleContainer NewInstance<T>(this SimpleContainer container, T instance) {
+            container.UnregisterHandler(typeof(T), null);
+            return container.Instance(instance);
+        }
+    }
+}

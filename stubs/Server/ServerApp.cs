@@ -1,0 +1,33 @@
+// Stand-in for the app's servers: an ASP.NET Core minimal API on loopback, started in-process or by Program.
+using System.Text.Json.Nodes;
+
+namespace Server
+{
+    public static class ServerApp
+    {
+        public static string SampleDataDir => Path.Combine(AppContext.BaseDirectory, "data");
+
+        public static async Task<WebApplication> StartAsync(string dataDir, string url = "http://127.0.0.1:0")
+        {
+            var builder = WebApplication.CreateSlimBuilder();
+            builder.WebHost.UseUrls(url);
+            builder.Logging.SetMinimumLevel(LogLevel.Warning);
+            var app = builder.Build();
+            var store = new Store();
+            Accounts.Map(app, store);
+            UserData.Map(app, store);
+            Aggregator.Map(app, dataDir);
+            app.MapGet("/map/style.json", () => Results.File(Path.Combine(dataDir, "style.json"), "application/json"));
+            app.MapPost("/log", () => Results.Ok());
+            foreach (var page in new[] { "/legal/{page}", "/kolofon", "/about", "/survey", "/vinjete/evinjeta", "/vinjete/vozila" })
+                app.MapGet(page, (HttpRequest req) => Results.Content($"<html><body><h1>{req.Path}</h1></body></html>", "text/html"));
+            await app.StartAsync();
+            return app;
+        }
+
+        // The URL the server listens on, with the port chosen at start.
+        public static string BoundUrl(this WebApplication app) => app.Urls.First();
+
+        internal static IResult Json(JsonNode node) => Results.Content(node.ToJsonString(), "application/json");
+    }
+}

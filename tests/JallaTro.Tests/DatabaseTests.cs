@@ -1,0 +1,57 @@
+using System;
+using System.IO;
+using System.Threading.Tasks;
+using Lanvatec.AppXam.Data;
+using Lanvatec.AppXam.Data.Types;
+using Xunit;
+
+namespace JallaTro.Tests
+{
+    public class DatabaseTests : IAsyncLifetime
+    {
+        private readonly string _path = Path.Combine(Path.GetTempPath(), "db-" + Guid.NewGuid().ToString("N") + ".db3");
+        private Database _db;
+
+        public Task InitializeAsync()
+        {
+            _db = new Database(_path);
+            return Task.CompletedTask;
+        }
+
+        public async Task DisposeAsync()
+        {
+            await _db.GetDatabase().CloseAsync();
+            File.Delete(_path);
+        }
+
+        // MyRoutesManager stores whole routes, then refreshes title/order from the server list per owner.
+        [Fact]
+        public async Task RouteListUpdateKeepsStoredRouteAndIsPerOwner()
+        {
+            await _db.SaveRouteAsync(new RouteData { Id = "r1", Title = "Old", Owner = "u1", Order = 0, Data = "{\"Id\":\"r1\"}" });
+            await _db.SaveRouteAsync(new RouteData { Id = "r2", Title = "Other", Owner = "u2", Order = 0, Data = "{}" });
+
+            await _db.UpdateRouteDataSimple(new[] { new RouteDataSimple { Id = "r1", Title = "Home", Owner = "u1", Order = 3 } });
+
+            var list = Assert.Single(await _db.GetRouteSimpleAsync("u1"));
+            Assert.Equal(("r1", "Home", 3), (list.Id, list.Title, list.Order));
+            Assert.Equal("{\"Id\":\"r1\"}", (await _db.GetRouteByIdAsync("r1")).Data);
+
+            await _db.ClearTable("RouteData");
+            Assert.Empty(await _db.GetRouteAsync());
+        }
+
+        // Key/value entries (e.g. "selectedRoute", "routes_update_<user>"): the last save wins, a missing key gives the default.
+        [Fact]
+        public async Task KeyValueEntryOverwritesAndFallsBackToDefault()
+        {
+            Assert.Equal("none", await _db.GetValueOrDefault("selectedRoute", "none"));
+
+            await _db.SaveValue("selectedRoute", "r1");
+            await _db.SaveValue("selectedRoute", "r2");
+
+            Assert.Equal("r2", await _db.GetValueOrDefault("selectedRoute", "none"));
+            Assert.Equal("r2", (await _db.GetKeyValueStorageFromKeyAsync("selectedRoute")).Value);
+        }
+    }
+}
