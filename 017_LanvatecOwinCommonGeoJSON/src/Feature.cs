@@ -21,8 +21,10 @@ namespace Lanvatec.Owin.Common.GeoJSON
         [JsonProperty(DefaultValueHandling=DefaultValueHandling.Ignore)]
         public Crs crs { get; set; }
 
+        // Populate lets the converter's null for an unknown geometry be set; with Ignore alone
+        // Json.NET hands the spent member to AdditionalData and the whole read fails.
         [JsonConverter(typeof(GeometryConverter))]
-        [JsonProperty(DefaultValueHandling = DefaultValueHandling.Ignore)]
+        [JsonProperty(DefaultValueHandling = DefaultValueHandling.IgnoreAndPopulate)]
         public IGeometry geometry { get; set; }
 
         [JsonProperty(DefaultValueHandling = DefaultValueHandling.Ignore)]
