@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Runtime.CompilerServices;
-using Android.Util;
-using Android.Views;
 using Caliburn.Micro;
 using JallaTro.ViewModels.Content;
 using NLog;
@@ -120,7 +118,7 @@ namespace JallaTro
                                .Singleton<ViewModels.ZemljevidViewModel>()
                                .Singleton<ViewModels.ZemljevidWrapperViewModel>()
 
-                               .Singleton<ViewModels.DashboardViewModel>()
+                               .Singleton<ViewModels.Dashboard.DashboardViewModel>()
                                .PerRequest<ViewModels.SettingsViewModel>()
                                .Singleton<ViewModels.MyRoutesViewModel>()
                                .PerRequest<ViewModels.NaPotiViewModel>()

@@ -26,14 +26,11 @@ using System.Net.Http;
 using System.Text;
 using Newtonsoft.Json;
 using Lanvatec.AppXam.SensorLibrary;
-using JallaTro.MapEvent;
 using JallaTro.Account;
 using Lanvatec.AppXam.Aggregators;
 using JallaTro.Service;
 using Lanvatec.AppXam.Aggregators.PublishTypes;
-using Lanvatec.Owin.Common.Models;
 using JallaTro.Resources;
-using Lanvatec.AppXam.CaliburnMicro.Loggers;
 using Lanvatec.AppXam.Pages;
 using Lanvatec.AppXam.Core.Helpers;
 using Lanvatec.AppXam.Data.Types;
@@ -170,7 +167,7 @@ namespace JallaTro
         /// named "debug" go to the console. Only Warn and Error from any logger go through the
         /// buffered web target.
         /// </summary>
-        public static void ConfigNLog()
+        public static void ConfigNLog(string logUrl = null)
         {
             var config = new LoggingConfiguration();
 
@@ -183,7 +180,7 @@ namespace JallaTro
 
             var webTarget = new WebServiceTarget
             {
-                Url = new Uri("https://logs.example/NLog"),
+                Url = new Uri(logUrl ?? new Settings.Settings().LogUrl),
                 Protocol = WebServiceProtocol.JsonPost,
                 Encoding = System.Text.Encoding.UTF8,
                 IncludeBOM = false

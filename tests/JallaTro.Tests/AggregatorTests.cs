@@ -50,7 +50,7 @@ namespace JallaTro.Tests
                 var events = new EventAggregator();
                 var recorder = new Recorder();
                 events.Subscribe(recorder);
-                var settings = new Settings { Url = Server.ServerApp.BoundUrl(server) + "/agg", Language = "sl_SI", ModelVersion = 1, getRunId = () => "run", Application = "test", RefreshInterval = TimeSpan.FromMinutes(10) };
+                var settings = new Lanvatec.AppXam.Aggregators.Settings { Url = Server.ServerApp.BoundUrl(server) + "/agg", Language = "sl_SI", ModelVersion = 1, getRunId = () => "run", Application = "test", RefreshInterval = TimeSpan.FromMinutes(10) };
                 var agg = new DataAggregator(events, settings, new Database(Path.Combine(dir, "app.db")), new RHttpClient());
                 var registered = await agg.RegisterType<JObject>(contentName: "dogodki", appendLang: false, type: typeof(FeatureCollection<JObject, JObject>));
 

@@ -34,29 +34,36 @@ namespace JallaTro.Tests
         public void HidingAGroupHidesItsLayersAndIsSaved()
         {
             var dir = Directory.CreateTempSubdirectory().FullName;
+            var (preferences, getInstance) = (Xamarin.Essentials.Preferences.FilePath, IoC.GetInstance);
             Xamarin.Essentials.Preferences.FilePath = Path.Combine(dir, "preferences.json");
             var layers = new Layers();
             var container = new SimpleContainer();
             container.Instance(container);
             container.Instance<ILayersService>(layers);
             IoC.GetInstance = container.GetInstance;
-
-            var map = new RMapView(new RMapViewOptions("style.json"));
-            IRMapViewSharedHandler handler = map;
-            handler.ConnectToDatabase(Path.Combine(dir, "mbgl-offline.db"));
-            handler.HandleNewStyle(JsonConvert.DeserializeObject<MapboxStyle>(Style));
-
-            map.SetGroupVisibility("dogodki", false);
-
-            Assert.Equal(new Dictionary<string, bool> { ["dogodki-ikone"] = false }, layers.Visible);
-            Assert.Equal(new[] { "kamere" }, map.UIGroups.Where(g => g.Visible).Select(g => g.Id));
-            var saved = new List<MapboxLayerSettings>();
-            for (var i = 0; i < 50 && saved.Count == 0; i++)
+            try
             {
-                Thread.Sleep(100);
-                saved = handler.DatabaseService.GetLayersSettings();
+                var map = new RMapView(new RMapViewOptions("style.json"));
+                IRMapViewSharedHandler handler = map;
+                handler.ConnectToDatabase(Path.Combine(dir, "mbgl-offline.db"));
+                handler.HandleNewStyle(JsonConvert.DeserializeObject<MapboxStyle>(Style));
+
+                map.SetGroupVisibility("dogodki", false);
+
+                Assert.Equal(new Dictionary<string, bool> { ["dogodki-ikone"] = false }, layers.Visible);
+                Assert.Equal(new[] { "kamere" }, map.UIGroups.Where(g => g.Visible).Select(g => g.Id));
+                var saved = new List<MapboxLayerSettings>();
+                for (var i = 0; i < 50 && saved.Count == 0; i++)
+                {
+                    Thread.Sleep(100);
+                    saved = handler.DatabaseService.GetLayersSettings();
+                }
+                Assert.Equal(new[] { "dogodki-ikone:False", "dogodki:False" }, saved.Select(s => $"{s.Id}:{s.Visible}"));
             }
-            Assert.Equal(new[] { "dogodki-ikone:False", "dogodki:False" }, saved.Select(s => $"{s.Id}:{s.Visible}"));
+            finally
+            {
+                (Xamarin.Essentials.Preferences.FilePath, IoC.GetInstance) = (preferences, getInstance);
+            }
         }
     }
 }

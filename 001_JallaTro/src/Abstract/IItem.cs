@@ -108,4 +108,11 @@ namespace JallaTro.Abstract
     {
         T Data { get; set; }
     }
+
+    /// <summary>
+    /// Description item carrying a typed payload in Data.
+    /// </summary>
+    public interface IItemDescription<T> : IItemDescription, IItem<T> where T : class
+    {
+    }
 }

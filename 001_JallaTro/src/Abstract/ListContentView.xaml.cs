@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using Caliburn.Micro;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using JallaTro.Controls;

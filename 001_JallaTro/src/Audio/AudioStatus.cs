@@ -7,6 +7,8 @@ namespace JallaTro.Audio
 	{
 		Stopped,
 		Loading,
-		Playing
+		Playing,
+		None,
+		Idle = Stopped
 	}
 }

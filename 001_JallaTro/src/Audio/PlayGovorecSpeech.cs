@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 
 using Caliburn.Micro;
 using Lanvatec.AppXam.HttpClient;
-using Settings = JallaTro.Settings.Settings;
 
 namespace JallaTro.Audio
 {

@@ -1,5 +1,4 @@
 using NLog;
-using Lanvatec.AppXam.Common;
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using Caliburn.Micro;
 using JallaTro.Abstract;
-using JallaTro.Cells;
 using JallaTro.Converters;
 using JallaTro.Resources;
 using JallaTro.ViewModels;
@@ -32,7 +31,7 @@ namespace JallaTro.DataTemplates
             get
             {
                 if (BindingContext is IItemDescription vm)
-                    return !string.IsNullOrWhiteSpace(vm.Icon) || !string.IsNullOrEmpty(vm.Notice) || vm.DtIcon != DtLabelNames.NONE || vm.FaIcon != FaIconNames.NONE;
+                    return !string.IsNullOrWhiteSpace(vm.Icon) || !string.IsNullOrEmpty(vm.Notice) || vm.DtIcon != DtLabelNames.NONE || vm.FaIcon != FaLabelNames.fa_default;
                 return false;
             }
         }
@@ -186,7 +185,7 @@ namespace JallaTro.DataTemplates
                         break;
                     // Badges is matched by the name taken from MyItem. The same name is raised by
                     // any item.
-                    case nameof(MyItem.Badges):
+                    case nameof(IItem.Badges):
                     case nameof(IItemDescription.BadgePositioning):
                         UpdateBadges();
                         UpdateTitleDescriptionColumnSpan();

@@ -25,7 +25,7 @@ namespace JallaTro.DataTemplates
 					!string.IsNullOrWhiteSpace(vm.Icon) ||
 					!string.IsNullOrEmpty(vm.Notice) ||
 					vm.DtIcon != DtLabelNames.None ||
-					vm.FaIcon != FontAwesomeLabelNames.None
+					vm.FaIcon != FaLabelNames.fa_default
 					))
 					return true;
 				return false;
@@ -306,7 +306,7 @@ namespace JallaTro.DataTemplates
 				var iconColumn = !string.IsNullOrWhiteSpace(vm.Icon) ||
 					!string.IsNullOrEmpty(vm.Notice) ||
 					vm.DtIcon != DtLabelNames.None ||
-					vm.FaIcon != FontAwesomeLabelNames.None ? 1 : 0;
+					vm.FaIcon != FaLabelNames.fa_default ? 1 : 0;
 				// With no icon, the title moves into the icon column.
 				Grid.SetColumn(Title, iconColumn);
 			}

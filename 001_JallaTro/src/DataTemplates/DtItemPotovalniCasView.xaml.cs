@@ -7,6 +7,7 @@ using JallaTro.Data.Types;
 using JallaTro.Resources;
 using Lanvatec.AppXam.Pages;
 using Lanvatec.Owin.Common;
+using GeoJSON = Lanvatec.Owin.Common.GeoJSON;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

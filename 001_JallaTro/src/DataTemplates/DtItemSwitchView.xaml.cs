@@ -2,8 +2,6 @@ using Lanvatec.AppXam.Aggregators;
 using System.ComponentModel;
 using JallaTro.Abstract;
 using JallaTro.Converters;
-using Lanvatec.AppXam.Controls.Base;
-using Lanvatec.AppXam.Controls.Base.Utilities.PerformanceChecker;
 using Lanvatec.AppXam.Data;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -2,7 +2,6 @@ using System;
 using Caliburn.Micro;
 using JallaTro.Data.Types;
 using JallaTro.Localization.Manager;
-using JallaTro.MapEvent;
 using JallaTro.Resources;
 using Lanvatec.AppXam.Pages;
 using Lanvatec.Owin.Common.GeoJSON;

@@ -21,7 +21,6 @@ using Lanvatec.AppXam.Map;
 using Lanvatec.AppXam.Map.DTO;
 using Lanvatec.AppXam.SensorLibrary;
 using Lanvatec.Owin.Common.GeoJSON;
-using GeoCoordinate = Lanvatec.Owin.Common.GeoJSON.Geometry.Coordinate;
 using LineString = Lanvatec.Owin.Common.GeoJSON.Geometry.LineString;
 
 namespace JallaTro.Routing

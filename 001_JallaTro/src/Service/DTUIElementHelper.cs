@@ -1,5 +1,3 @@
-using JallaTro.Page.Base;
-using Xamarin.CommunityToolkit.UI.Views;
 using Xamarin.Forms;
 
 namespace JallaTro.Service

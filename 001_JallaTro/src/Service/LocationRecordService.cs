@@ -9,7 +9,6 @@ using JallaTro.Resources;
 using JallaTro.Settings;
 using Newtonsoft.Json;
 using Plugin.Geolocator.Abstractions;
-using Lanvatec.Aggregators.Publish;
 using Lanvatec.AppXam.Core.Classes;
 using Lanvatec.AppXam.HttpClient;
 using Lanvatec.AppXam.Map;

@@ -4,7 +4,6 @@ using Caliburn.Micro;
 using JallaTro;
 using JallaTro.EventAggregatorMessage;
 using JallaTro.EventAggregatorMessage.Map;
-using JallaTro.Images;
 using JallaTro.Localization.Manager;
 using JallaTro.Resources;
 using JallaTro.Settings;
@@ -12,13 +11,12 @@ using JallaTro.ViewModels.Other;
 using Lanvatec.AppXam.Pages;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using JallaTro.StaticData;
 
 namespace JallaTro.ViewModels
 {
     public class AboutViewModel : RScreen
     {
-        private readonly Settings _settings;
+        private readonly Settings.Settings _settings;
 
         public string Version => _settings.AppVersion;
 
@@ -79,7 +77,7 @@ namespace JallaTro.ViewModels
 
         public AboutViewModel(
                 IEventAggregator _eventAggregator,
-                Settings settings)
+                Settings.Settings settings)
                : base(_eventAggregator, LocalizationManager.Localize("AboutView"))
         {
             _settings = settings;

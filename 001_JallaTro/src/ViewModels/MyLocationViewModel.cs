@@ -18,8 +18,6 @@ using System.Net.Http;
 using System.Security;
 using System.Windows.Input;
 using Xamarin.Forms;
-using Lanvatec.AppXam.Data.Reporter.Base;
-using Lanvatec.AppXam.Data.Reporter;
 
 namespace JallaTro.ViewModels
 {

@@ -22,8 +22,6 @@ using JallaTro.Data.UserRoute;
 using JallaTro.EventAggregatorMessage;
 using JallaTro.EventAggregatorMessage.Map;
 using JallaTro.EventAggregatorMessage.Overlay;
-using JallaTro.EventAggregatorMessage.Popup;
-using JallaTro.EventAggregatorMessage.Search;
 using JallaTro.Localization;
 using JallaTro.Localization.Manager;
 using JallaTro.Resources;

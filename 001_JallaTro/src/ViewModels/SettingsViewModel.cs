@@ -4,9 +4,7 @@ using JallaTro.Account;
 using JallaTro.Audio;
 using JallaTro.Data;
 using JallaTro.Data.DTO;
-using JallaTro.Droid;
 using JallaTro.EventAggregatorMessage;
-using JallaTro.EventAggregatorMessage.Audio;
 using JallaTro.EventAggregatorMessage.Map;
 using JallaTro.EventAggregatorMessage.Overlay;
 using JallaTro.Localization.Manager;
@@ -24,6 +22,7 @@ using Lanvatec.AppXam.Pages;
 using Lanvatec.AppXam.Permissions;
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Net.Http;
 using System.Threading;
@@ -89,6 +88,99 @@ namespace JallaTro.ViewModels
         private readonly IDictionary<string, DtLabelNames> _mapLayerIcons;
 
         private CancellationTokenSource fetchUCUserSettingsCts;
+
+        /// <summary>
+        /// Builds the General and User tabs from the current settings; the Map tab is filled once the map style is
+        /// loaded and the Notifications tab on its first visit. Changes stay in memory until the screen is left.
+        /// </summary>
+        public SettingsViewModel(IEventAggregator eventAggregator, Settings.Settings settings, RMapView mapView, SensorDataPersisterService sensorDataPersisterService, PermissionManager permissionManager, AccountService accountService, ResourcesManager resourcesManager, PopupService popupService, IPlatformUIElementHelper uiHelper)
+            : base(eventAggregator, LocalizationManager.Localize("SettingsView"))
+        {
+            _settings = settings;
+            _mapView = mapView;
+            _sensorDataPersisterService = sensorDataPersisterService;
+            _permissionManager = permissionManager;
+            _accountService = accountService;
+            _resourcesManager = resourcesManager;
+            _popupService = popupService;
+            _uiHelper = uiHelper;
+            _mapLayerIcons = new Dictionary<string, DtLabelNames>
+            {
+                ["dogodki"] = DtLabelNames.contentDogodki, ["delo"] = DtLabelNames.road_works, ["kamere"] = DtLabelNames.contentKamere, ["burja"] = DtLabelNames.contentBurja,
+                ["mejni_prehodi"] = DtLabelNames.contentMejniprehodi, ["pocivalisca"] = DtLabelNames.contentPocivalisca, ["potovalni_casi"] = DtLabelNames.contentPotovalnicasi
+            };
+            var col = _resourcesManager.ColorSYRETECBlue;
+
+            ItemSwitchViewModel Switch(string title, DtLabelNames icon, bool value, Action<bool> set) => new ItemSwitchViewModel
+            {
+                Title = LocalizationManager.Localize(title), DtIcon = icon, DtIconColor = col, IsToggled = value, CmdAction = new Command<bool>(set), TitleLineBreakMode = LineBreakMode.WordWrap
+            };
+            ItemPickerViewModel Picker(string title, DtLabelNames icon, IEnumerable<string> choices, int selected, Action<int> set)
+            {
+                var item = new ItemPickerViewModel { Title = LocalizationManager.Localize(title), DtIcon = icon, DtIconColor = col, PickerChoices = new ObservableCollection<string>(choices), TitleLineBreakMode = LineBreakMode.WordWrap };
+                item.PickerSelectedIndex = selected;
+                item.CmdAction = new Command<int>(set);
+                return item;
+            }
+
+            languageItem = Picker("SettingsView_Language_Default", DtLabelNames.IconEurope, _settings.LanguageDictionary.Keys, _settings.Language, i =>
+            {
+                _settings.Language = i;
+                var code = _settings.LanguageDictionary.Values.ElementAt(i);
+                Localization.AppResources.Culture = string.IsNullOrEmpty(code) ? System.Globalization.CultureInfo.CurrentUICulture : new System.Globalization.CultureInfo(code);
+                _eventAggregator.PublishOnBackgroundThread(new Settings.Publishing.CultureInfoChanged());
+            });
+            var themes = new[] { OSAppTheme.Unspecified, OSAppTheme.Light, OSAppTheme.Dark };
+            themeItem = Picker("SettingsView_AppTheme", DtLabelNames.IconTools, new[] { "SettingsView_AppTheme_Default", "SettingsView_AppTheme_Light", "SettingsView_AppTheme_Dark" }.Select(x => LocalizationManager.Localize(x)), Array.IndexOf(themes, _settings.Theme), i =>
+            {
+                _settings.Theme = themes[i];
+                Xamarin.Forms.Application.Current.UserAppTheme = themes[i];
+            });
+            firstPageItem = Picker("SettingsView_FirstPage", DtLabelNames.home, new[] { LocalizationManager.Localize("SettingsView_Map"), LocalizationManager.Localize("SettingsView_General") }, _settings.DashboardHome ? 1 : 0, i => _settings.DashboardHome = i == 1);
+            trackMyLocationItem = Switch("TrackLocation", DtLabelNames.IconCrosshair, _settings.MonitorLocation, e => _settings.MonitorLocation = e);
+            driveModeItem = Switch("SettingsView_DriveMode", DtLabelNames.IconNavigation, _settings.DriveMode, e => _settings.DriveMode = e);
+            autoPlaySoundWhenTrackingItem = Switch("SettingsView_AutoPlay_NaPoti", DtLabelNames.Volume, _settings.AutoPlayNaPoti, e => _settings.AutoPlayNaPoti = e);
+            govorecPlayDogodkiItem = Switch("SettingsView_GovorecPlayDogodki", DtLabelNames.Volume, _settings.GovorecPlayDogodki, e => _settings.GovorecPlayDogodki = e);
+            var tones = new[] { GovorecTone.Female, GovorecTone.Male };
+            govorecToneItem = Picker("SettingsView_GovorecTone", DtLabelNames.Volume, new[] { LocalizationManager.Localize("SettingsView_GovorecTone_Female"), LocalizationManager.Localize("SettingsView_GovorecTone_Male") }, _settings.GovorecTone == GovorecTone.Male ? 1 : 0, i => _settings.GovorecTone = tones[i]);
+            audioVolumeOverrideItem = Switch("SettingsView_AudioVolumeOverride", DtLabelNames.Volume, _settings.OverrideAudioVolume, e => { _settings.OverrideAudioVolume = e; RefreshAudioVolumeItem(); });
+            audioVolumeItem = new ItemSliderViewModel { Title = LocalizationManager.Localize("SettingsView_AudioVolume"), DtIcon = DtLabelNames.Volume, DtIconColor = col };
+            RefreshAudioVolumeItem();
+            audioTestItem = new ItemPlainViewModel
+            {
+                Title = LocalizationManager.Localize("SettingsView_AudioTest"), DtIcon = AudioPlayIcon, DtIconColor = col,
+                CmdAction = new Command(() => _eventAggregator.PublishOnBackgroundThread(audioTestItem.DtIcon == AudioStopIcon ? (object)new Stop() : new PlayGovorecSpeech(LocalizationManager.Localize("SettingsView_AudioTest"), _settings.GovorecTone)))
+            };
+
+            general = new SettingsTabiAndroid("SettingsView_General", null, new List<GroupTitleViewModel>
+            {
+                new GroupTitleViewModel(LocalizationManager.Localize("SettingsView_GeneralSettings"), new List<IItem> { languageItem, themeItem, firstPageItem, trackMyLocationItem, driveModeItem }),
+                new GroupTitleViewModel(LocalizationManager.Localize("SettingsView_AudioSettings"), new List<IItem> { autoPlaySoundWhenTrackingItem, govorecPlayDogodkiItem, govorecToneItem, audioVolumeOverrideItem, audioVolumeItem, audioTestItem })
+            });
+            map = new SettingsTabiAndroid("SettingsView_Map", null, new List<GroupTitleViewModel>());
+
+            setHomeAddressItem = new ItemPlainDescriptionViewModel { Title = LocalizationManager.Localize("SetHomeAddress"), DtIcon = DtLabelNames.IconHomeActive, DtIconColor = col };
+            setHomeAddressItem.CmdAction = new Command(async () => await NavigateToViewModelAsync<PlaceEditorViewModel>(new PlaceEditorViewModelData(SavedLocationListItemType.Home, _ => UpdateSavedAddresses())));
+            setWorkAddressItem = new ItemPlainDescriptionViewModel { Title = LocalizationManager.Localize("SetWorkAddress"), DtIcon = DtLabelNames.IconWorkActive, DtIconColor = col };
+            setWorkAddressItem.CmdAction = new Command(async () => await NavigateToViewModelAsync<PlaceEditorViewModel>(new PlaceEditorViewModelData(SavedLocationListItemType.Work, _ => UpdateSavedAddresses())));
+            personalDataItem = new ItemPlainViewModel
+            {
+                Title = LocalizationManager.Localize("UserInfoView"), DtIcon = DtLabelNames.UserCheck, DtIconColor = col,
+                CmdAction = new Command(async () => await NavigateToViewModelAsync<UserInfoViewModel>())
+            };
+            user = new SettingsTabiAndroid("SettingsView_User", null, new List<GroupTitleViewModel>
+            {
+                new GroupTitleViewModel(LocalizationManager.Localize("SettingsView_UserSettings"), new List<IItem> { setHomeAddressItem, setWorkAddressItem, personalDataItem })
+            });
+            notifications = new SettingsTabiAndroid("SettingsView_Notifications", null, new List<GroupTitleViewModel>());
+
+            Items.Add(general);
+            Items.Add(map);
+            Items.Add(user);
+            Items.Add(notifications);
+            foreach (var tab in Items)
+                RefreshSafeArea(tab);
+        }
 
         protected override void OnActivate()
         {
@@ -264,7 +356,7 @@ namespace JallaTro.ViewModels
                     {
                         Id = g.Id,
                         Title = LocalizationManager.Localize(g.Title).ToLower(),
-                        DtIcon = _mapLayerIcons.GetValueOrDefault(g.Id),
+                        DtIcon = _mapLayerIcons.TryGetValue(g.Id, out var icon) ? icon : default,
                         DtIconColor = _resourcesManager.ColorSYRETECBlue,
                         DtIconWidth = 50,
                         IsToggled = g.Visible,

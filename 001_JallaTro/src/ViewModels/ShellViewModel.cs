@@ -3,11 +3,8 @@ using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using Caliburn.Micro;
-using JallaTro.Droid;
 using JallaTro.Localization.Manager;
 using JallaTro.Service;
-using JallaTro.Service.Logger;
-using JallaTro.ValueConverters;
 using JallaTro.ViewModels.Popup;
 using JallaTro.Views;
 using Lanvatec.AppXam.Controls.Data;
@@ -163,7 +160,7 @@ namespace JallaTro.ViewModels
                         else
                         {
                             this.doubleBackToExitPressedOnce = true;
-                            MainActivity.ShowToast(LocalizationManager.Localize("PressBackAgainToExit"));
+                            IoC.Get<Abstract.INotificationManager>().ShowNotification("", LocalizationManager.Localize("PressBackAgainToExit"));
 
                             // Clears the flag after 2000 ms, so the second press must come within
                             // two seconds of the toast.

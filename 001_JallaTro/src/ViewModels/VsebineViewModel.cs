@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Caliburn.Micro;
-using JallaTro.Constants;
 using JallaTro.EventAggregatorMessage;
 using JallaTro.EventAggregatorMessage.Map;
 using JallaTro.Localization.Manager;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using SkiaSharp;
 using Caliburn.Micro;
 using Newtonsoft.Json.Linq;
 using Lanvatec.AppXam.Core;
@@ -866,7 +865,7 @@ namespace JallaTro.ViewModels
             }
         }
 
-        public void Highlight(IGeometry highlight, RMapHighlightOptions options = null)
+        public void Highlight(IGeometry highlight = null, RMapHighlightOptions options = null)
         {
             MapView?.Highlight(highlight, options);
         }
@@ -1072,8 +1071,8 @@ namespace JallaTro.ViewModels
                         {
                             var vm = IoC.Get<ZemljevidWrapperViewModel>();
 
-                            var topOffset = vm.View.RouteBuilderTopHeight;
-                            var bottomOffset = vm.View.RouteBuilderBottomHeight;
+                            double topOffset = vm.View.RouteBuilderTopHeight;
+                            double bottomOffset = vm.View.RouteBuilderBottomHeight;
                             var safeArea = IoC.Get<IPlatformUIElementHelper>().GetSafeArea();
                             topOffset += safeArea.Top;
                             bottomOffset += safeArea.Bottom;

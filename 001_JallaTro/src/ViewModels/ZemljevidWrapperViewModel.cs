@@ -13,33 +13,23 @@ using JallaTro.Account;
 using JallaTro.Audio;
 using JallaTro.Controls;
 using JallaTro.Data.DTO;
-using JallaTro.Data.DTO.Favorites;
 using JallaTro.Data.DTO.MapEvents;
 using JallaTro.Data.DTO.Routing;
-using JallaTro.Data.DTO.Search;
 using JallaTro.Data.DTO.ServiceArea;
-using JallaTro.Data.DTO.Sind;
-using JallaTro.Data.DTO.TrafficCondition;
-using JallaTro.Data.DTO.Vreme;
 using JallaTro.Data.UserRoute;
 using JallaTro.EventAggregatorMessage;
-using JallaTro.EventAggregatorMessage.Interaction;
 using JallaTro.EventAggregatorMessage.Map;
 using JallaTro.EventAggregatorMessage.Overlay;
 using JallaTro.Localization.Manager;
-using JallaTro.Loop;
-using JallaTro.NaPoti;
 using JallaTro.Resources;
 using JallaTro.Routing;
 using JallaTro.Service;
 using JallaTro.ViewModels.Content;
+using JallaTro.ViewModels.Dashboard;
 using JallaTro.ViewModels.Item;
-using JallaTro.ViewModels.Map;
 using JallaTro.ViewModels.Other;
 using JallaTro.ViewModels.Other.ZemljevidWrapperComponents;
 using JallaTro.ViewModels.Popup;
-using JallaTro.ViewModels.Tabs.Dogodki;
-using JallaTro.ViewModels.Tabs.Promet;
 using JallaTro.Views;
 using Essentials = Xamarin.Essentials;
 using Forms = Xamarin.Forms;
@@ -50,7 +40,6 @@ using Lanvatec.AppXam.Core;
 using Lanvatec.AppXam.Core.Classes;
 using Lanvatec.AppXam.Core.Interfaces;
 using Lanvatec.AppXam.Data;
-using Lanvatec.AppXam.Data.Model;
 using Lanvatec.AppXam.HttpClient;
 using Lanvatec.AppXam.Map.DTO;
 using Lanvatec.AppXam.MapMB;
@@ -59,7 +48,6 @@ using Lanvatec.AppXam.Permissions;
 using Lanvatec.AppXam.SensorLibrary;
 using Lanvatec.Owin.Common.GeoJSON;
 using Lanvatec.Owin.Common.GeoJSON.Geometry;
-using Lanvatec.Owin.Common.OpenLR;
 using NetTopologySuite.Geometries;
 using Newtonsoft.Json;
 namespace JallaTro.ViewModels
@@ -486,12 +474,12 @@ namespace JallaTro.ViewModels
 			}
 		});
 
-		public ICommand ShortcutTapCommand1 => new Forms.Command(async delegate
+		public ICommand ShortcutTapCommand1 => new Forms.Command(async delegate()
 		{
 			Essentials.Preferences.Set("ACCESSIBILITY_DEBUG", DateTime.Now.ToLongTimeString() + ": shortcut command 1 initiated \n" + Essentials.Preferences.Get("ACCESSIBILITY_DEBUG", ""));
 		});
 
-		public ICommand DrawerButtonTapCommand => new Forms.Command(async delegate
+		public ICommand DrawerButtonTapCommand => new Forms.Command(async delegate()
 		{
 			if (DrawerButtonIcon == MenuIcon)
 			{
@@ -503,7 +491,7 @@ namespace JallaTro.ViewModels
 			}
 		});
 
-		public ICommand ReportEventButtonTapCommand => new Forms.Command(async delegate
+		public ICommand ReportEventButtonTapCommand => new Forms.Command(async delegate()
 		{
 			if (currLoc == null)
 			{
@@ -519,17 +507,17 @@ namespace JallaTro.ViewModels
 			}
 		});
 
-		public ICommand NavigationCloseCommand => new Forms.Command(delegate
+		public ICommand NavigationCloseCommand => new Forms.Command(delegate()
 		{
 			NavigationItem = null;
 		});
 
-		public ICommand ReportEventCloseCommand => new Forms.Command(delegate
+		public ICommand ReportEventCloseCommand => new Forms.Command(delegate()
 		{
 			SetReportEventVisibility(visible: false);
 		});
 
-		public ICommand SearchClearCommand => new Forms.Command(delegate
+		public ICommand SearchClearCommand => new Forms.Command(delegate()
 		{
 			if (GetSearchResultsVisibility())
 			{
@@ -783,7 +771,7 @@ namespace JallaTro.ViewModels
 					{
 						RouteBuilder = null;
 						MapBackground.MapMode = MapMode.Normal;
-						NavigationItem = MessageOverlayContentChange.GetNavigationItem(route.Route, route.Status, isNaPoti: true, startNav: true, (route.Route == null) ? RouteProfile.Fastest : route.Route.Profile);
+						NavigationItem = MessageOverlayContentChange.GetNavigationItem(route.Route, route.Status, recalculateIfRoaming: true, playEventsOnStart: true, (route.Route == null) ? RouteProfile.Fastest : route.Route.Profile);
 					}
 					completion?.Invoke();
 				});
@@ -842,7 +830,7 @@ namespace JallaTro.ViewModels
 								Lanvatec.Owin.Common.GeoJSON.Geometry.Point geometry = Lanvatec.Owin.Common.GeoJSON.Geometry.Point.CreateFromLonLat(x, y);
 								RouteBuilderMapOverlayViewModel overlay = RouteBuilderMapOverlayViewModel.Instance(new RouteBuilderOptions
 								{
-									Back = new Forms.Command(delegate
+									Back = new Forms.Command(delegate()
 									{
 										HideRouteBuilderPreview();
 									}),
@@ -933,7 +921,7 @@ namespace JallaTro.ViewModels
 					}
 					// A non-OnEvent event passes only if it was never shown, or if its priority
 					// has risen above the priority it was last shown with.
-					return !shownEventsForPriority.ContainsKey(x.EventData.EventId) || shownEventsForPriority.GetValueOrDefault(x.EventData.EventId) < x.EventData.Priority;
+					return !shownEventsForPriority.ContainsKey(x.EventData.EventId) || shownEventsForPriority[x.EventData.EventId] < x.EventData.Priority;
 				}).OrderByDescending((MapEventMessage x) => x.EventData.Priority).ThenBy((MapEventMessage x) => x.EventData.Distance).ThenBy((MapEventMessage x) => x.EventData.ContentName.Equals("dogodkie") ? 1 : 2)
 					.ToList();
 				// While navigating, only OnEvent events, wrong-way driving alerts and events that

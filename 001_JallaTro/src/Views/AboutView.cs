@@ -10,28 +10,10 @@ namespace JallaTro.Views {
     public partial class AboutView : global::JallaTro.Views.Other.SafeAreaContentView {
         
         /// <summary>
-        /// Runtime XAML loading takes precedence when available; otherwise this hand-built tree is
-        /// used, so keep both in step.
+        /// Builds the view in code; there is no XAML for it.
         /// </summary>
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
         private void InitializeComponent() {
-            if (global::Xamarin.Forms.Internals.ResourceLoader.IsEnabled) {
-                global::Xamarin.Forms.Internals.ResourceLoader.ResourceLoadingQuery query = new global::Xamarin.Forms.Internals.ResourceLoader.ResourceLoadingQuery();
-                query.AssemblyName = typeof(global::JallaTro.Views.AboutView).GetTypeInfo().Assembly.GetName();
-                query.ResourcePath = "Views/AboutView.xaml";
-                query.Instance = this;
-                if (global::Xamarin.Forms.Internals.ResourceLoader.CanProvideContentFor(query)) {
-                    __InitComponentRuntime();
-                    return;
-                }
-            }
-            if ((global::Xamarin.Forms.Xaml.Internals.XamlLoader.XamlFileProvider != null)) {
-                if ((global::Xamarin.Forms.Xaml.Internals.XamlLoader.XamlFileProvider(this.GetType()) != null)) {
-                    __InitComponentRuntime();
-                    return;
-                }
-            }
-
             var localize = new LocalizationConverter();
             var resources = new ResourceDictionary();
 

@@ -4,7 +4,6 @@ using Lanvatec.AppXam.Pages;
 using Caliburn.Micro;
 using Lanvatec.AppXam.Permissions;
 using Xamarin.Forms;
-using Plugin.CurrentActivity;
 
 namespace JallaTro.Views
 {

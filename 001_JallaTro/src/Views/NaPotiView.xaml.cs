@@ -1,13 +1,10 @@
 using Caliburn.Micro;
 using JallaTro.Settings;
-using SkiaSharp;
 using Lanvatec.AppXam.Pages;
 using System;
 using JallaTro.Localization;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static JallaTro.Constants.Constants;
 
 namespace JallaTro.Views
 {

@@ -1,7 +1,6 @@
 using JallaTro.Abstract;
 using JallaTro.Converters;
 using JallaTro.DataTemplates;
-using JallaTro.Models;
 using Lanvatec.AppXam.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

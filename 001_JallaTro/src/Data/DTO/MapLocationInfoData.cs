@@ -1,6 +1,4 @@
-using Lanvatec.AppXam.Common;
 using Lanvatec.AppXam.Controls;
-using Lanvatec.AppXam.EventData;
 
 namespace JallaTro.Data.DTO
 {

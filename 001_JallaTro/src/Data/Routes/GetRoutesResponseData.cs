@@ -1,6 +1,5 @@
 using JallaTro.Data.DTO;
 using Newtonsoft.Json;
-using Lanvatec.AppXam.CaliburnMicro.MessageAggregator;
 
 namespace JallaTro.Data.Routes
 {

@@ -1,9 +1,6 @@
-using JallaTro.Data.Manager;
 using JallaTro.Localization;
 using JallaTro.Localization.Manager;
-using JallaTro.Pages;
 using Lanvatec.AppXam.Aggregators.PublishTypes;
-using Lanvatec.AppXam.Data.Extensions;
 using Lanvatec.AppXam.CaliburnMicro;
 using Lanvatec.AppXam.Pages;
 using Lanvatec.Owin.Common.GeoJSON;

@@ -1,6 +1,5 @@
 using JallaTro.ViewModels;
 using Lanvatec.AppXam.Aggregators.PublishTypes;
-using Lanvatec.AppXam.Data.Extensions;
 using Lanvatec.Owin.Common.GeoJSON;
 using System;
 using System.Linq;

@@ -1,5 +1,4 @@
 using Lanvatec.AppXam.Aggregators.PublishTypes;
-using Lanvatec.AppXam.Data.Extensions;
 using JallaTro.Resources;
 using JallaTro.Localization;
 using JallaTro.Localization.Manager;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using JallaTro.Data.UserRoute;
-using JallaTro.Helpers.Constants;
 using JallaTro.ViewModels;
 using Newtonsoft.Json;
 using Lanvatec.Owin.Common.GeoJSON;

@@ -2,13 +2,11 @@ namespace JallaTro.Data.UserRoute
 {
     using JallaTro.Service;
     using JallaTro.ViewModels.Item;
-    using JallaTro.ViewModels.Item.Base;
     using NLog;
     using Lanvatec.Owin.Common.GeoJSON;
     using System.Collections.Generic;
     using System.Linq;
     using Lanvatec.AppXam.Pages;
-    using Lanvatec.AppXam.Controls.Attributes;
     using System;
     using JallaTro.Data.Types;
     using JallaTro.Data.DTO.Routing;

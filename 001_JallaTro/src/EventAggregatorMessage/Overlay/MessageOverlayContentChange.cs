@@ -23,7 +23,7 @@ namespace JallaTro.EventAggregatorMessage.Overlay
         /// Resolves the view model from the IoC container and sets its route, status and
         /// recalculation options before handing it back.
         /// </summary>
-        public static NaPotiViewModel GetNavigationItem(UserRouteNew route, RouteStatusResponseDTO status, bool recalculateIfRoaming, bool playEventsOnStart, string recalculateProfile)
+        public static NaPotiViewModel GetNavigationItem(UserRouteNew route, RouteStatusResponseDTO status, bool recalculateIfRoaming, bool playEventsOnStart, string recalculateProfile = RouteProfile.Fastest)
         {
             var vm = IoC.Get<NaPotiViewModel>();
 

@@ -1,4 +1,3 @@
-using JallaTro.ViewModels.Overlay;
 using Lanvatec.AppXam.Controls.Data;
 
 namespace JallaTro.EventAggregatorMessage.Overlay

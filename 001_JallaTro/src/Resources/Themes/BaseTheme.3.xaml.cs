@@ -8,10 +8,6 @@ namespace JallaTro.Resources.Themes
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class BaseTheme : ResourceDictionary
     {
-        public BaseTheme()
-        {
-        }
-
         internal static DataTemplate CreateItemTileTemplate()
         {
             return new DataTemplate(() =>

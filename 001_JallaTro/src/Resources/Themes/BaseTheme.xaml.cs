@@ -3,13 +3,13 @@ using Xamarin.Forms.Xaml;
 
 namespace JallaTro.Resources.Themes
 {
-    [XamlFilePath("Resources/Themes/BaseTheme.xaml")]
     public partial class BaseTheme : ResourceDictionary
     {
         public BaseTheme()
         {
             // Loads the styles from the markup; without this call the dictionary stays empty.
             InitializeComponent();
+            this["DashboardItemTemplate"] = CreateItemTileTemplate();
         }
     }
 }

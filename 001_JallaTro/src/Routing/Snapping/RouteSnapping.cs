@@ -2,6 +2,8 @@ using JallaTro.Data.UserRoute;
 using NetTopologySuite.Geometries;
 using NetTopologySuite.Index.Strtree;
 using Lanvatec.AppXam.Core;
+using Lanvatec.AppXam.Core.Interfaces;
+using NetTopologySuite.LinearReferencing;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -412,6 +414,21 @@ namespace JallaTro.Routing.Snapping
             SnapHistory = SnapHistory.Where(x => x != null && DateTime.UtcNow.Subtract(x.CalculatedOn).TotalMilliseconds < SnapHistoryTimeLength).ToList();
 
             return res;
+        }
+        // Vraca udeo (0-1) putanje koji je korisnik presao.
+        public double GetFraction(ILocationData location)
+        {
+            // With no loaded route or no location, the result is the start of the route.
+            if (routeLineString == null || location == null) { return 0; }
+            List<RouteSnapPoint> routeSnaps = Snap(location.Longitude, location.Latitude, 50).ToList();
+            if (routeSnaps == null || routeSnaps.Count == 0) { return 0; }
+            if (routeSnaps.First().Geometry is Point p)
+            {
+                // The fraction is the length along the route up to the first snapped point,
+                // divided by the total length. For example, 3000 m of 12000 m gives 0.25.
+                return LengthLocationMap.GetLength(routeLineString, LocationIndexOfPoint.IndexOf(routeLineString, new Coordinate(p.X, p.Y))) / routeLineString.Length;
+            }
+            return 0;
         }
         #endregion
     }

@@ -65,20 +65,5 @@ namespace JallaTro.Routing.Snapping
                 .Where(x => x != null);
             LoadPathData(lines);
         }
-        // Vraca udeo (0-1) putanje koji je korisnik presao.
-        public double GetFraction(ILocationData location)
-        {
-            // With no loaded route or no location, the result is the start of the route.
-            if (routeLineString == null || location == null) { return 0; }
-            List<RouteSnapPoint> routeSnaps = Snap(location.Longitude, location.Latitude, 50).ToList();
-            if (routeSnaps == null || routeSnaps.Count == 0) { return 0; }
-            if (routeSnaps.First().Geometry is Point p)
-            {
-                // The fraction is the length along the route up to the first snapped point,
-                // divided by the total length. For example, 3000 m of 12000 m gives 0.25.
-                return LengthLocationMap.GetLength(routeLineString, LocationIndexOfPoint.IndexOf(routeLineString, new Coordinate(p.X, p.Y))) / routeLineString.Length;
-            }
-            return 0;
-        }
     }
 }

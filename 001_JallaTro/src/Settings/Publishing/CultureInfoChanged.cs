@@ -1,5 +1,3 @@
-using JallaTro.Shared.Logic;
-using JallaTro.StartUp;
 using Caliburn.Micro;
 
 

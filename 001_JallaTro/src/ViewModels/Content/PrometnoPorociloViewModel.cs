@@ -59,7 +59,7 @@ namespace JallaTro.ViewModels.Content
 		{
 			get
 			{
-				return new Command(delegate
+				return new Command(delegate()
 				{
 					IsRefreshing = true;
 					_eventAggregator.PublishOnBackgroundThread(new LoadData<Porocilo>
@@ -74,7 +74,7 @@ namespace JallaTro.ViewModels.Content
 		{
 			get
 			{
-				return new Command(delegate
+				return new Command(delegate()
 				{
 					// Taps are ignored while audio is loading, so a second request cannot be sent
 					// before a Status arrives.
@@ -327,7 +327,7 @@ namespace JallaTro.ViewModels.Content
 			// near midnight the two can show different days.
 			if (lastPorociloMessage != null && lastPorociloMessage.LastModified.HasValue)
 			{
-				DateTime value = lastPorociloMessage.LastModified.Value;
+				DateTime value = lastPorociloMessage.LastModified.Value.UtcDateTime;
 				LastModifiedDate = value.ToShortDateString();
 				LastModifiedTimeOfDay = value.ToLocalTime().ToShortTimeString();
 				base.DisplayName = string.Format("{0} {1:t}", LocalizationManager.Localize("Content_PrometnoPorocilo"), lastPorociloMessage.LastModified?.ToLocalTime());

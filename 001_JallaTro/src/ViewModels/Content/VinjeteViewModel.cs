@@ -18,7 +18,7 @@ namespace JallaTro.ViewModels.Content
 		/// The URL comes from settings at tap time; an empty or malformed value makes the Uri
 		/// constructor throw inside the async handler.
 		/// </summary>
-		private ICommand SeznamIzmerjenihVozilButtonTap => new Command(async delegate
+		private ICommand SeznamIzmerjenihVozilButtonTap => new Command(async delegate()
 		{
 			await Launcher.OpenAsync(new System.Uri(_settings.VinjeteSeznamIzmerjenihVozilUrl));
 		});
@@ -26,7 +26,7 @@ namespace JallaTro.ViewModels.Content
 		/// <summary>
 		/// Every tab is given this command, and its handler does nothing.
 		/// </summary>
-		private ICommand StoreButtonTap => new Command(delegate
+		private ICommand StoreButtonTap => new Command(delegate()
 		{
 		});
 
@@ -57,7 +57,7 @@ namespace JallaTro.ViewModels.Content
 					new Button
 					{
 						Text = LocalizationManager.Localize("AboutView_MoreButton"),
-						Command = new Command(async delegate
+						Command = new Command(async delegate()
 						{
 							await Launcher.OpenAsync(new System.Uri(_settings.VinjeteEVinjeteInfoUrl));
 						})

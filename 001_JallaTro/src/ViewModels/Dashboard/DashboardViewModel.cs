@@ -6,14 +6,12 @@ using JallaTro.Account.Publishing;
 using JallaTro.Data;
 using JallaTro.Localization.Manager;
 using JallaTro.Resources;
-using JallaTro.Services;
 using JallaTro.Settings.Publishing;
 using JallaTro.ViewModels.Content;
 using JallaTro.ViewModels.Login;
 using JallaTro.Views.Dashboard;
 using JallaTro.Views.Login;
 using Lanvatec.AppXam.Pages;
-using Lanvatec.Owin.OsmShared;
 using Xamarin.Forms;
 
 namespace JallaTro.ViewModels.Dashboard

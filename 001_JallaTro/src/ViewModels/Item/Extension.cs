@@ -1,4 +1,3 @@
-using Android.Text;
 using JallaTro.Controls;
 using JallaTro.Data.Types;
 using JallaTro.Localization;

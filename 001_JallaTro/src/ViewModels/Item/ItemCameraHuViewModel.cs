@@ -1,9 +1,5 @@
 using JallaTro.Resources;
-using JallaTro.Services;
-using JallaTro.Services.H4T.Map.Layers;
-using JallaTro.ViewModels.Item_Models;
 using FFImageLoading;
-using Plugin.CurrentActivity;
 using Lanvatec.AppXam.CaliburnMicro;
 using Lanvatec.AppXam.Pages;
 using Xamarin.Forms;

@@ -1,7 +1,4 @@
-using JallaTro.RefitInternals;
 using JallaTro.Resources;
-using JallaTro.Services;
-using JallaTro.ViewModels.Other.Map;
 using Lanvatec.AppXam.CaliburnMicro;
 using Lanvatec.AppXam.Pages;
 using System;

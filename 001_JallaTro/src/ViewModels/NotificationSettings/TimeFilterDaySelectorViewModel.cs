@@ -5,7 +5,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using JallaTro.Data.DTO;
 using JallaTro.Localization.Manager;
-using Lanvatec.AppXam.Common.Base;
 using Lanvatec.AppXam.Pages;
 using Xamarin.Forms;
 

@@ -7,6 +7,7 @@ namespace JallaTro.ViewModels.Other
     {
         None,
         Search,
-        Recent
+        Recent,
+        NoResults
     }
 }

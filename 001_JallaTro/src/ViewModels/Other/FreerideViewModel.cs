@@ -2,15 +2,12 @@ using Caliburn.Micro;
 using JallaTro.Abstract;
 using JallaTro.Audio;
 using JallaTro.Data.DTO;
-using JallaTro.Data.Hike;
-using JallaTro.Data.LandmarkDiscovery;
 using JallaTro.Data.Types;
 using JallaTro.Data.UserRoute;
 using JallaTro.EventAggregatorMessage;
 using JallaTro.EventAggregatorMessage.Map;
 using JallaTro.Localization;
 using JallaTro.Localization.Manager;
-using JallaTro.Logger;
 using JallaTro.Resources;
 using JallaTro.Service;
 using JallaTro.Settings;
@@ -36,7 +33,7 @@ namespace JallaTro.ViewModels.Other
     public class FreerideViewModel : 
         RScreenList<ItemDescriptionViewModel<UserEvent>>, 
         IHandle<LocationData>,
-        IHandle<Audio.Status<NaPotiAmebis>>
+        IHandleWithTask<Audio.Status<NaPotiAmebis>>
     {
         #region Services
 

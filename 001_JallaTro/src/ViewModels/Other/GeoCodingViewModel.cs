@@ -6,7 +6,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Caliburn.Micro;
-using JallaTro.Common.Abstractions.Controls;
 using JallaTro.Data.DTO;
 using JallaTro.EventAggregatorMessage.Overlay;
 using JallaTro.Service;

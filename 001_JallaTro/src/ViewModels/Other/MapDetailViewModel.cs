@@ -2,18 +2,14 @@ using System;
 using System.Collections.ObjectModel;
 using System.Threading;
 using JallaTro.Data.Types;
-using JallaTro.View.Other;
 using Lanvatec.Owin.Common.GeoJSON;
 using Caliburn.Micro;
 using JallaTro.Abstract;
 using Lanvatec.AppXam.Controls;
 using Lanvatec.AppXam.Pages;
 using Lanvatec.AppXam.Pages.Attributes;
-using Lanvatec.AppXam.Helpers;
 using System.Linq;
-using JallaTro.Abstract.Model;
 using JallaTro.EventAggregatorMessage;
-using JallaTro.Data.Extensions;
 using JallaTro.Service;
 using JallaTro.ViewModels.Item;
 

@@ -7,7 +7,6 @@ using JallaTro.EventAggregatorMessage.Map;
 using JallaTro.EventAggregatorMessage.Overlay;
 using JallaTro.Localization.Manager;
 using JallaTro.Service;
-using JallaTro.View.Other;
 using Lanvatec.AppXam.Pages;
 using Lanvatec.AppXam.Pages.Attributes;
 using Xamarin.Forms;

@@ -7,7 +7,6 @@ using JallaTro.Localization.Manager;
 using JallaTro.ViewModels;
 using JallaTro.Views.Other;
 using JallaTro.Resources;
-using MR = JallaTro.Resources.ResourcesConstants.MapResources;
 using Caliburn.Micro;
 using IoC = Caliburn.Micro.IoC;
 using Lanvatec.AppXam.Pages;

@@ -1,7 +1,6 @@
 using Caliburn.Micro;
 using JallaTro.Data.DTO;
 using Xamarin.Forms;
-using UICfg = JallaTro.Resources.ResourcesConstants.UIConstants;
 using Lanvatec.AppXam.Controls;
 using Lanvatec.AppXam.Pages;
 

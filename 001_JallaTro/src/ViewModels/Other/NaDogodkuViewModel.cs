@@ -7,10 +7,8 @@ using JallaTro.Data.DTO.Routing;
 using JallaTro.Localization.Manager;
 using JallaTro.Service;
 using JallaTro.Settings;
-using JallaTro.View.Other;
 using JallaTro.ViewModels.Item;
 using Lanvatec.Owin.Common.GeoJSON;
-using GeoAPI.Geometries;
 using System.Threading;
 using Caliburn.Micro;
 using JallaTro.Abstract;
@@ -25,7 +23,7 @@ using Xamarin.Essentials;
 
 namespace JallaTro.ViewModels.Other
 {
-    public class NaDogodkuViewModel : RScreen
+    public class NaDogodkuViewModel : RScreen, IHandleWithTask<MapEventList>
     {
         private readonly RoutingService _routingService;
         private readonly MapEventService _mapEventService;

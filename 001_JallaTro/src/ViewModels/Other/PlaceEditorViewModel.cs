@@ -3,7 +3,6 @@ using JallaTro.Data.DTO;
 using JallaTro.Localization.Manager;
 using JallaTro.Service;
 using JallaTro.Settings;
-using JallaTro.ViewModels.SavedLocations;
 using Lanvatec.AppXam.Pages;
 using System.Linq;
 using System.Threading;

@@ -1,5 +1,4 @@
 using Caliburn.Micro;
-using Lanvatec.AppXam.Common.Messages;
 using Xamarin.Forms;
 
 namespace JallaTro.ViewModels.Popup

@@ -1,5 +1,4 @@
 using JallaTro.Abstract;
-using JallaTro.Classes;
 
 namespace JallaTro.Views.Content
 {

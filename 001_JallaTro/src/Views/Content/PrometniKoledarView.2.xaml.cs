@@ -199,14 +199,7 @@ namespace JallaTro.Views.Content
             calendarCarousel.VerticalScrollBarVisibility = ScrollBarVisibility.Never;
             calendarCarousel.IsScrollAnimated = false;
 
-            var monthTemplate = new DataTemplate();
-            var monthTemplateLoader = new CalendarMonthTemplate
-            {
-                parentValues = new object[] { monthTemplate, calendarCarousel, calendarGrid, calendarContainer, container, refresh, scroll, this },
-                root = this
-            };
-            ((IDataTemplate)monthTemplate).LoadTemplate = monthTemplateLoader.LoadDataTemplate;
-            calendarCarousel.ItemTemplate = monthTemplate;
+            calendarCarousel.ItemTemplate = CreateCalendarPageTemplate();
             calendarGrid.Children.Add(calendarCarousel);
 
             calendarContainer.Content = calendarGrid;

@@ -1,3 +1,5 @@
+using Xamarin.Forms;
+
 namespace JallaTro.Views.Content
 {
 	public partial class PrometniKoledarView : global::Xamarin.Forms.ContentView
@@ -16,7 +18,7 @@ namespace JallaTro.Views.Content
 				weeksView.HeightRequest = 140d;
 				weeksView.VerticalScrollBarVisibility = global::Xamarin.Forms.ScrollBarVisibility.Never;
 				weeksView.ItemsLayout = new global::Xamarin.Forms.LinearItemsLayout(global::Xamarin.Forms.ItemsLayoutOrientation.Vertical);
-				weeksView.ItemTemplate = CreateCalendarWeekTemplate();
+				weeksView.ItemTemplate = CreateWeekTemplate();
 				return weeksView;
 			});
 		}

@@ -5,14 +5,8 @@ namespace JallaTro.Views.Content
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
 
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-	[XamlFilePath("JallaTro/Views/Content/PrometniKoledarView.xaml")]
     public partial class PrometniKoledarView : ContentView
 	{
-		public PrometniKoledarView()
-		{
-		}
-
         private DataTemplate CreateWeekTemplate()
         {
             return new DataTemplate(() =>
@@ -20,7 +14,7 @@ namespace JallaTro.Views.Content
                 var daysView = new CollectionView
                 {
                     ItemsLayout = new LinearItemsLayout(ItemsLayoutOrientation.Horizontal),
-                    ItemTemplate = this.CreateDayTemplate()
+                    ItemTemplate = new DataTemplate(this.CreateCalendarDayView)
                 };
 
                 // Each week row lists its own days horizontally.

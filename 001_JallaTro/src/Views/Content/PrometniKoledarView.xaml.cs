@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Caliburn.Micro;
-using JallaTro.Model.Content;
 using JallaTro.ViewModels;
 using JallaTro.ViewModels.Content;
 using Lanvatec.AppXam.Core.Classes;

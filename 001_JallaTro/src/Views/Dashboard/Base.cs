@@ -6,6 +6,7 @@ using Caliburn.Micro;
 using Caliburn.Micro.Xamarin.Forms;
 using JallaTro.ViewModels;
 using JallaTro.ViewModels.Content;
+using JallaTro.ViewModels.Dashboard;
 using Lanvatec.AppXam.Pages;
 using Xamarin.Forms;
 

@@ -1,4 +1,3 @@
-using Android.Runtime;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -53,7 +53,7 @@ namespace JallaTro.Views.Login {
                 var entry = new DtIconEntry();
                 entry.SetValue(DtIconEntry.DtIconProperty, DtLabelNames.DtLi_SIGN_IN);
                 entry.SetValue(DtIconEntry.PlaceholderProperty, "Email");
-                entry.SetBinding(DtIconEntry.TextProperty, new Binding("TextEmail", BindingMode.OneWay));
+                entry.SetBinding(DtIconEntry.TextProperty, new Binding("TextEmail", BindingMode.TwoWay));
                 entry.SetValue(DtIconEntry.KeyboardProperty, Keyboard.Email);
                 return entry;
             }
@@ -62,7 +62,7 @@ namespace JallaTro.Views.Login {
                 var entry = new DtIconEntry();
                 entry.SetValue(DtIconEntry.DtIconProperty, DtLabelNames.DtLi_LOCK);
                 entry.SetBinding(DtIconEntry.PlaceholderProperty, Localized("LoginView_Password"));
-                entry.SetBinding(DtIconEntry.TextProperty, new Binding("TextPassword", BindingMode.OneWay));
+                entry.SetBinding(DtIconEntry.TextProperty, new Binding("TextPassword", BindingMode.TwoWay));
                 if (emailKeyboard) {
                     entry.SetValue(DtIconEntry.KeyboardProperty, Keyboard.Email);
                 }

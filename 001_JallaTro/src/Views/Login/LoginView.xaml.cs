@@ -9,6 +9,8 @@ namespace JallaTro.Views.Login
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class LoginView : ContentPage
     {
+        private StackLayout AuthLayout1, AuthLayout2;
+
         public LoginView() 
         {
             InitializeComponent();

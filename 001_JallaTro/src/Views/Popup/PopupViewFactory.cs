@@ -1,7 +1,6 @@
 using System;
 using Caliburn.Micro;
 using JallaTro.ViewModels.Popup;
-using Rg.Plugins.Popup.Extensions;
 
 namespace JallaTro.Views.Popup
 {

@@ -1,4 +1,3 @@
-using Lanvatec.AppXam.Data.Extensions;
 using Lanvatec.Owin.Common.GeoJSON;
 
 namespace JallaTro.Data.Types.Content

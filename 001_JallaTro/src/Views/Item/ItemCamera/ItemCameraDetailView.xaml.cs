@@ -1,16 +1,11 @@
 using Caliburn.Micro;
 using JallaTro.Abstract;
-using JallaTro.Classes;
 using JallaTro.Controls;
-using JallaTro.CustomControls;
 using JallaTro.Data;
 using JallaTro.Extensions;
 using JallaTro.Localization;
-using JallaTro.Utility.CellProviders;
-using JallaTro.ViewModels.Content.Detail.Payloads;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static JallaTro.Controls.ImagePager;
 
 namespace JallaTro.Views.Item.ItemCamera
 {

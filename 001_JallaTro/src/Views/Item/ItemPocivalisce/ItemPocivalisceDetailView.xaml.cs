@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Xamarin.Forms;
-using Lanvatec.AppXam.Data.Model;
 using JallaTro.Localization;
 using System.ComponentModel;
 using Xamarin.Forms.Xaml;

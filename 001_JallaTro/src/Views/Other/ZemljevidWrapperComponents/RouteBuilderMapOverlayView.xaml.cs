@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace JallaTro.Views.Other.ZemljevidWrapperComponents
 {
-	[XamlFilePath("Views/Other/ZemljevidWrapperComponents/RouteBuilderMapOverlayView.xaml")]
 	public partial class RouteBuilderMapOverlayView : Grid
 	{
 		#region Fields

@@ -1,9 +1,4 @@
-using Android.App;
-using Android.Runtime;
-using JallaTro.Gallery;
-using JallaTro.Notifications;
 using JallaTro.Service;
-using Plugin.CurrentActivity;
 using Lanvatec.AppXam.Core.Interfaces;
 using Xamarin.CommunityToolkit.Helpers;
 

@@ -1,0 +1,19 @@
+// Value converter: a calendar day or month name shortened to its first three letters.
+using System;
+using System.Globalization;
+using Xamarin.Forms;
+
+namespace JallaTro.Converters
+{
+    public class ShortCalendarNameConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            var name = value?.ToString();
+            return name != null && name.Length > 3 ? name.Substring(0, 3) : name;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) =>
+            throw new NotSupportedException();
+    }
+}

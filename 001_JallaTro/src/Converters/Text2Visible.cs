@@ -1,0 +1,16 @@
+// Value converter: true when the text is not empty.
+using System;
+using System.Globalization;
+using Xamarin.Forms;
+
+namespace JallaTro.Converters
+{
+    public class Text2Visible : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture) =>
+            !string.IsNullOrEmpty(value?.ToString());
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) =>
+            throw new NotSupportedException();
+    }
+}

@@ -1,0 +1,89 @@
+// Stand-in for the phone's touch screen and keyboard: acts on the element a command names the way
+// the platform renderers would (clicks, gesture taps, list rows, switches, text input, back).
+using System;
+using System.Linq;
+using Xamarin.Forms;
+
+namespace JallaTro.Host
+{
+    public static class Touch
+    {
+        /// <summary>The line whose text is the given text, or else the first that contains it.</summary>
+        public static ScreenLine Find(Screen screen, string text)
+        {
+            return screen.Lines.LastOrDefault(l => string.Equals(Strip(l.Text), text, StringComparison.OrdinalIgnoreCase))
+                ?? screen.Lines.LastOrDefault(l => l.Text.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0);
+        }
+
+        static string Strip(string text) => text.Trim('[', ']', '<', '>', '(', ')', '*', ' ');
+
+        public static string Tap(ScreenLine line)
+        {
+            for (Element element = line.Element; element != null; element = element.Parent)
+            {
+                switch (element)
+                {
+                    case Button button: button.SendClicked(); return "clicked " + button.Text;
+                    case ImageButton imageButton: imageButton.SendClicked(); return "clicked image";
+                    case Switch sw: sw.IsToggled = !sw.IsToggled; return "switched " + (sw.IsToggled ? "on" : "off");
+                    case CheckBox check: check.IsChecked = !check.IsChecked; return "checked " + check.IsChecked;
+                    case ToolbarItem item: ((IMenuItemController)item).Activate(); return "toolbar " + item.Text;
+                    case Page tab when tab.Parent is TabbedPage tabs: tabs.CurrentPage = tab; return "tab " + tab.Title;
+                }
+                if (element is View view)
+                {
+                    var tap = view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault(g => g.NumberOfTapsRequired <= 1);
+                    if (tap != null) { tap.SendTapped(view); return "tapped"; }
+                }
+                if (element is ListView list && line.List == list && line.Item != null)
+                {
+                    list.SelectedItem = line.Item;
+                    list.NotifyRowTapped(line.Index, line.Cell);
+                    return "row " + line.Index;
+                }
+                if (element is SelectableItemsView items && line.Item != null && items.SelectionMode != SelectionMode.None)
+                {
+                    items.SelectedItem = line.Item;
+                    return "selected " + line.Index;
+                }
+            }
+            return "nothing to tap";
+        }
+
+        /// <summary>A long press: the row's first context action, as the phone's context menu offers it.</summary>
+        public static string LongTap(ScreenLine line)
+        {
+            var action = line.Cell?.ContextActions.FirstOrDefault();
+            if (action == null) return "no context action";
+            ((IMenuItemController)action).Activate();
+            return "context " + action.Text;
+        }
+
+        public static string Type(ScreenLine line, string text)
+        {
+            for (Element element = line.Element; element != null; element = element.Parent)
+            {
+                switch (element)
+                {
+                    case Entry entry: entry.Focus(); entry.Text = text; entry.SendCompleted(); return "typed";
+                    case SearchBar search: search.Text = text; return "typed";
+                    case Editor editor: editor.Text = text; return "typed";
+                }
+            }
+            return "no field";
+        }
+
+        /// <summary>The hardware back button: the top popup first, then the page stack.</summary>
+        public static string Back()
+        {
+            var popups = Rg.Plugins.Popup.Services.PopupNavigation.Instance;
+            var popup = popups.PopupStack.LastOrDefault();
+            if (popup != null)
+            {
+                if (!popup.SendBackButtonPressed()) popups.RemovePageAsync(popup);
+                return "back (popup)";
+            }
+            return Application.Current.MainPage.SendBackButtonPressed() ? "back" : "back would close the app";
+        }
+    }
+}
