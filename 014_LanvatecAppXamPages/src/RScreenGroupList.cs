@@ -82,7 +82,7 @@ namespace Lanvatec.AppXam.Pages {
 					Task.Run(() => {
                         // Unlike the flat list, selection goes straight to Navigate, bypassing
                         // OnItemTapped.
-                        return Navigate(activeItem);
+                        return Navigate(value);
                     });
 				}
 			}

@@ -75,7 +75,7 @@ namespace Lanvatec.AppXam.Pages {
 				if (Set(ref activeItem, value)) {
 					// Tap handling runs off the UI thread; overrides must marshal any UI work.
 					Task.Run(() => {
-                        OnItemTapped(activeItem);
+                        OnItemTapped(value);
                     });
 				}
 			}

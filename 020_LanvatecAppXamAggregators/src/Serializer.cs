@@ -3,8 +3,6 @@ namespace Lanvatec.AppXam.Aggregators
 {
     public enum Serializer
     {
-        Json,
-        // No protobuf contracts exist for the 006 DTOs, so Protobuf goes over the wire as Json here.
-        Protobuf
+        Json
     }
 }

@@ -4,7 +4,7 @@ using Caliburn.Micro;
 namespace Lanvatec.AppXam.CaliburnMicro {
     public static class SimpleContainerExtensions {
         public static SimpleContainer NewInstance<T>(this SimpleContainer container, T instance) {
-            container.UnregisterHandler(typeof(T), null);
+            container.UnregisterHandler<T>();
             return container.Instance(instance);
         }
     }

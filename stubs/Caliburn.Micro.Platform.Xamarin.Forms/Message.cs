@@ -11,7 +11,6 @@ namespace Caliburn.Micro.Xamarin.Forms {
             BindableProperty.CreateAttached("Attach", typeof(string), typeof(Message), null, propertyChanged: OnAttachChanged);
 
         public static string GetAttach(BindableObject bindable) => (string)bindable.GetValue(AttachProperty);
-        public static void SetAttach(BindableObject bindable, string value) => bindable.SetValue(AttachProperty, value);
 
         static readonly Regex Trigger = new Regex(@"\[Event\s+(\w+)\]\s*=\s*\[Action\s+(\w+)\((.*?)\)\]");
 

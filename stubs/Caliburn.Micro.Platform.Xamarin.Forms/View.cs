@@ -10,9 +10,7 @@ namespace Caliburn.Micro.Xamarin.Forms {
             BindableProperty.CreateAttached("Context", typeof(object), typeof(View), null, propertyChanged: OnContextChanged);
 
         public static object GetModel(BindableObject bindable) => bindable.GetValue(ModelProperty);
-        public static void SetModel(BindableObject bindable, object value) => bindable.SetValue(ModelProperty, value);
         public static object GetContext(BindableObject bindable) => bindable.GetValue(ContextProperty);
-        public static void SetContext(BindableObject bindable, object value) => bindable.SetValue(ContextProperty, value);
 
         static void OnModelChanged(BindableObject target, object oldValue, object newValue) {
             if (!ReferenceEquals(oldValue, newValue)) {

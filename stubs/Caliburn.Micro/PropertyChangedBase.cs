@@ -6,7 +6,6 @@ using System.Runtime.CompilerServices;
 
 namespace Caliburn.Micro {
     public interface INotifyPropertyChangedEx : INotifyPropertyChanged {
-        void NotifyOfPropertyChange(string propertyName);
         void Refresh();
     }
 

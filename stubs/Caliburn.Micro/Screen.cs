@@ -23,9 +23,7 @@ namespace Caliburn.Micro {
 
     public interface IScreen : IHaveDisplayName, IActivate, IDeactivate, INotifyPropertyChangedEx { }
 
-    public class ActivationEventArgs : EventArgs {
-        public bool WasInitialized { get; set; }
-    }
+    public class ActivationEventArgs : EventArgs { }
 
     public class ViewAware : PropertyChangedBase, IViewAware {
         static readonly object DefaultContext = new object();
@@ -46,6 +44,7 @@ namespace Caliburn.Micro {
     public class Screen : ViewAware, IScreen {
         string displayName;
         bool isActive;
+        bool isInitialized;
 
         public Screen() {
             displayName = GetType().FullName;
@@ -61,14 +60,12 @@ namespace Caliburn.Micro {
             private set => Set(ref isActive, value);
         }
 
-        public bool IsInitialized { get; private set; }
-
         public void Activate() {
             if (IsActive) {
                 return;
             }
-            if (!IsInitialized) {
-                IsInitialized = true;
+            if (!isInitialized) {
+                isInitialized = true;
                 OnInitialize();
             }
             IsActive = true;
@@ -76,7 +73,7 @@ namespace Caliburn.Micro {
         }
 
         public void Deactivate(bool close) {
-            if (!IsActive && !(IsInitialized && close)) {
+            if (!IsActive && !(isInitialized && close)) {
                 return;
             }
             IsActive = false;

@@ -1,4 +1,4 @@
-// Stands in for Caliburn.Micro 3.x (no registry serves it): registrations by service and key, constructor injection.
+// Stands in for Caliburn.Micro 3.x (no registry serves it): registrations by service, constructor injection.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,22 +7,18 @@ namespace Caliburn.Micro {
     public class SimpleContainer {
         readonly List<Entry> entries = new List<Entry>();
 
-        public void RegisterHandler(Type service, string key, Func<SimpleContainer, object> handler) {
-            var entry = entries.FirstOrDefault(e => e.Service == service && e.Key == key);
+        void RegisterHandler(Type service, Func<SimpleContainer, object> handler) {
+            var entry = GetEntry(service);
             if (entry == null) {
-                entries.Add(entry = new Entry { Service = service, Key = key });
+                entries.Add(entry = new Entry { Service = service });
             }
             entry.Add(handler);
         }
 
-        public void UnregisterHandler(Type service, string key) {
-            entries.RemoveAll(e => e.Service == service && e.Key == key);
-        }
-
-        public bool HasHandler(Type service, string key) => GetEntry(service, key) != null;
+        bool HasHandler(Type service) => GetEntry(service) != null;
 
         public object GetInstance(Type service, string key) {
-            var entry = GetEntry(service, key);
+            var entry = GetEntry(service);
             if (entry == null) {
                 return null;
             }
@@ -33,7 +29,7 @@ namespace Caliburn.Micro {
         }
 
         public IEnumerable<object> GetAllInstances(Type service) {
-            var entry = GetEntry(service, null);
+            var entry = GetEntry(service);
             return entry == null ? new object[0] : entry.Select(h => h(this)).ToArray();
         }
 
@@ -48,47 +44,43 @@ namespace Caliburn.Micro {
         }
 
         public SimpleContainer Instance<TService>(TService instance) {
-            RegisterHandler(typeof(TService), null, c => instance);
+            RegisterHandler(typeof(TService), c => instance);
             return this;
         }
 
-        public SimpleContainer Singleton<TImplementation>(string key = null) => Singleton<TImplementation, TImplementation>(key);
+        public SimpleContainer Singleton<TImplementation>() => Singleton<TImplementation, TImplementation>();
 
-        public SimpleContainer Singleton<TService, TImplementation>(string key = null) where TImplementation : TService {
+        public SimpleContainer Singleton<TService, TImplementation>() where TImplementation : TService {
             object singleton = null;
-            RegisterHandler(typeof(TService), key, c => singleton ?? (singleton = c.BuildInstance(typeof(TImplementation))));
+            RegisterHandler(typeof(TService), c => singleton ?? (singleton = c.BuildInstance(typeof(TImplementation))));
             return this;
         }
 
-        public SimpleContainer PerRequest<TImplementation>(string key = null) {
-            RegisterHandler(typeof(TImplementation), key, c => c.BuildInstance(typeof(TImplementation)));
+        public SimpleContainer PerRequest<TImplementation>() {
+            RegisterHandler(typeof(TImplementation), c => c.BuildInstance(typeof(TImplementation)));
             return this;
         }
 
-        public bool HasHandler<TService>(string key = null) => HasHandler(typeof(TService), key);
+        public bool HasHandler<TService>() => HasHandler(typeof(TService));
 
-        public void UnregisterHandler<TService>(string key = null) => UnregisterHandler(typeof(TService), key);
+        public void UnregisterHandler<TService>() => entries.RemoveAll(e => e.Service == typeof(TService));
 
-        Entry GetEntry(Type service, string key) {
-            return entries.FirstOrDefault(e => e.Service == service && e.Key == key)
-                ?? entries.FirstOrDefault(e => e.Service == service);
-        }
+        Entry GetEntry(Type service) => entries.FirstOrDefault(e => e.Service == service);
 
         // Uses the constructor with the most parameters that are all registered or optional.
-        protected object BuildInstance(Type type) {
+        object BuildInstance(Type type) {
             var constructor = type.GetConstructors()
                 .OrderByDescending(c => c.GetParameters().Length)
-                .FirstOrDefault(c => c.GetParameters().All(p => p.IsOptional || HasHandler(p.ParameterType, null)));
+                .FirstOrDefault(c => c.GetParameters().All(p => p.IsOptional || HasHandler(p.ParameterType)));
             if (constructor == null) {
                 throw new InvalidOperationException($"No constructor of '{type}' can be resolved.");
             }
             return constructor.Invoke(constructor.GetParameters()
-                .Select(p => HasHandler(p.ParameterType, null) ? GetInstance(p.ParameterType, null) : p.DefaultValue).ToArray());
+                .Select(p => HasHandler(p.ParameterType) ? GetInstance(p.ParameterType, null) : p.DefaultValue).ToArray());
         }
 
         class Entry : List<Func<SimpleContainer, object>> {
             public Type Service;
-            public string Key;
         }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the phone's audio output behind Plugin.SimpleAudioPlayer: reads the audio it is given,
-// reports it, and "plays" it without a sound device, ending a moment later.
+// reports it, and "plays" it without a sound device for its length (a moment for short or non-WAV audio).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -43,7 +43,7 @@ namespace JallaTro.Host
             }
             lock (Played) Played.Add(_audio);
             Console.WriteLine("audio: playing");
-            new Timer(t => { ((Timer)t).Dispose(); End(id); }).Change(PlayMs, Timeout.Infinite);
+            new Timer(t => { ((Timer)t).Dispose(); End(id); }).Change(Math.Max(PlayMs, (int)(Duration * 1000)), Timeout.Infinite);
         }
 
         public void Stop()

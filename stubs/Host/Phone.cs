@@ -29,9 +29,13 @@ namespace JallaTro.Host
             Directory.CreateDirectory(dataDir);
             Environment.SetEnvironmentVariable("JALLATRO_DATA_DIR", dataDir);
             Environment.SetEnvironmentVariable("JALLATRO_SERVER_URL", serverUrl);
+            // The preferences may have been read before the variable was set (tests): they too go in dataDir.
+            Xamarin.Essentials.Preferences.FilePath = Path.Combine(dataDir, "preferences.json");
             JallaTroForms.ConfigNLog(new Settings.Settings { ServerUrl = serverUrl }.LogUrl);
             var phone = new Phone();
             FormsPlatform.Init(phone.Ui);
+            HostAlerts.Subscribe();
+            HostAlerts.SubscribeSheets();
             phone.Ui.Invoke(() =>
             {
                 var settings = new Settings.Settings { ServerUrl = serverUrl };
@@ -46,11 +50,16 @@ namespace JallaTro.Host
                 IoC.GetAllInstances = container.GetAllInstances;
                 IoC.BuildUp = container.BuildUp;
                 phone.Container = container;
+                // As the launcher activity does: the UI language is the chosen one, or the device's on "Auto".
+                var language = settings.LanguageDictionary.Values.ElementAt(settings.Language);
+                Localization.AppResources.Culture = string.IsNullOrEmpty(language) ? IoC.Get<ILocalizationManager>().GetLocalCultureInfo() : new CultureInfo(language);
                 phone.App = IoC.Get<JallaTroForms>();
                 phone.Map.Attach(phone.App);
                 phone.App.SendStart();
             });
             phone.Settle();
+            // As the renderer of the shown root page does: alerts it raises then reach the platform (HostAlerts).
+            phone.Ui.Invoke(() => typeof(VisualElement).GetProperty("IsPlatformEnabled").SetValue(Application.Current.MainPage, true));
             return phone;
         }
 
@@ -95,13 +104,14 @@ namespace JallaTro.Host
                     break;
                 case "back": result = Ui.Invoke(Touch.Back); break;
                 case "gps": result = Gps(rest); break;
+                case "acc": result = Acceleration(rest); break;
                 case "net": Xamarin.Essentials.Connectivity.NetworkAccess = rest == "off" ? Xamarin.Essentials.NetworkAccess.None : Xamarin.Essentials.NetworkAccess.Internet; result = "network " + rest; break;
                 case "map": result = Map.Command(rest); break;
                 case "sleep": Ui.Invoke(() => App.SendSleep()); result = "app asleep"; break;
                 case "resume": Ui.Invoke(() => App.SendResume()); result = "app resumed"; break;
                 case "wait": Thread.Sleep((int)(double.Parse(rest, CultureInfo.InvariantCulture) * 1000)); result = "waited"; break;
                 case "show": result = ""; break;
-                default: return "commands: tap <text> | long <text> | type <field> = <text> | back | gps <lon> <lat> [speed bearing] | net on|off | map tap|long <lon> <lat> | sleep | resume | wait <seconds> | show | quit";
+                default: return "commands: tap <text> | long <text> | type <field> = <text> | back | gps <lon> <lat> [speed bearing] | acc <x> <y> <z> | net on|off | map tap|long <lon> <lat> | sleep | resume | wait <seconds> | show | quit";
             }
             Settle();
             return result;
@@ -112,6 +122,16 @@ namespace JallaTro.Host
             var target = Touch.Find(Host.Screen.Draw(), text);
             return target == null ? $"no '{text}' on screen" : act(target);
         });
+
+        /// <summary>An accelerometer reading in g, with the phone lying level (the orientation sensor reports no rotation).</summary>
+        static string Acceleration(string args)
+        {
+            var v = args.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(a => double.Parse(a, CultureInfo.InvariantCulture)).ToArray();
+            if (v.Length < 3) return "usage: acc <x> <y> <z>";
+            Xamarin.Essentials.OrientationSensor.Push(new Xamarin.Essentials.OrientationSensorData(0, 0, 0, 1));
+            Xamarin.Essentials.Accelerometer.Push(new Xamarin.Essentials.AccelerometerData(v[0], v[1], v[2]));
+            return "reading fed";
+        }
 
         static string Gps(string args)
         {

@@ -95,7 +95,7 @@ namespace JallaTro.Host
         }
         public Color GetNamedColor(string name) => Color.Default;
         public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => new HttpClient().GetStreamAsync(uri);
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
+        public IIsolatedStorageFile GetUserStoreForApplication() => new AppStore();
         public void OpenUriAction(Uri uri) => Xamarin.Essentials.Launcher.OpenAsync(uri);
         public void StartTimer(TimeSpan interval, Func<bool> callback)
         {
@@ -113,6 +113,18 @@ namespace JallaTro.Host
             var width = Math.Min(text.Length * 8.0, double.IsInfinity(widthConstraint) ? 360 : widthConstraint);
             return new SizeRequest(new Size(width, 20));
         }
+    }
+
+    /// <summary>The app's private file store (UriImageSource keeps its image cache there), a folder in the data dir.</summary>
+    class AppStore : IIsolatedStorageFile
+    {
+        static string Full(string path) => Path.Combine(Environment.GetEnvironmentVariable("JALLATRO_DATA_DIR") ?? Path.GetTempPath(), "store", path);
+        public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Full(path)));
+        public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Full(path)));
+        public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Full(path)));
+        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult((DateTimeOffset)File.GetLastWriteTimeUtc(Full(path)));
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.Read);
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) => Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share));
     }
 
     /// <summary>Animation ticks: a 16 ms timer that signals on the UI thread.</summary>

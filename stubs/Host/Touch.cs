@@ -19,6 +19,9 @@ namespace JallaTro.Host
 
         public static string Tap(ScreenLine line)
         {
+            if (line.Cell is SwitchCell switchCell) { switchCell.On = !switchCell.On; return "switched " + (switchCell.On ? "on" : "off"); }
+            if (line.Item is Xamarin.Forms.Internals.AlertArguments) return HostAlerts.Answer(line.Index == 1);
+            if (line.Item is Xamarin.Forms.Internals.ActionSheetArguments) return HostAlerts.Choose(line.Text.Trim('[', ']'));
             for (Element element = line.Element; element != null; element = element.Parent)
             {
                 switch (element)
@@ -29,6 +32,7 @@ namespace JallaTro.Host
                     case CheckBox check: check.IsChecked = !check.IsChecked; return "checked " + check.IsChecked;
                     case ToolbarItem item: ((IMenuItemController)item).Activate(); return "toolbar " + item.Text;
                     case Page tab when tab.Parent is TabbedPage tabs: tabs.CurrentPage = tab; return "tab " + tab.Title;
+                    case SwipeItemView swipeItem: Screen.OpenSwipes.RemoveWhere(s => s.RightItems.Contains(swipeItem)); swipeItem.OnInvoked(); return "swipe action";
                 }
                 if (element is View view)
                 {
@@ -54,9 +58,22 @@ namespace JallaTro.Host
         public static string LongTap(ScreenLine line)
         {
             var action = line.Cell?.ContextActions.FirstOrDefault();
-            if (action == null) return "no context action";
+            if (action == null)
+            {
+                // A row in a SwipeView has no context menu: the press swipes it open (or shut) to uncover its swipe actions.
+                var swipe = Ancestor<SwipeView>(line.Element);
+                if (swipe == null) return "no context action";
+                if (!Screen.OpenSwipes.Remove(swipe)) Screen.OpenSwipes.Add(swipe);
+                return "swiped";
+            }
             ((IMenuItemController)action).Activate();
             return "context " + action.Text;
+        }
+
+        static T Ancestor<T>(Element element) where T : Element
+        {
+            while (element != null && !(element is T)) element = element.Parent;
+            return element as T;
         }
 
         public static string Type(ScreenLine line, string text)
@@ -65,9 +82,11 @@ namespace JallaTro.Host
             {
                 switch (element)
                 {
-                    case Entry entry: entry.Focus(); entry.Text = text; entry.SendCompleted(); return "typed";
+                    case Entry entry: entry.SetValue(VisualElement.IsFocusedPropertyKey, true); entry.Text = text; entry.SendCompleted(); return "typed"; // focused as on the phone, so Focused fires
                     case SearchBar search: search.Text = text; return "typed";
                     case Editor editor: editor.Text = text; return "typed";
+                    case Slider slider: slider.Value = double.Parse(text, System.Globalization.CultureInfo.InvariantCulture); return "slid";
+                    case Picker picker: picker.SelectedIndex = picker.Items.IndexOf(text); return picker.SelectedIndex < 0 ? "no such choice" : "picked";
                 }
             }
             return "no field";
@@ -76,6 +95,8 @@ namespace JallaTro.Host
         /// <summary>The hardware back button: the top popup first, then the page stack.</summary>
         public static string Back()
         {
+            if (HostAlerts.Pending != null) return HostAlerts.Answer(false);
+            if (HostAlerts.PendingSheet != null) return HostAlerts.Choose(HostAlerts.PendingSheet.Cancel);
             var popups = Rg.Plugins.Popup.Services.PopupNavigation.Instance;
             var popup = popups.PopupStack.LastOrDefault();
             if (popup != null)

@@ -1,4 +1,4 @@
-// Stand-in for Xam.Plugin.DeviceInfo: describes the machine the host runs on; the host may override each value.
+// Stand-in for Xam.Plugin.DeviceInfo: describes the machine the host runs on.
 using System;
 using System.Security.Cryptography;
 using System.Text;
@@ -17,10 +17,10 @@ namespace Plugin.DeviceInfo
     public class DeviceInfoImplementation
     {
         /// <summary>Stable per machine: derived from the machine name.</summary>
-        public string Id { get; set; } = new Guid(MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(Environment.MachineName))).ToString();
+        public string Id { get; } = new Guid(MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(Environment.MachineName))).ToString();
 
-        public string Model { get; set; } = Environment.MachineName;
+        public string Model { get; } = Environment.MachineName;
 
-        public string Version { get; set; } = Environment.OSVersion.Version.ToString();
+        public string Version { get; } = Environment.OSVersion.Version.ToString();
     }
 }

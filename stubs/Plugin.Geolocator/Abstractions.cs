@@ -20,7 +20,7 @@ namespace Plugin.Geolocator.Abstractions
 
         Task<Position> GetLastKnownLocationAsync();
 
-        Task<bool> StartListeningAsync(TimeSpan minimumTime, double minimumDistance, bool includeHeading = false, ListenerSettings listenerSettings = null);
+        Task<bool> StartListeningAsync(TimeSpan minimumTime, double minimumDistance, bool includeHeading, ListenerSettings listenerSettings);
 
         Task<bool> StopListeningAsync();
     }
@@ -52,25 +52,14 @@ namespace Plugin.Geolocator.Abstractions
         public Position Position { get; }
     }
 
-    public enum GeolocationError
-    {
-        PositionUnavailable,
-        Unauthorized
-    }
-
     public class PositionErrorEventArgs : EventArgs
     {
-        public PositionErrorEventArgs(GeolocationError error) => Error = error;
-
-        public GeolocationError Error { get; }
     }
 
     public enum ActivityType
     {
         Other,
-        AutomotiveNavigation,
-        Fitness,
-        OtherNavigation
+        AutomotiveNavigation
     }
 
     /// <summary>iOS listener options; kept as given, they change nothing off the phone.</summary>

@@ -19,13 +19,13 @@ namespace Plugin.Geolocator
     {
         Position lastPosition;
 
-        public double DesiredAccuracy { get; set; } = 100;
+        public double DesiredAccuracy { get; set; }
 
         public bool IsListening { get; private set; }
 
-        public bool IsGeolocationAvailable { get; set; } = true;
+        public bool IsGeolocationAvailable => true;
 
-        public bool IsGeolocationEnabled { get; set; } = true;
+        public bool IsGeolocationEnabled => true;
 
         public event EventHandler<PositionErrorEventArgs> PositionError;
 
@@ -33,7 +33,7 @@ namespace Plugin.Geolocator
 
         public Task<Position> GetLastKnownLocationAsync() => Task.FromResult(lastPosition);
 
-        public Task<bool> StartListeningAsync(TimeSpan minimumTime, double minimumDistance, bool includeHeading = false, ListenerSettings listenerSettings = null)
+        public Task<bool> StartListeningAsync(TimeSpan minimumTime, double minimumDistance, bool includeHeading, ListenerSettings listenerSettings)
         {
             IsListening = true;
             return Task.FromResult(true);
@@ -51,13 +51,6 @@ namespace Plugin.Geolocator
             lastPosition = position;
             if (IsListening)
                 PositionChanged?.Invoke(this, new PositionEventArgs(position));
-        }
-
-        /// <summary>Reports a failure to listeners, as the phone does when the provider is lost.</summary>
-        public void Fail(GeolocationError error)
-        {
-            if (IsListening)
-                PositionError?.Invoke(this, new PositionErrorEventArgs(error));
         }
     }
 }

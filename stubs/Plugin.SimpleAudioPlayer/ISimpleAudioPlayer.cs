@@ -6,11 +6,6 @@ namespace Plugin.SimpleAudioPlayer
 {
     public interface ISimpleAudioPlayer
     {
-        /// <summary>Length of the loaded audio in seconds.</summary>
-        double Duration { get; }
-
-        bool IsPlaying { get; }
-
         event EventHandler PlaybackEnded;
 
         bool Load(Stream audioStream);

@@ -10,13 +10,6 @@ namespace Plugin.Toasts
 
     public interface INotificationOptions
     {
-        string Title { get; }
-
-        string Description { get; }
-
-        bool ClearFromHistory { get; }
-
-        AndroidOptions AndroidOptions { get; }
     }
 
     public class NotificationOptions : INotificationOptions
@@ -36,21 +29,7 @@ namespace Plugin.Toasts
         public string HexColor { get; set; }
     }
 
-    public enum NotificationAction
-    {
-        Timeout,
-        Clicked,
-        Dismissed,
-        Failed
-    }
-
     public interface INotificationResult
     {
-        NotificationAction Action { get; }
-    }
-
-    public class NotificationResult : INotificationResult
-    {
-        public NotificationAction Action { get; set; }
     }
 }

@@ -20,8 +20,11 @@ namespace Rg.Plugins.Popup.Interfaces.Animations
 
 namespace Rg.Plugins.Popup.Animations.Base
 {
-    public abstract class BaseAnimation : IPopupAnimation
+    /// <summary>Fades the page's background colour in on appearing and out on disappearing.</summary>
+    public abstract class FadeBackgroundAnimation : IPopupAnimation
     {
+        Color backgroundColor;
+
         public uint DurationIn { get; set; } = 200;
 
         public uint DurationOut { get; set; } = 200;
@@ -30,51 +33,31 @@ namespace Rg.Plugins.Popup.Animations.Base
 
         public Easing EasingOut { get; set; } = Easing.Linear;
 
-        public abstract void Preparing(View content, PopupPage page);
-
-        public abstract void Disposing(View content, PopupPage page);
-
-        public abstract Task Appearing(View content, PopupPage page);
-
-        public abstract Task Disappearing(View content, PopupPage page);
-
-        /// <summary>How far below its place the content starts when it slides in.</summary>
-        protected virtual int GetTopOffset(View content, Page page) => (int)(content.Height + page.Height) / 2;
-    }
-
-    /// <summary>Fades the page's background colour in on appearing and out on disappearing.</summary>
-    public abstract class FadeBackgroundAnimation : BaseAnimation
-    {
-        Color backgroundColor;
-
-        public bool HasBackgroundAnimation { get; set; } = true;
-
-        public override void Preparing(View content, PopupPage page)
+        public virtual void Preparing(View content, PopupPage page)
         {
-            if (!HasBackgroundAnimation)
-                return;
             backgroundColor = page.BackgroundColor;
             page.BackgroundColor = backgroundColor.MultiplyAlpha(0);
         }
 
-        public override void Disposing(View content, PopupPage page)
+        public virtual void Disposing(View content, PopupPage page)
         {
-            if (HasBackgroundAnimation)
-                page.BackgroundColor = backgroundColor;
+            page.BackgroundColor = backgroundColor;
         }
 
-        public override Task Appearing(View content, PopupPage page) => Fade(page, 0, 1, DurationIn, EasingIn);
+        public virtual Task Appearing(View content, PopupPage page) => Fade(page, 0, 1, DurationIn, EasingIn);
 
-        public override Task Disappearing(View content, PopupPage page)
+        public virtual Task Disappearing(View content, PopupPage page)
         {
-            if (HasBackgroundAnimation)
-                backgroundColor = page.BackgroundColor;
+            backgroundColor = page.BackgroundColor;
             return Fade(page, 1, 0, DurationOut, EasingOut);
         }
 
+        /// <summary>How far below its place the content starts when it slides in.</summary>
+        protected virtual int GetTopOffset(View content, Page page) => (int)(content.Height + page.Height) / 2;
+
         Task Fade(PopupPage page, double from, double to, uint length, Easing easing)
         {
-            if (!HasBackgroundAnimation || backgroundColor == Color.Default)
+            if (backgroundColor == Color.Default)
                 return Task.CompletedTask;
             var done = new TaskCompletionSource<bool>();
             var color = backgroundColor;

@@ -13,11 +13,11 @@ namespace Rg.Plugins.Popup.Contracts
     {
         IReadOnlyList<PopupPage> PopupStack { get; }
 
-        Task PushAsync(PopupPage page, bool animate = true);
+        Task PushAsync(PopupPage page, bool animate);
 
-        Task PopAsync(bool animate = true);
+        Task PopAsync(bool animate);
 
-        Task PopAllAsync(bool animate = true);
+        Task PopAllAsync(bool animate);
 
         Task RemovePageAsync(PopupPage page, bool animate = true);
     }
@@ -45,7 +45,7 @@ namespace Rg.Plugins.Popup.Services
             }
         }
 
-        public Task PushAsync(PopupPage page, bool animate = true) => Device.InvokeOnMainThreadAsync(async () =>
+        public Task PushAsync(PopupPage page, bool animate) => Device.InvokeOnMainThreadAsync(async () =>
         {
             page.Parent = Application.Current?.MainPage;
             var content = page.Content;
@@ -58,7 +58,7 @@ namespace Rg.Plugins.Popup.Services
                 await page.Animation.Appearing(content, page);
         });
 
-        public Task PopAsync(bool animate = true)
+        public Task PopAsync(bool animate)
         {
             var top = PopupStack.LastOrDefault();
             if (top == null)
@@ -66,7 +66,7 @@ namespace Rg.Plugins.Popup.Services
             return RemovePageAsync(top, animate);
         }
 
-        public async Task PopAllAsync(bool animate = true)
+        public async Task PopAllAsync(bool animate)
         {
             foreach (var page in PopupStack.Reverse())
                 await RemovePageAsync(page, animate);

@@ -39,6 +39,12 @@ namespace Server
         }
     }
 
+    /// <summary>The mails the server sent in this process (password reset: "reset &lt;email&gt; &lt;landing URL&gt;").</summary>
+    public static class Mail
+    {
+        public static readonly List<string> Sent = new();
+    }
+
     static class Accounts
     {
         public static void Map(WebApplication app, Store store)
@@ -55,16 +61,23 @@ namespace Server
                         user = Add(store, new Account { Anon = true });
                     else if (f["grant_type"] == "password")
                         user = store.Users.Values.FirstOrDefault(u => !u.Anon && string.Equals(u.Email, f["username"], StringComparison.OrdinalIgnoreCase) && u.Password == f["password"]);
+                    if (user != null) Link(store, user, f["anonUserToken"]);
                 }
                 return user == null ? Results.BadRequest(new { error = "invalid_grant" }) : Issue(store, user);
             });
             app.MapPost("/token/external", async (HttpRequest req) =>
             {
-                // Plain stand-in: the code names the external account.
+                // Plain stand-in: a code from /oauth/<provider> stands for that provider's one account.
                 var f = await req.ReadFormAsync();
-                var email = $"{f["code"]}@external.invalid";
+                var provider = ExternalLogin.Redeem(f["code"], f["state"]);
+                if (provider == null) return Results.BadRequest(new { error = "invalid_grant" });
+                var email = $"{provider}.user@{provider}.example";
                 Account user;
-                lock (store) user = store.Users.Values.FirstOrDefault(u => u.Email == email) ?? Add(store, new Account { Email = email, Name = f["code"] });
+                lock (store)
+                {
+                    user = store.Users.Values.FirstOrDefault(u => u.Email == email) ?? Add(store, new Account { Email = email, Name = provider + " user" });
+                    Link(store, user, (string)JsonNode.Parse(f["state"].ToString())?["anonUserToken"]);
+                }
                 return Issue(store, user);
             });
             app.MapPost("/account/register", async (HttpRequest req) =>
@@ -80,8 +93,11 @@ namespace Server
             });
             app.MapPost("/account/reset", async (HttpRequest req) =>
             {
-                var email = (string)(await JsonNode.ParseAsync(req.Body))?["Email"];
-                lock (store) return store.Users.Values.Any(u => string.Equals(u.Email, email, StringComparison.OrdinalIgnoreCase)) ? Results.Ok() : Results.NotFound();
+                var b = await JsonNode.ParseAsync(req.Body);
+                var email = (string)b?["Email"];
+                lock (store) if (!store.Users.Values.Any(u => !u.Anon && string.Equals(u.Email, email, StringComparison.OrdinalIgnoreCase))) return Results.NotFound();
+                lock (Mail.Sent) Mail.Sent.Add($"reset {email} {(string)b["RedirectUrl"]}");
+                return Results.Ok();
             });
             app.MapDelete("/account/user", (HttpRequest req) =>
             {
@@ -98,6 +114,16 @@ namespace Server
                 lock (store) if (!user.Roles.Contains(role)) user.Roles.Add(role);
                 return Results.Ok();
             });
+        }
+
+        // Signing in from an anonymous session (its refresh token) takes over that session's favourites.
+        static void Link(Store store, Account user, string anonRefreshToken)
+        {
+            if (anonRefreshToken == null || !store.RefreshTokens.TryGetValue(anonRefreshToken, out var id) || !store.Users.TryGetValue(id, out var anon) || !anon.Anon) return;
+            foreach (var m in anon.Moje.Where(m => !user.Moje.Any(u => UserData.SameFavourite(u, m))).ToList())
+                user.Moje.Add(m);
+            anon.Moje.Clear();
+            user.MojeModified = DateTime.UtcNow;
         }
 
         static Account Add(Store store, Account user)

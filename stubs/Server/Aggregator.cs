@@ -23,7 +23,8 @@ namespace Server
                     var entry = new JsonObject { ["ContentName"] = name, ["ModifiedTime"] = modified, ["Language"] = (string)body["Language"] };
                     var unchanged = known >= modified;
                     entry["IsModified"] = !unchanged;
-                    if (!unchanged) entry["Data"] = JsonNode.Parse(await File.ReadAllTextAsync(file));
+                    // A feed names this server, whose port is chosen at start, as {server}.
+                    if (!unchanged) entry["Data"] = JsonNode.Parse((await File.ReadAllTextAsync(file)).Replace("{server}", $"{req.Scheme}://{req.Host}"));
                     contents.Add(entry);
                 }
                 return ServerApp.Json(new JsonObject { ["Contents"] = contents, ["ModifiedTime"] = DateTime.UtcNow });

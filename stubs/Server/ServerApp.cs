@@ -12,11 +12,21 @@ namespace Server
             var builder = WebApplication.CreateSlimBuilder();
             builder.WebHost.UseUrls(url);
             builder.Logging.SetMinimumLevel(LogLevel.Warning);
+            builder.Services.AddSignalR();
+            builder.Services.AddSingleton(new ReportsDir(Path.Combine(dataDir, "uploads", "reports")));
             var app = builder.Build();
             var store = new Store();
             Accounts.Map(app, store);
             UserData.Map(app, store);
+            ExternalLogin.Map(app);
             Aggregator.Map(app, dataDir);
+            Geocoding.Map(app, dataDir);
+            Routing.Map(app, dataDir);
+            Speech.Map(app);
+            TravelTimes.Map(app, dataDir);
+            DataCollector.Map(app, dataDir);
+            AudioFiles.Map(app);
+            app.MapHub<ReportsHub>("/hubs/reports");
             app.MapGet("/map/style.json", () => Results.File(Path.Combine(dataDir, "style.json"), "application/json"));
             app.MapPost("/log", () => Results.Ok());
             foreach (var page in new[] { "/legal/{page}", "/kolofon", "/about", "/survey", "/vinjete/evinjeta", "/vinjete/vozila" })

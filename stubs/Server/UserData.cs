@@ -62,7 +62,7 @@ namespace Server
                 return Results.Ok();
             }));
 
-            app.MapGet("/uc/user/user", (HttpRequest req) => WithUser(store, req, u => ServerApp.Json(u.Uc.DeepClone())));
+            app.MapGet("/uc/user/user", (HttpRequest req) => WithUser(store, req, u => ServerApp.Json(UcProfile.Of(u))));
             app.MapPost("/uc/user/user", async (HttpRequest req) =>
             {
                 var profile = await JsonNode.ParseAsync(req.Body);
@@ -77,7 +77,7 @@ namespace Server
             lock (store) return handler(user);
         }
 
-        static bool SameFavourite(JsonObject a, JsonObject b) =>
+        internal static bool SameFavourite(JsonObject a, JsonObject b) =>
             (string)a["properties"]?["Id"] == (string)b["properties"]?["Id"] && (string)a["properties"]?["ContentName"] == (string)b["properties"]?["ContentName"];
 
         static IResult RouteList(Account u) => ServerApp.Json(new JsonObject

@@ -10,8 +10,6 @@ namespace XamEffects
             BindableProperty.CreateAttached("Color", typeof(Color), typeof(TouchEffect), Color.Default);
 
         public static Color GetColor(BindableObject view) => (Color)view.GetValue(ColorProperty);
-
-        public static void SetColor(BindableObject view, Color value) => view.SetValue(ColorProperty, value);
     }
 
     public static class Commands

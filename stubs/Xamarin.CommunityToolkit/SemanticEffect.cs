@@ -11,7 +11,5 @@ namespace Xamarin.CommunityToolkit.Effects
             BindableProperty.CreateAttached("Description", typeof(string), typeof(SemanticEffect), null);
 
         public static string GetDescription(BindableObject view) => (string)view.GetValue(DescriptionProperty);
-
-        public static void SetDescription(BindableObject view, string value) => view.SetValue(DescriptionProperty, value);
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Essentials AppInfo and VersionTracking: theme and version are set by the host.
+// Stand-in for Xamarin.Essentials AppInfo and VersionTracking: a light theme and the entry assembly's version.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -14,21 +14,18 @@ namespace Xamarin.Essentials
 
     public static class AppInfo
     {
-        public static AppTheme RequestedTheme { get; set; } = AppTheme.Light;
+        public static AppTheme RequestedTheme { get; } = AppTheme.Light;
 
-        /// <summary>Raised when the app asks to open its system settings page.</summary>
-        public static event EventHandler SettingsUIShown;
-
-        public static void ShowSettingsUI() => SettingsUIShown?.Invoke(null, EventArgs.Empty);
+        public static void ShowSettingsUI() { }
     }
 
     public static class VersionTracking
     {
         static readonly Version entryVersion = Assembly.GetEntryAssembly()?.GetName().Version ?? new Version(1, 0, 0, 0);
 
-        public static string CurrentVersion { get; set; } = $"{entryVersion.Major}.{entryVersion.Minor}.{Math.Max(entryVersion.Build, 0)}";
+        public static string CurrentVersion { get; } = $"{entryVersion.Major}.{entryVersion.Minor}.{Math.Max(entryVersion.Build, 0)}";
 
-        public static string CurrentBuild { get; set; } = Math.Max(entryVersion.Revision, 0).ToString();
+        public static string CurrentBuild { get; } = Math.Max(entryVersion.Revision, 0).ToString();
 
         /// <summary>Adds the current version and build to the histories kept in Preferences.</summary>
         public static void Track()

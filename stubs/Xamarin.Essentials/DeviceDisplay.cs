@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Essentials DeviceDisplay: the display is set by the host, which raises MainDisplayInfoChanged.
+// Stand-in for Xamarin.Essentials DeviceDisplay: a fixed portrait display.
 using System;
 
 namespace Xamarin.Essentials
@@ -6,8 +6,7 @@ namespace Xamarin.Essentials
     public enum DisplayOrientation
     {
         Unknown,
-        Portrait,
-        Landscape
+        Portrait
     }
 
     public enum DisplayRotation
@@ -44,24 +43,12 @@ namespace Xamarin.Essentials
 
     public class DisplayInfoChangedEventArgs : EventArgs
     {
-        public DisplayInfoChangedEventArgs(DisplayInfo displayInfo) => DisplayInfo = displayInfo;
-
         public DisplayInfo DisplayInfo { get; }
     }
 
     public static class DeviceDisplay
     {
-        static DisplayInfo mainDisplayInfo = new DisplayInfo(1080, 1920, 3, DisplayOrientation.Portrait, DisplayRotation.Rotation0);
-
-        public static DisplayInfo MainDisplayInfo
-        {
-            get => mainDisplayInfo;
-            set
-            {
-                mainDisplayInfo = value;
-                MainDisplayInfoChanged?.Invoke(null, new DisplayInfoChangedEventArgs(value));
-            }
-        }
+        public static DisplayInfo MainDisplayInfo { get; } = new DisplayInfo(1080, 1920, 3, DisplayOrientation.Portrait, DisplayRotation.Rotation0);
 
         public static event EventHandler<DisplayInfoChangedEventArgs> MainDisplayInfoChanged;
     }

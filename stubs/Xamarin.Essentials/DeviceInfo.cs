@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Essentials DeviceInfo: describes the machine the host runs on; the host may override each value.
+// Stand-in for Xamarin.Essentials DeviceInfo: describes the machine the host runs on.
 using System;
 
 namespace Xamarin.Essentials
@@ -11,19 +11,17 @@ namespace Xamarin.Essentials
 
         public static DevicePlatform Unknown { get; } = new DevicePlatform("Unknown");
 
-        public static DevicePlatform Create(string platform) => new DevicePlatform(platform);
-
         public override string ToString() => name ?? "Unknown";
     }
 
     public static class DeviceInfo
     {
-        public static DevicePlatform Platform { get; set; } = DevicePlatform.Unknown;
+        public static DevicePlatform Platform { get; } = DevicePlatform.Unknown;
 
-        public static Version Version { get; set; } = Environment.OSVersion.Version;
+        public static Version Version { get; } = Environment.OSVersion.Version;
 
-        public static string VersionString { get; set; } = Environment.OSVersion.Version.ToString();
+        public static string VersionString { get; } = Environment.OSVersion.Version.ToString();
 
-        public static string Manufacturer { get; set; } = Environment.MachineName;
+        public static string Manufacturer { get; } = Environment.MachineName;
     }
 }

@@ -9,13 +9,10 @@ namespace Xamarin.Essentials
     {
         public static List<Uri> Opened { get; } = new List<Uri>();
 
-        public static event EventHandler<Uri> OpenRequested;
-
         public static Task OpenAsync(Uri uri)
         {
             lock (Opened)
                 Opened.Add(uri);
-            OpenRequested?.Invoke(null, uri);
             return Task.CompletedTask;
         }
     }
@@ -24,13 +21,10 @@ namespace Xamarin.Essentials
     {
         public static List<Uri> Opened { get; } = new List<Uri>();
 
-        public static event EventHandler<Uri> OpenRequested;
-
         public static Task OpenAsync(Uri uri)
         {
             lock (Opened)
                 Opened.Add(uri);
-            OpenRequested?.Invoke(null, uri);
             return Task.CompletedTask;
         }
     }
@@ -39,13 +33,10 @@ namespace Xamarin.Essentials
     {
         public static List<string> Dialed { get; } = new List<string>();
 
-        public static event EventHandler<string> OpenRequested;
-
         public static void Open(string number)
         {
             lock (Dialed)
                 Dialed.Add(number);
-            OpenRequested?.Invoke(null, number);
         }
     }
 }

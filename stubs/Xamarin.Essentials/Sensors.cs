@@ -6,17 +6,11 @@ namespace Xamarin.Essentials
 {
     public enum SensorSpeed
     {
-        Default,
-        UI,
-        Game,
-        Fastest
+        Default
     }
 
     public class FeatureNotSupportedException : NotSupportedException
     {
-        public FeatureNotSupportedException(string message) : base(message)
-        {
-        }
     }
 
     public readonly struct AccelerometerData

@@ -34,10 +34,14 @@ namespace JallaTro.Tests
         {
             if (Phone.Screen().Contains("PPTOSPromptView_LegalNotice_Title"))
                 foreach (var command in new[] { "tap TermsOfService (off)", "tap PrivacyPolicy (off)", "tap OK" }) Phone.Command(command);
-            for (var i = 0; i < 6; i++)
+            var map = Caliburn.Micro.IoC.Get<JallaTro.ViewModels.ZemljevidWrapperViewModel>();
+            for (var i = 0; i < 10; i++)
             {
                 if (!Phone.Ui.Invoke(() => Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.Count > 0
-                    || Xamarin.Forms.Application.Current.MainPage.Navigation.NavigationStack.Count > 2)) break;
+                    || Xamarin.Forms.Application.Current.MainPage.Navigation.NavigationStack.Count > 1
+                    || map.GetDashboardVisibility() || map.GetSearchResultsVisibility() || map.ReportEventOverlayOpen
+                    || map.IsEventNotificationShown() || map.IsMapInfoOverlayVisible() || map.NavigationActive
+                    || map.RouteBuilder != null || map.MapBackground.MapMode != JallaTro.ViewModels.MapMode.Normal)) break;
                 Phone.Command("back");
             }
         }

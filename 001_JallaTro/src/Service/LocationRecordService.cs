@@ -30,7 +30,7 @@ namespace JallaTro.Service
 
         // To send recorded location we need connection and timer to do that later is 
         // very risky because we can dispose of recorded location just for timing reasons...
-        private readonly string debugLocRecordPostUrl = "https://traffic-data.example/dc/test.xamarin.location";
+        private string debugLocRecordPostUrl => _settings.LocationRecordUrl;
         private readonly IList<Position> recordedLocations = new List<Position>();
         /// <summary>
         /// Holds only the last failed batch: each new failure replaces it instead of adding to it.

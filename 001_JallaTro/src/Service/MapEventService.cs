@@ -25,15 +25,17 @@ namespace JallaTro.Service
         private static readonly Logger logger = LogManager.GetCurrentClassLogger();
         private readonly IEventAggregator _eventAggregator;
         private readonly Database _database;
+        private readonly Settings.Settings _settings;
         private List<ContentEntry> dogodki = new List<ContentEntry>();
         private List<ContentEntry> delo = new List<ContentEntry>();
         private LocationData lastLocation;
         private bool active = true;
 
-        public MapEventService(IEventAggregator eventAggregator, Database database)
+        public MapEventService(IEventAggregator eventAggregator, Database database, Settings.Settings settings = null)
         {
             _eventAggregator = eventAggregator;
             _database = database;
+            _settings = settings;
             _eventAggregator.Subscribe(this);
         }
 
@@ -191,9 +193,10 @@ namespace JallaTro.Service
             return d > 180 ? 360 - d : d;
         }
 
-        private static MapEventMessage ToMessage(SegmentsFromCurrentLocation segment)
+        private MapEventMessage ToMessage(SegmentsFromCurrentLocation segment)
         {
             var data = segment.Dogodek;
+            var type = data.Icon != null && data.Icon.Contains(".") ? data.GetNotificationType() : string.Empty;
             var distance = Math.Max(0, ViewModels.Other.NaDogodkuViewModel.GetDistanceToEnd(segment)) * 1000;
             var onEvent = segment.Feature.properties.OnEvent;
             return new MapEventMessage
@@ -206,12 +209,14 @@ namespace JallaTro.Service
                     Distance = distance,
                     Delay = data.Delay,
                     Title = data.Title,
-                    Type = data.Icon != null && data.Icon.Contains(".") ? data.GetNotificationType() : string.Empty,
+                    Type = type,
                     UiIcon = data.Icon != null && data.Icon.Contains(".") ? data.GetNotificationImage() : "big_ovira_W.png",
                     LocationString = (data as Dogodki)?.Cesta ?? data.Odsek,
                     IsRoadClosed = data.IsRoadClosed == true,
                     ContentName = data.ContentName ?? (data is Delo ? "delo" : "dogodki"),
-                    ViewContext = "Dogodki"
+                    // A wrong-way driver has its own layout and sound.
+                    SoundUrl = data.AdditionalData != null && data.AdditionalData.TryGetValue("SoundUrl", out var sound) ? (string)sound : null,
+                    ViewContext = type == _settings?.KontraVoznjaKey ? "WrongWayDriver" : "Dogodki"
                 }
             };
         }

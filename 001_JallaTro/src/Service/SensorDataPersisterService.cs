@@ -25,9 +25,12 @@ namespace JallaTro.Service
             _settings = settings;
         }
 
-        public void Enable()
+        /// <summary>Starts listening; the thresholds come from the aggregator's dtsettings.</summary>
+        public async void Enable()
         {
             _eventAggregator.Subscribe(this);
+            var aggregator = IoC.Get<DataAggregator>();
+            await aggregator.FetchNewDataForType(await aggregator.RegisterType<DTSettings>());
         }
 
         /// <summary>Stops listening and uploads what is buffered.</summary>

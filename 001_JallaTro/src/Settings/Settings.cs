@@ -143,8 +143,8 @@ namespace JallaTro.Settings
         // Sign-in: redirects use the app's own callback schemes.
         public string GoogleClientId { get; set; } = "jallatro-app";
         public string GoogleRedirectUri { get; set; } = "si.syretec.jallatro:/oauth2redirect";
-        public string FacebookAppId { get; set; } = "YOUR_FACEBOOK_APP_ID";
-        public string FacebookRedirectUri { get; set; } = "fbYOUR_FACEBOOK_APP_ID://authorize";
+        public string FacebookAppId { get; set; } = "jallatro-app";
+        public string FacebookRedirectUri { get; set; } = "fbjallatro-app://authorize";
         public string[] LoginRoles { get; set; }
         public string CITSTesterRole { get; set; } = "CITSTester";
         public string AnonLSKey { get; set; } = "AnonUserData";

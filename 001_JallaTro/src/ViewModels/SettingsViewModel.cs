@@ -127,7 +127,7 @@ namespace JallaTro.ViewModels
             {
                 _settings.Language = i;
                 var code = _settings.LanguageDictionary.Values.ElementAt(i);
-                Localization.AppResources.Culture = string.IsNullOrEmpty(code) ? System.Globalization.CultureInfo.CurrentUICulture : new System.Globalization.CultureInfo(code);
+                Localization.AppResources.Culture = string.IsNullOrEmpty(code) ? IoC.Get<Localization.Interfaces.ILocalizationManager>().GetLocalCultureInfo() : new System.Globalization.CultureInfo(code);
                 _eventAggregator.PublishOnBackgroundThread(new Settings.Publishing.CultureInfoChanged());
             });
             var themes = new[] { OSAppTheme.Unspecified, OSAppTheme.Light, OSAppTheme.Dark };

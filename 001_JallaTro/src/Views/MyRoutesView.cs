@@ -1,5 +1,6 @@
 // Main part of the saved-routes view, built in code: the selected route's header and actions, the route list and its events.
 using System.Threading.Tasks;
+using JallaTro.Controls;
 using JallaTro.Converters;
 using JallaTro.DataTemplates;
 using Lanvatec.AppXam.Controls;
@@ -66,9 +67,9 @@ namespace JallaTro.Views
             noRoutes.SetBinding(Label.TextProperty, new Binding(".", converter: localize, source: "NaPotiViewModel_NoRoutes"));
             noRoutes.SetBinding(IsVisibleProperty, "ShowNoRoutesNotice");
 
-            var items = new StackLayout { Spacing = 0 };
-            items.SetBinding(BindableLayout.ItemsSourceProperty, "Items");
-            BindableLayout.SetItemTemplate(items, CreateItemViewTemplate());
+            // A tap on a route selects it (its CmdAction), as in the app's other item lists.
+            var items = new SwipeListView { ItemTemplate = CreateItemViewTemplate() };
+            items.SetBinding(ItemsView.ItemsSourceProperty, "Items");
 
             var events = new StackLayout { Spacing = 0 };
             events.SetBinding(BindableLayout.ItemsSourceProperty, "Events");
@@ -80,7 +81,7 @@ namespace JallaTro.Views
             var content = new StackLayout
             {
                 Padding = new Thickness(10),
-                Children = { noRoutes, headerFrame, events, items, Action("NaPotiViewModel_AddNewRoute", "AddNewRoute", null) }
+                Children = { noRoutes, headerFrame, events, Action("DogodkiNaPotiView", "DogodkiNaPotiTap", null), items, Action("NaPotiViewModel_AddNewRoute", "AddNewRoute", null) }
             };
 
             _scroll = new ScrollView { Content = content };

@@ -9,7 +9,7 @@ namespace Lanvatec.AppXam.Map.Interfaces
         bool TiltEnabled { get; set; }
         RMapCameraRelativeCenter RelativeCenter { get; }
         void Pan(RMapPanPosition pos, RMapPanPositionOptions opts);
-        void RotateTo(double heading, RMapRotateOptions opts = null);
+        void RotateTo(double heading, RMapRotateOptions opts);
         void FitTo(RMapFitToPosition pos, RMapFitToPositionOptions opts);
         void SetViewData(RMapViewData data);
         bool IsLocationInView(Point point);

@@ -10,7 +10,7 @@ namespace Lanvatec.AppXam.Map.Interfaces
         EventHandler<RMapUserTrackingMode> TrackingModeBreak { get; set; }
         void SetUserLocationVisibility(bool visible, RMapUserLocationOptions options = null);
         bool GetUserLocationVisibility();
-        void SetUserTrackingMode(RMapUserTrackingMode mode, bool animate = true, RMapUserTrackingModeOptions options = null);
+        void SetUserTrackingMode(RMapUserTrackingMode mode, bool animate, RMapUserTrackingModeOptions options);
         RMapUserTrackingMode GetUserTrackingMode();
         void ApplyOptions(RMapUserLocationOptions options);
     }

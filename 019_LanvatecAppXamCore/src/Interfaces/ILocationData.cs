@@ -7,12 +7,12 @@ namespace Lanvatec.AppXam.Core.Interfaces
     {
         double Longitude { get; set; }
         double Latitude { get; set; }
-        double Altitude { get; set; }
-        double Speed { get; set; }
+        double Altitude { get; }
+        double Speed { get; }
         double Bearing { get; set; }
-        double Accuracy { get; set; }
-        double AltitudeAccuracy { get; set; }
-        string Source { get; set; }
+        double Accuracy { get; }
+        double AltitudeAccuracy { get; }
+        string Source { get; }
         DateTimeOffset Time { get; set; }
         string Road { get; set; }
         double? Station { get; set; }

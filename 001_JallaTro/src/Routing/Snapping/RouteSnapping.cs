@@ -272,7 +272,7 @@ namespace JallaTro.Routing.Snapping
                     var snapFilterResults = LastSnapPoints
                       .Select(x0 => {
                           var xx = res
-                         .Where(x1 => Math.Abs(x1.RouteStacionazaSnap - x0.RouteStacionazaSnap) > coordinateDelta * NextSnapRelativeDistanceChangeFactor)
+                         .Where(x1 => Math.Abs(x1.RouteStacionazaSnap - x0.RouteStacionazaSnap) < coordinateDelta * NextSnapRelativeDistanceChangeFactor)
                          .Where(x1 => (LastSnapPoints.Count == 1 && (sh == null || sh.SnappedToRoute)) || (Math.Abs(x1.RouteStacionazaSnap - x0.RouteStacionazaSnap) > coordinateDelta * FirstSnapRelativeDistanceChangeFactor))
                          .Where(x1 => (driveBearing == null || Math.Abs(x1.Bearing - driveBearing.Value) < SnapMaxBearingChange))
                          .Where(x1 => x1.RouteStacionazaSnap > x0.RouteStacionazaSnap) // only snaps ahead can be accepted

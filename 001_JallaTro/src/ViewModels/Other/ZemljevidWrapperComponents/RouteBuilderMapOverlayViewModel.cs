@@ -13,6 +13,7 @@ using JallaTro.Data.UserRoute;
 using JallaTro.Localization.Manager;
 using JallaTro.Service;
 using Lanvatec.AppXam.Controls;
+using Lanvatec.AppXam.Map.DTO;
 using Lanvatec.AppXam.Pages;
 using Lanvatec.AppXam.SensorLibrary;
 using Lanvatec.Owin.Common.GeoJSON;
@@ -108,7 +109,7 @@ namespace JallaTro.ViewModels.Other.ZemljevidWrapperComponents
         public bool? OnBackButtonPressed(object sender)
         {
             if (SearchResults.Count > 0)
-                Execute.OnUIThread(() => SearchResults.Clear());
+                Execute.OnUIThread(() => { SearchResults.Clear(); NotifyOfPropertyChange(nameof(SearchResults)); });
             else
                 Back?.Execute(null);
             return true;
@@ -163,6 +164,8 @@ namespace JallaTro.ViewModels.Other.ZemljevidWrapperComponents
                 SearchResults.Clear();
                 foreach (var item in items)
                     SearchResults.Add(item);
+                // The view's visibility binding reads the list's count, so the list is announced again.
+                NotifyOfPropertyChange(nameof(SearchResults));
             });
         }
 
@@ -171,7 +174,7 @@ namespace JallaTro.ViewModels.Other.ZemljevidWrapperComponents
             focused = null;
             entry.Data = waypoint;
             entry.Title = waypoint.properties?.Title;
-            Execute.OnUIThread(() => SearchResults.Clear());
+            Execute.OnUIThread(() => { SearchResults.Clear(); NotifyOfPropertyChange(nameof(SearchResults)); });
             _ = CalculateRoute();
         }
 
@@ -203,14 +206,25 @@ namespace JallaTro.ViewModels.Other.ZemljevidWrapperComponents
                 var value = RouteStatusResponseDTO.GetRouteSegmentColorValue(status?.RealToEndTTMs ?? props.RealTTMs, status?.OptimalToEndTTMs ?? props.OptimalTTMs);
                 if (options.Button != null)
                     options.Button.CommandParameter = new RouteBuilderResponse { Route = newRoute, Status = status };
-                Execute.OnUIThread(() => wrapper.ShowRouteBuilderPreview(new List<UserRouteNew> { newRoute }, new RouteBuilderBottomData
+                var time = TimeSpan.FromMilliseconds(status?.RealToEndTTMs ?? props.RealTTMs).RToString();
+                var routes = new List<UserRouteNew> { newRoute };
+                Execute.OnUIThread(() => wrapper.ShowRouteBuilderPreview(routes, new RouteBuilderBottomData
                 {
-                    Text = $"{TimeSpan.FromMilliseconds(status?.RealToEndTTMs ?? props.RealTTMs).RToString()} · {props.Length / 1000:N1} km",
+                    Text = $"{time} · {props.Length / 1000:N1} km",
                     Color = Color.FromHex(RouteStatusResponseDTO.GetNaPotiRouteColor(value, true)),
                     IsRoadClosed = newRoute.IsRoadClosed,
                     RightButton = options.Button,
                     ShowTravelTime = true
                 }, newRoute.Id));
+                // Then the traffic colours from the status and the route's label, which a tap selects.
+                var coordinates = newRoute.Routing.features.Select(f => f.geometry).OfType<Lanvatec.Owin.Common.GeoJSON.Geometry.LineString>().SelectMany(l => l.coordinates).ToList();
+                var label = new Feature<IRMapViewLabelFeatureProperties>(new RouteBuilderLabel { RouteBuilderId = newRoute.Id, Title = time })
+                {
+                    geometry = Lanvatec.Owin.Common.GeoJSON.Geometry.Point.CreateFromLonLat(coordinates[coordinates.Count / 2].ElementAt(0), coordinates[coordinates.Count / 2].ElementAt(1))
+                };
+                wrapper.UpdateRouteBuilderRoutes(routes,
+                    new Dictionary<string, IList<Feature<RoutingFCDProperties>>> { [newRoute.Id] = status?.Apply(newRoute.Routing, 0, false).FCDOverlay ?? new List<Feature<RoutingFCDProperties>>() },
+                    new Dictionary<string, Feature<IRMapViewLabelFeatureProperties>> { [newRoute.Id] = label }, newRoute.Id);
             }
             catch (OperationCanceledException)
             {

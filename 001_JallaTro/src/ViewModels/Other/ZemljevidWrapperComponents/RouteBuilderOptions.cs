@@ -37,6 +37,17 @@ namespace JallaTro.ViewModels.Other.ZemljevidWrapperComponents
 		public bool? ShowTravelTime { get; set; }
 	}
 
+	/// <summary>
+	/// A route's label on the map; a tap on it selects the route.
+	/// </summary>
+	public class RouteBuilderLabel : Lanvatec.AppXam.Map.DTO.IRMapViewLabelFeatureProperties
+	{
+		public int SortKey { get; set; }
+		public string ContentName { get; set; }
+		public string RouteBuilderId { get; set; }
+		public string Title { get; set; }
+	}
+
 	public class RouteBuilderResponse
 	{
 		public Data.UserRoute.UserRouteNew Route { get; set; }

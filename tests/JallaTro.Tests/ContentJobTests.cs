@@ -1,0 +1,231 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
+using System.Threading;
+using Caliburn.Micro;
+using JallaTro.Host;
+using Server;
+using Xamarin.Forms;
+using Xunit;
+
+namespace JallaTro.Tests
+{
+    /// <summary>The dashboard and its content lists (issue 11 items 1-8) and the list timeout.</summary>
+    [Collection("App")]
+    public class ContentJobTests
+    {
+        static readonly string[] Tiles = { "Content_Dogodki", "Content_DeloNaCesti", "Content_Kamere", "Content_Burja", "Content_MejniPrehodi",
+            "Content_Pocivalisca", "Content_PotovalniCasi", "Content_Vinjete", "Content_PrometniKoledar", "SettingsView", "Content_Kontakti", "AboutView" };
+
+        readonly AppFixture _app;
+        public ContentJobTests(AppFixture app) { _app = app; }
+
+        string Screen => _app.Phone.Screen();
+        int StackCount => _app.Phone.Ui.Invoke(() => Application.Current.MainPage.Navigation.NavigationStack.Count);
+        bool DashboardShown => Screen.Contains("[Content_Vinjete]");
+
+        void Open(string tile)
+        {
+            _app.Home();
+            _app.Phone.Command("tap Meni");
+            Assert.True(_app.Phone.WaitFor("[" + tile + "]"));
+            _app.Phone.Command("tap " + tile);
+        }
+
+        /// <summary>Rewrites the server's feed for the test's span and puts the sample back after it.</summary>
+        void WithFeed(string name, Action<JsonArray> edit, Action test)
+        {
+            var file = Path.Combine(_app.ServerData, "feeds", name + ".json");
+            var original = File.ReadAllText(file);
+            var feed = JsonNode.Parse(original);
+            edit(feed["features"].AsArray());
+            File.WriteAllText(file, feed.ToJsonString());
+            try { test(); }
+            finally { File.WriteAllText(file, original); _app.Home(); }
+        }
+
+        [Fact]
+        public void DashboardShowsTwelveTilesInRowsOfThreeAndTheSlovenianShortcuts()
+        {
+            _app.Home();
+            Assert.Contains("[Content_PrometnoPorocilo]", Screen);
+            _app.Phone.Command("tap Meni");
+            Assert.True(_app.Phone.WaitFor("[AboutView]"));
+            Assert.Contains("Welcome", Screen);
+            var cells = _app.Phone.Ui.Invoke(() =>
+            {
+                var lines = Host.Screen.Draw().Lines;
+                return Tiles.Select(t =>
+                {
+                    Element e = lines.Last(l => l.Text == "[" + t + "]").Element;
+                    while (!(e.Parent is Grid g && g.Children.Count == Tiles.Length)) e = e.Parent;
+                    return (Grid.GetRow((BindableObject)e), Grid.GetColumn((BindableObject)e));
+                }).ToList();
+            });
+            Assert.Equal(Enumerable.Range(0, Tiles.Length).Select(i => (i / 3, i % 3)), cells);
+            _app.Home();
+        }
+
+        [Fact]
+        public void MapButtonAndBackReturnToTheMapAsRoot()
+        {
+            Open("Content_DeloNaCesti");
+            Assert.True(_app.Phone.WaitFor("[toolbar Map]"));
+            _app.Phone.Command("tap toolbar Map");
+            Assert.Equal(1, StackCount);
+            Assert.StartsWith("== ZemljevidWrapperView", Screen);
+            Assert.False(DashboardShown);
+
+            // Back closes the pushed list, then the dashboard, and leaves the map in place.
+            Open("Content_DeloNaCesti");
+            Assert.True(_app.Phone.WaitFor("Izmenično enosmerni promet."));
+            _app.Phone.Command("back");
+            Assert.Equal(1, StackCount);
+            Assert.True(DashboardShown);
+            _app.Phone.Command("back");
+            Assert.False(DashboardShown);
+            Assert.StartsWith("== ZemljevidWrapperView", Screen);
+            Assert.Equal(1, StackCount);
+        }
+
+        [Fact]
+        public void EventsListGroupsTheLast12HoursNewestFirstWithoutBorderCrossingsAndOpensTheCard()
+        {
+            var now = DateTime.UtcNow;
+            var hoursAgo = new System.Collections.Generic.Dictionary<string, int> { ["dogodki-1"] = 1, ["dogodki-3"] = 3, ["dogodki-4"] = 2, ["dogodki-2"] = 20 };
+            WithFeed("dogodki", features =>
+            {
+                foreach (var f in features)
+                    f["properties"]["Updated"] = now.AddHours(-(hoursAgo.TryGetValue((string)f["properties"]["Id"], out var h) ? h : 30)).ToString("o");
+            }, () =>
+            {
+                Open("Content_Dogodki");
+                Assert.True(_app.Phone.WaitFor("Nesreča"));
+                var s = Screen;
+                var order = new[] { "CONTENT_DOGODKI_LAST12H", "Zastoj", "Nesreča", "CONTENT_DOGODKI_OTHER", "Zaprta cesta" }.Select(t => s.IndexOf(t)).ToList();
+                Assert.DoesNotContain(-1, order);
+                Assert.Equal(order.OrderBy(i => i), order);
+                Assert.DoesNotContain("Mejni prehod", s);
+
+                _app.Phone.Command("tap Nesreča");
+                Assert.True(_app.Phone.WaitFor("Promet poteka po enem pasu."));
+                Assert.StartsWith("== ZemljevidWrapperView", Screen);
+                Assert.Equal(1, StackCount);
+                Assert.InRange(_app.Phone.Map.Lon, 13.7300, 13.7302);
+                Assert.InRange(_app.Phone.Map.Lat, 45.5480, 45.5482);
+
+                // Back from the card reopens the list.
+                _app.Phone.Command("back");
+                Assert.True(_app.Phone.WaitFor("CONTENT_DOGODKI_LAST12H"));
+            });
+        }
+
+        [Fact]
+        public void RoadworksListOpensTheCard()
+        {
+            Open("Content_DeloNaCesti");
+            Assert.True(_app.Phone.WaitFor("Zaprt prehitevalni pas."));
+            _app.Phone.Command("tap Zaprt prehitevalni pas.");
+            Assert.True(_app.Phone.WaitFor("(Back)"));
+            Assert.Contains("Zaprt prehitevalni pas.", Screen);
+            Assert.Equal(1, StackCount);
+            _app.Home();
+        }
+
+        [Fact]
+        public void CamerasGoFromRegionsToTheRegionsCamerasToTheCardWithItsImage()
+        {
+            Open("Content_Kamere");
+            Assert.True(_app.Phone.WaitFor("Štajerska"));
+            _app.Phone.Command("tap Ljubljana");
+            Assert.True(_app.Phone.WaitFor("== ContentPage: Ljubljana =="));
+            Assert.True(_app.Phone.WaitFor("kamere-1.jpg"));
+            Assert.DoesNotContain("kamere-2.jpg", Screen);
+
+            _app.Phone.Command("tap Kamera");
+            Assert.True(_app.Phone.WaitFor("Ljubljana - obvoznica"));
+            Assert.Matches(new Regex(Regex.Escape("[img " + _app.Server.BoundUrl() + "/images/kamere-1.jpg?dt=") + @"\d+\]"), Screen);
+            _app.Home();
+        }
+
+        [Fact]
+        public void BoraCardShowsTheGustsAndLinksTheChart()
+        {
+            Open("Content_Burja");
+            Assert.True(_app.Phone.WaitFor("Podnanos"));
+            _app.Phone.Command("tap Podnanos");
+            Assert.True(_app.Phone.WaitFor("80 km/h"));
+            var archive = IoC.Get<Settings.Settings>().BurjaArchiveUrl;
+            Assert.Contains($"[img {archive}?groupKey=burja-1&dt=", Screen);
+            _app.Home();
+        }
+
+        [Fact]
+        public void BorderCrossingsListTheCrossingEventsAndEndWithTheNoIssuesRow()
+        {
+            Open("Content_MejniPrehodi");
+            Assert.True(_app.Phone.WaitFor("MejniPrehodi_OthersNoIssues"));
+            Assert.Contains("Mejni prehod Šentilj", Screen);
+            Assert.DoesNotContain("Nesreča", Screen);
+
+            WithFeed("dogodki", features => { foreach (var f in features) f["properties"]["isMejniPrehod"] = false; }, () =>
+            {
+                Open("Content_MejniPrehodi");
+                Assert.True(_app.Phone.WaitFor("MejniPrehodi_NoIssues"));
+                Assert.DoesNotContain("Šentilj", Screen);
+            });
+        }
+
+        [Fact]
+        public void RestAreaCardShowsHoursTruckSpacesAndAmenities()
+        {
+            Open("Content_Pocivalisca");
+            Assert.True(_app.Phone.WaitFor("Počivališče Lopata"));
+            _app.Phone.Command("tap Počivališče Lopata");
+            Assert.True(_app.Phone.WaitFor("Pocivalisca_TruckParkingSpaces"));
+            var s = Screen;
+            Assert.Contains("Pocivalisca_WorkHours", s);
+            foreach (var amenity in new[] { "bar", "bencinski_servis", "sanitarije" }) Assert.Contains($"[img {amenity}]", s);
+            Assert.DoesNotContain("[img wifi]", s);
+            _app.Home();
+        }
+
+        [Fact]
+        public void TravelTimesShowActualTimeDelayAndTrendAndStayOnTheList()
+        {
+            Open("Content_PotovalniCasi");
+            Assert.True(_app.Phone.WaitFor("70 min (+10 min)"));
+            var s = Screen;
+            Assert.Contains("80 min", s);
+            // Only the rising route shows the trend arrow.
+            Assert.Single(Regex.Matches(s, @"\(ArrowUp\)"));
+            Assert.True(s.IndexOf("Ljubljana - Koper") < s.IndexOf("(ArrowUp)"));
+
+            _app.Phone.Command("tap Ljubljana - Koper");
+            Assert.Equal(2, StackCount);
+            Assert.Contains("== ContentPage: Content_PotovalniCasi ==", Screen);
+            _app.Home();
+        }
+
+        [Fact]
+        public void AListWithoutDataInTimeShowsTheTimeoutMessageAndGoesBack()
+        {
+            var settings = IoC.Get<Settings.Settings>();
+            var timeout = settings.ContentTimeout;
+            settings.ContentTimeout = TimeSpan.FromMilliseconds(1);
+            try
+            {
+                Open("Content_Burja");
+                Assert.True(SpinWait.SpinUntil(() => { lock (HostAlerts.Shown) return HostAlerts.Shown.Contains("Warning: TimeoutMessage"); }, 5000));
+                Assert.True(SpinWait.SpinUntil(() => StackCount == 1, 5000));
+            }
+            finally
+            {
+                settings.ContentTimeout = timeout;
+                _app.Home();
+            }
+        }
+    }
+}

@@ -1,0 +1,176 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
+using Caliburn.Micro;
+using JallaTro.Host;
+using JallaTro.ViewModels.Content;
+using Lanvatec.AppXam.Aggregators;
+using Server;
+using Xunit;
+
+namespace JallaTro.Tests
+{
+    /// <summary>Vignettes, traffic calendar, traffic report, contacts and about (issue 11 items 9-13).</summary>
+    [Collection("App")]
+    public class InfoJobTests
+    {
+        readonly AppFixture _app;
+        public InfoJobTests(AppFixture app) { _app = app; }
+
+        string Url(string path) => _app.Server.BoundUrl() + path;
+
+        void OpenTile(string tile)
+        {
+            _app.Home();
+            _app.Phone.Command("tap Meni");
+            Assert.True(_app.Phone.WaitFor(tile));
+            _app.Phone.Command("tap " + tile);
+        }
+
+        [Fact]
+        public void VignetteTabsOpenTheirLinks()
+        {
+            OpenTile("Content_Vinjete");
+            Assert.True(_app.Phone.WaitFor("VinjeteView_EVinjete_Description"));
+            _app.Phone.Command("tap AboutView_MoreButton");
+            Assert.Equal(Url("/vinjete/evinjeta"), Xamarin.Essentials.Launcher.Opened.Last().ToString());
+
+            _app.Phone.Command("tap VinjeteView_Class1_Short");
+            Assert.Contains("vinjete_Vinjete_L_motor.jpg", _app.Phone.Screen());
+            Assert.DoesNotContain("[VinjeteView_Button]", _app.Phone.Screen());
+
+            _app.Phone.Command("tap VinjeteView_Class2B_Short");
+            _app.Phone.Command("tap VinjeteView_Button");
+            Assert.Equal(Url("/vinjete/vozila"), Xamarin.Essentials.Launcher.Opened.Last().ToString());
+            _app.Home();
+        }
+
+        [Fact]
+        public void CalendarShowsDayForecastsAndPagesMonths()
+        {
+            // Whole months around today, each day's texts naming its date; today is red in the morning.
+            var today = DateTime.Today;
+            var first = new DateTime(today.Year, today.Month, 1).AddMonths(-1);
+            var features = new JsonArray();
+            for (var d = first; d < first.AddMonths(3); d = d.AddDays(1))
+            {
+                var iso = d.ToString("yyyy-MM-dd'T'00:00:00", CultureInfo.InvariantCulture);
+                features.Add(new JsonObject
+                {
+                    ["type"] = "Feature", ["geometry"] = null,
+                    ["properties"] = new JsonObject
+                    {
+                        ["startTime"] = iso, ["ContentName"] = "koledar", ["Id"] = "koledar-" + iso,
+                        ["AmebisItem"] = new JsonObject
+                        {
+                            ["datum"] = iso, ["statusMorning"] = d == today ? "red" : "green", ["statusAfternoon"] = "yellow",
+                            ["opisMorning"] = $"am {d:yyyy-MM-dd}", ["opisAfternoon"] = $"pm {d:yyyy-MM-dd}"
+                        }
+                    }
+                });
+            }
+            File.WriteAllText(Path.Combine(_app.ServerData, "feeds", "koledar.json"),
+                new JsonObject { ["type"] = "FeatureCollection", ["features"] = features, ["properties"] = new JsonObject { ["ContentName"] = "koledar" } }.ToJsonString());
+            var agg = IoC.Get<DataAggregator>();
+            agg.FetchNewDataForType(agg.GetRegisteredTypes().Single(t => t.ContentName == "koledar")).Wait();
+
+            OpenTile("Content_PrometniKoledar");
+            Assert.True(_app.Phone.WaitFor($"am {today:yyyy-MM-dd}"));
+            Assert.Contains($"pm {today:yyyy-MM-dd}", _app.Phone.Screen());
+            Assert.Contains($"prometnikoledarview_month{today.Month} {today.Year}", _app.Phone.Screen());
+            var colours = _app.Phone.Ui.Invoke(() => Current<PrometniKoledarViewModel>().SelectedDay);
+            var resources = IoC.Get<JallaTro.Resources.ResourcesManager>();
+            Assert.Equal((resources.ColorRed, resources.ColorYellow), (colours.MorningColor, colours.AfternoonColor));
+
+            var other = new DateTime(today.Year, today.Month, today.Day == 1 ? 2 : 1);
+            _app.Phone.Command("tap " + other.Day);
+            Assert.Contains($"am {other:yyyy-MM-dd}", _app.Phone.Screen());
+
+            // A page turn stays within the year: January pages forward, other months back.
+            var step = today.Month > 1 ? -1 : 1;
+            _app.Phone.Command(step < 0 ? "tap ChevronLeft" : "tap ChevronRight");
+            var turned = today.AddMonths(step);
+            Assert.Contains($"prometnikoledarview_month{turned.Month} {turned.Year}", _app.Phone.Screen());
+
+            _app.Phone.Command("tap PrometniKoledarView_Now");
+            Assert.Contains($"prometnikoledarview_month{today.Month} {today.Year}", _app.Phone.Screen());
+            Assert.Contains($"am {today:yyyy-MM-dd}", _app.Phone.Screen());
+            _app.Home();
+        }
+
+        [Fact]
+        public void TrafficReportShowsSectionsAndPlaysAndStopsTheRecording()
+        {
+            _app.Home();
+            _app.Phone.Command("tap Content_PrometnoPorocilo");
+            Assert.True(_app.Phone.WaitFor("Zastoji"));
+            var screen = _app.Phone.Screen();
+            Assert.Matches(new Regex(@"== ContentPage: Content_PrometnoPorocilo \d{1,2}[:.]\d{2}"), screen);
+            // Sections by their Sort, HTML turned into text: bold without tags, list items as bullets.
+            Assert.True(screen.IndexOf("Pomembno Zaprta je primorska") < screen.IndexOf("Zastoji") && screen.IndexOf("Zastoji") < screen.IndexOf("Vreme • Megla"), screen);
+            Assert.DoesNotContain("<b>", screen);
+
+            var played = HostAudioPlayer.Played.Count;
+            _app.Phone.Command("tap btn_play_light");
+            Assert.True(_app.Phone.WaitFor("[toolbar Stop]"));
+            Assert.Contains("btn_stop_light", _app.Phone.Screen());
+            Assert.Equal("porocilo-f.mp3", AudioFiles.Requested.Last());
+            Assert.Equal(played + 1, HostAudioPlayer.Played.Count);
+
+            _app.Phone.Command("tap Stop");
+            Assert.True(_app.Phone.WaitFor("btn_play_light"));
+            Assert.DoesNotContain("[toolbar Stop]", _app.Phone.Screen());
+            _app.Home();
+        }
+
+        [Fact]
+        public void ReportShortcutIsOfferedOnlyInSlovenian()
+        {
+            bool Offered(string culture) => _app.Phone.Ui.Invoke(() =>
+            {
+                var was = Localization.AppResources.Culture;
+                Localization.AppResources.Culture = new CultureInfo(culture);
+                try { return Init.ShortcutsViewModelList().Any(s => s.GetType().GetGenericArguments().FirstOrDefault() == typeof(PrometnoPorociloViewModel)); }
+                finally { Localization.AppResources.Culture = was; }
+            });
+            Assert.True(Offered("sl-SI"));
+            Assert.False(Offered("en-GB"));
+        }
+
+        [Fact]
+        public void ContactTapDialsTheNumber()
+        {
+            OpenTile("Content_Kontakti");
+            Assert.True(_app.Phone.WaitFor("KontaktiView_Police"));
+            _app.Phone.Command("tap 112");
+            Assert.Equal("112", Xamarin.Essentials.PhoneDialer.Dialed.Last());
+            _app.Home();
+        }
+
+        [Fact]
+        public void AboutShowsVersionOpensLinksAndLegalPages()
+        {
+            OpenTile("AboutView");
+            Assert.True(_app.Phone.WaitFor("[AccessiblityStatement]"));
+            Assert.Contains(IoC.Get<Settings.Settings>().AppVersion, _app.Phone.Screen());
+            _app.Phone.Command("tap AboutView_MoreButton");
+            Assert.Equal(Url("/kolofon"), Xamarin.Essentials.Browser.Opened.Last().ToString());
+            _app.Phone.Command("tap www.lanvatec.example");
+            Assert.Equal(Url("/about"), Xamarin.Essentials.Browser.Opened.Last().ToString());
+
+            _app.Phone.Command("tap TermsOfService");
+            Assert.True(_app.Phone.WaitFor($"[web {Url("/legal/Link_TermsOfService")}]"));
+            _app.Phone.Command("back");
+            _app.Phone.Command("tap AccessiblityStatement");
+            Assert.True(_app.Phone.WaitFor($"[web {Url("/legal/Link_AccessiblityStatement")}]"));
+            _app.Home();
+        }
+
+        static T Current<T>() where T : class =>
+            JallaTro.Host.Screen.Pages().Select(p => p.BindingContext).OfType<T>().LastOrDefault()
+            ?? JallaTro.Host.Screen.Pages().OfType<Xamarin.Forms.ContentPage>().Select(p => p.Content?.BindingContext).OfType<T>().Last();
+    }
+}

@@ -1,0 +1,184 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using JallaTro.Host;
+using Newtonsoft.Json.Linq;
+using Server;
+using Xunit;
+
+namespace JallaTro.Tests
+{
+    // Jobs on the road: route builder, guidance, on-event banner, event alerts and free ride, along the sample
+    // roads 0011 (Ljubljana - Trojane) and 0012 (Trojane - Vransko) and their events in the dogodki feed.
+    [Collection("App")]
+    public class RoadJobTests
+    {
+        readonly AppFixture _app;
+        public RoadJobTests(AppFixture app) { _app = app; }
+
+        Phone Phone => _app.Phone;
+
+        // A fix while driving; fixes closer than 0.5 s apart are dropped by the sensor service.
+        void Gps(double lon, double lat, double bearing = 68)
+        {
+            Thread.Sleep(550);
+            Phone.Command(FormattableString.Invariant($"gps {lon} {lat} 25 {bearing}"));
+        }
+
+        // Leftover guidance is closed; location tracking is turned on from the map's location button, as the consent
+        // given at the start left it off.
+        void TrackingOn()
+        {
+            _app.Home();
+            if (Phone.Ui.Invoke(() => Caliburn.Micro.IoC.Get<ViewModels.ZemljevidWrapperViewModel>().NavigationActive)) CloseNavigation();
+            if (Phone.Ui.Invoke(() => Caliburn.Micro.IoC.Get<Settings.Settings>().MonitorLocation)) return;
+            foreach (var command in new[] { "tap mid_GPS_B", "tap TrackLocation (off)", "tap OK", "wait 1" }) Phone.Command(command);
+        }
+
+        void AtRoadStart() => Gps(14.585514, 46.082363);
+
+        List<JObject> Source(string id) => Phone.Ui.Invoke(() => Phone.Map.Sources.TryGetValue(id, out var f) ? f.ToList() : new List<JObject>());
+
+        static bool Spoken(string text)
+        {
+            lock (HostAudioPlayer.Played) return HostAudioPlayer.Played.Any(a => Encoding.UTF8.GetString(a).Contains(text));
+        }
+
+        // Searches a place and picks it as the destination.
+        void RouteTo(string place, string description)
+        {
+            Phone.Command($"type Search: = {place}");
+            Assert.True(Phone.WaitFor(description), Phone.Screen());
+            Phone.Command($"tap {place}");
+            Assert.True(Phone.WaitFor("MyRoutesView_Start"), Phone.Screen());
+        }
+
+        double Remaining()
+        {
+            var m = System.Text.RegularExpressions.Regex.Match(Phone.Screen(), @"(\d+\.\d) km ⋅");
+            return m.Success ? double.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture) : double.NaN;
+        }
+
+        void CloseNavigation()
+        {
+            Phone.Command("tap (close)");
+            Assert.True(SpinWait.SpinUntil(() => Source("way.line").Count == 0, 5000));
+        }
+
+        [Fact]
+        public void RouteBuilderDrawsTheRouteWithViaPointAndClosureAndStartsGuidance()
+        {
+            TrackingOn();
+            AtRoadStart();
+            RouteTo("Vransko", "3305 Vransko");
+            // Straight to Vransko there is no road: one line, start and end, a label with the time.
+            Assert.True(SpinWait.SpinUntil(() => Source("way.labels").Count == 1, 5000));
+            Assert.Equal(new[] { "start", "end" }, Source("way.points").Select(p => (string)p["properties"]["Type"]));
+            Assert.Matches(@"\d+ min · 3\d\.\d km", Phone.Screen());
+
+            // Via Trojane the route follows both roads, and the closure on 0012 shows in the bottom bar.
+            Phone.Command("tap RouteBuilderMapOverlayView_AddVia");
+            Phone.Command("type : = Trojane");
+            Assert.True(Phone.WaitFor("1222 Trojane"), Phone.Screen());
+            Phone.Command("tap 1222 Trojane");
+            Assert.True(Phone.WaitFor("NAPOTIVIEW_ROADCLOSED"), Phone.Screen());
+            Assert.Equal(new[] { "start", "via", "end" }, Source("way.points").Select(p => (string)p["properties"]["Type"]));
+            Assert.Contains(Source("way.events"), e => (string)e["properties"]["Title"] == "Zaprta cesta pri Vranskem");
+            // Traffic colours: the queue and the accident make the stretch on 0011 critical, the stretch on 0012 is free.
+            Assert.Equal(new[] { "#2E7D32", "#C62828" }, Source("way.line").Select(f => (string)f["properties"]["Color"]).Where(c => c != null).Distinct().OrderBy(c => c));
+
+            Phone.Command("tap MyRoutesView_Start");
+            Assert.True(Phone.WaitFor("NaPotiView_RoadClosed"), Phone.Screen());
+            Assert.DoesNotContain("MyRoutesView_Start", Phone.Screen());
+            CloseNavigation();
+        }
+
+        [Fact]
+        public void GuidanceShowsProgressAndEventsSpeaksAndReroutesOffTheRoute()
+        {
+            TrackingOn();
+            AtRoadStart();
+            RouteTo("Lukovica", "1225 Lukovica");
+            Phone.Command("tap MyRoutesView_Start");
+            Assert.True(Phone.WaitFor("19.5 km ⋅"), Phone.Screen());
+            Assert.Contains("Zastoj 2 km.", Phone.Screen());
+            Assert.Contains("+10 min", Phone.Screen());
+
+            // Driving on along the road, 20 m a fix: the remaining distance shrinks.
+            for (var i = 1; i <= 6; i++)
+                Gps(14.585514 + i * 20 * 1.102e-5, 46.082363 + i * 20 * 4.72e-6, 58);
+            Assert.True(SpinWait.SpinUntil(() => Remaining() <= 19.4, 5000), Phone.Screen());
+
+            Phone.Command("tap btn_play_black");
+            Assert.True(SpinWait.SpinUntil(() => Spoken("Zastoj pred Trojanami"), 5000));
+
+            // Off the road for a while: the route is computed again from the nearest place (Prešernov trg).
+            for (var i = 0; i < 14 && ((double)Source("way.line").First()["geometry"]["coordinates"][0][0]) > 14.51; i++)
+                Gps(14.56 - i * 0.001, 46.10 + i * 0.0005, 300);
+            Assert.True(SpinWait.SpinUntil(() => Math.Abs((double)Source("way.line").First()["geometry"]["coordinates"][0][0] - 14.5058) < 0.001, 5000));
+            Assert.Contains("Lukovica", Phone.Screen());
+            CloseNavigation();
+            Assert.DoesNotContain("NaPotiView_ArrivalTime", Phone.Screen());
+        }
+
+        [Fact]
+        public void OnAQueueTheBannerShowsTheDistanceAndTimeToItsEnd()
+        {
+            TrackingOn();
+            Gps(14.72, 46.1299);
+            Gps(14.729904, 46.132476);
+            Assert.True(Phone.WaitFor("še 1.0 km ⋅"), Phone.Screen());
+            Assert.Contains("RemainingDistance_MapEvent", Phone.Screen());
+            // Leaving the queue hides the banner.
+            Gps(14.5, 46.05, 200);
+            Assert.True(SpinWait.SpinUntil(() => !Phone.Screen().Contains("še "), 5000), Phone.Screen());
+        }
+
+        [Fact]
+        public void EventAlertsComeInPriorityThenDistanceOrderAreSpokenAndWrongWayHasItsOwnCard()
+        {
+            TrackingOn();
+            // 4 km before an accident (warning) and 14 km before a closure (danger): the closure comes first.
+            Gps(14.79, 46.1474);
+            Assert.True(Phone.WaitFor("Zaprta cesta pri Vranskem"), Phone.Screen());
+            Assert.DoesNotContain("Nesreča pred Trojanami", Phone.Screen());
+            Assert.Contains("PopolnaZapora", Phone.Screen());
+            Assert.True(SpinWait.SpinUntil(() => Spoken("Zaprta cesta pri Vranskem"), 5000));
+            Phone.Command("tap (close)");
+            Assert.True(Phone.WaitFor("Nesreča pred Trojanami"), Phone.Screen());
+            Assert.Matches(@"InArea 4(\.\d)? km", Phone.Screen());
+            Phone.Command("tap (close)");
+
+            // A wrong-way driver: its own card and sound.
+            Gps(14.98684, 46.21246);
+            Assert.True(Phone.WaitFor("Voznik v napačni smeri"), Phone.Screen());
+            Assert.Contains("wrongway_W.png", Phone.Screen());
+            Assert.True(SpinWait.SpinUntil(() => { lock (AudioFiles.Requested) return AudioFiles.Requested.Contains("kontravoznja.mp3"); }, 5000));
+            Phone.Command("tap (close)");
+            Gps(14.5, 46.05, 200);
+        }
+
+        [Fact]
+        public void FreeRideListsNearbyEventsByDistanceOnEachFixAndSpeaksThem()
+        {
+            TrackingOn();
+            Gps(14.96278, 46.205772);
+            Phone.Command("tap FreerideView");
+            Assert.True(Phone.WaitFor("Cesta je zaprta."), Phone.Screen());
+            string Order() => string.Join(",", new[] { "Cesta je zaprta.", "Na avtocesti vozi" }.OrderBy(t => Phone.Screen().IndexOf(t)));
+            Assert.Equal("Cesta je zaprta.,Na avtocesti vozi", Order());
+
+            // A kilometre off the road near the wrong-way driver: it is now the nearest.
+            Gps(14.9844, 46.221);
+            Assert.True(SpinWait.SpinUntil(() => Order() == "Na avtocesti vozi,Cesta je zaprta.", 5000), Phone.Screen());
+            Assert.DoesNotContain("Na obvoznici zastoj", Phone.Screen());
+
+            Phone.Command("tap btn_play_light");
+            Assert.True(SpinWait.SpinUntil(() => Spoken("M2") && Spoken("Voznik v napačni smeri"), 5000));
+            Phone.Command("back");
+        }
+    }
+}

@@ -1,0 +1,294 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Text;
+using System.Text.Json.Nodes;
+using Caliburn.Micro;
+using JallaTro.Host;
+using Lanvatec.AppXam.Core;
+using Server;
+using Xunit;
+
+namespace JallaTro.Tests
+{
+    /// <summary>My routes, route notifications, event reporting and the audio protocol (issue 14, items 6-9).</summary>
+    [Collection("App")]
+    public class RouteJobTests
+    {
+        // The sample roads (data/roads.json): 0011 holds the queue dogodki-11, 0012 the closure dogodki-12.
+        static readonly double[][] Road0011 = { new[] { 14.58, 46.08 }, new[] { 14.65, 46.11 }, new[] { 14.72, 46.13 }, new[] { 14.8, 46.15 }, new[] { 14.88, 46.18 } };
+        static readonly double[][] Road0012 = { new[] { 14.88, 46.18 }, new[] { 14.96, 46.205 }, new[] { 15.05, 46.23 } };
+
+        readonly AppFixture _app;
+        public RouteJobTests(AppFixture app) { _app = app; }
+
+        [Fact]
+        public void MyRoutesListsTheSavedRoutesAndShowsTheSelectedOnesLengthTimeAndTracking()
+        {
+            Seed("rt-trojane", "PotTrojane", ("0011", Road0011));
+            Seed("rt-vransko", "PotVransko", ("0011", Road0011), ("0012", Road0012));
+            OpenMyRoutes();
+            Assert.True(_app.Phone.WaitFor("PotVransko"));
+            Tap("PotTrojane");
+            Assert.True(_app.Phone.WaitFor("NaPotiView_NotTracking - PotTrojane"));
+            // Travel time from POST /traveltimes/custom: the waypoints 25.8 km apart at the stand-in's 80 km/h.
+            Assert.True(_app.Phone.WaitFor("19min"), _app.Phone.Screen());
+            Assert.True(_app.Phone.Screen().Contains("25.8 km") && _app.Phone.Screen().Contains("12.00 km"), _app.Phone.Screen());
+
+            // A fix on the route with tracking on.
+            var monitor = _app.Phone.Ui.Invoke(() => IoC.Get<Settings.Settings>().MonitorLocation);
+            _app.Phone.Ui.Invoke(() => IoC.Get<Settings.Settings>().MonitorLocation = true);
+            _app.Phone.Command("gps 14.72 46.13");
+            Assert.True(_app.Phone.WaitFor("NaPotiView_Tracking - PotTrojane"), _app.Phone.Screen());
+            // From the snapped point: the rest of the route, its travel time, and only the events still ahead.
+            Assert.True(_app.Phone.WaitFor("10min") && _app.Phone.Screen().Contains("13.6 km") && !_app.Phone.Screen().Contains("12.00 km"), _app.Phone.Screen());
+            _app.Phone.Ui.Invoke(() => IoC.Get<Settings.Settings>().MonitorLocation = monitor);
+            _app.Home();
+        }
+
+        [Fact]
+        public void AClosedRoadOnTheRouteOffersADetourAndTheEventsPageListsTheRoutesEvents()
+        {
+            Seed("rt-zaprta", "PotZaprta", ("0011", Road0011), ("0012", Road0012));
+            OpenMyRoutes();
+            Tap("PotZaprta");
+            Assert.True(_app.Phone.WaitFor("NaPotiView_RoadClosed"), _app.Phone.Screen());
+
+            _app.Phone.Command("tap DogodkiNaPotiView");
+            Assert.True(_app.Phone.WaitFor("== ContentPage: DogodkiNaPotiView"));
+            var page = _app.Phone.Screen();
+            Assert.True(page.Contains("12.00 km") && page.Contains("Zastoj 2 km.") && page.Contains("Cesta je zaprta."), page);
+            _app.Phone.Command("back");
+
+            // The detour opens the route builder on the route's waypoints.
+            _app.Phone.Command("tap NaPotiView_RoadClosed");
+            Assert.True(_app.Phone.WaitFor("RouteBuilderMapOverlayView_AddVia"), _app.Phone.Screen());
+            Assert.Contains("<RouteEditor_RouteName: PotZaprta>", _app.Phone.Screen());
+            CloseBuilder();
+        }
+
+        [Fact]
+        public void DeletingARouteAsksFirstThenRemovesItOnTheServer()
+        {
+            Seed("rt-brisi", "PotBrisi", ("0011", Road0011));
+            OpenMyRoutes();
+            Assert.True(_app.Phone.WaitFor("PotBrisi"));
+            _app.Phone.Command("long PotBrisi");
+            _app.Phone.Command("tap delete");
+            Assert.True(_app.Phone.WaitFor("== Alert: Delete?"));
+            _app.Phone.Command("tap Cancel");
+            Assert.NotNull(ServerRoute("rt-brisi"));
+
+            _app.Phone.Command("long PotBrisi");
+            _app.Phone.Command("tap delete");
+            _app.Phone.Command("tap Yes");
+            Assert.True(WaitUntil(() => ServerRoute("rt-brisi") == null));
+            Assert.DoesNotContain("PotBrisi", _app.Phone.Screen());
+            _app.Home();
+        }
+
+        [Fact]
+        public void EditOpensTheRouteBuilderOnTheSavedRoute()
+        {
+            Seed("rt-uredi", "PotUredi", ("0011", Road0011));
+            OpenMyRoutes();
+            _app.Phone.Command("long PotUredi");
+            _app.Phone.Command("tap edit");
+            Assert.True(_app.Phone.WaitFor("<RouteEditor_RouteName: PotUredi>"), _app.Phone.Screen());
+            Assert.Contains("RouteBuilderMapOverlayView_AddVia", _app.Phone.Screen());
+            CloseBuilder();
+        }
+
+        [Fact]
+        public void RouteNotificationsAreSavedWithTheRouteOnClose()
+        {
+            Seed("rt-obvestila", "PotObvestila", ("0011", Road0011));
+            OpenMyRoutes();
+            _app.Phone.Command("long PotObvestila");
+            _app.Phone.Command("tap notifications");
+            Assert.True(_app.Phone.WaitFor("NotificationSettingsView_EnableNotifications"));
+            foreach (var c in new[] { "tap (off)", "tap Monday", "tap Friday", "tap RouteEditor_Notifications_Evening", "tap OK" })
+                _app.Phone.Command(c);
+            Assert.True(WaitUntil(() => ServerRoute("rt-obvestila")?["Notifications"]?.AsArray().Count == 1));
+            var n = ServerRoute("rt-obvestila")["Notifications"][0];
+            Assert.Equal(1 | 16, (int)n["Days"]);
+            Assert.Equal(17 * 3600, (int)n["StartSeconds"]);
+            Assert.Equal(21 * 3600, (int)n["StopSeconds"]);
+
+            // Switched off, the route is saved without notifications.
+            _app.Phone.Command("long PotObvestila");
+            _app.Phone.Command("tap notifications");
+            _app.Phone.Command("tap (on)");
+            _app.Phone.Command("tap OK");
+            Assert.True(WaitUntil(() => ServerRoute("rt-obvestila")?["Notifications"]?.AsArray().Count == 0));
+            _app.Home();
+        }
+
+        [Fact]
+        public void AReportedEventReachesTheReportsHubWithTheFixAndTheCallButtonDialsTheTrafficLine()
+        {
+            _app.Home();
+            _app.Phone.Ui.Invoke(() => IoC.Get<Settings.Settings>().MonitorLocation = true);
+            _app.Phone.Command("gps 14.51 46.06 20 90");
+            _app.Phone.Command("tap mid_kolobar_B.png");
+            Assert.True(_app.Phone.WaitFor("MapEventReportView_Report"));
+            _app.Phone.Command("tap mapevent_nesreca");
+            _app.Phone.Command("tap mapeventreportview_oppositedirection");
+            _app.Phone.Command("tap MapEventReportView_Report");
+            Assert.True(WaitUntil(() => Reports().Any(r => (string)r["type"] == "nesreca")));
+            var report = Reports().Last(r => (string)r["type"] == "nesreca");
+            Assert.Equal(1, (int)report["direction"]);
+            Assert.Equal(14.51, (double)report["longitude"], 3);
+            Assert.Equal(46.06, (double)report["latitude"], 3);
+            Assert.DoesNotContain("MapEventReportView_Report", _app.Phone.Screen());
+
+            // Report stays unsendable until a type is chosen; the call button dials the traffic-info line.
+            _app.Phone.Command("tap mid_kolobar_B.png");
+            var count = Reports().Length;
+            _app.Phone.Command("tap MapEventReportView_Report");
+            _app.Phone.Command("tap MapEventReport_Call");
+            Assert.Contains("+38615550100", Xamarin.Essentials.PhoneDialer.Dialed);
+            Assert.Equal(count, Reports().Length);
+            _app.Phone.Command("back");
+            _app.Home();
+        }
+
+        [Fact]
+        public void WithoutTrackingTheReportButtonOnlyTellsItCannotLocate()
+        {
+            _app.Home();
+            _app.Phone.Ui.Invoke(() => IoC.Get<Settings.Settings>().MonitorLocation = false);
+            _app.Phone.Command("tap mid_kolobar_B.png");
+            Assert.Contains("CouldNotLocate", HostNotificationManager.Shown.LastOrDefault());
+            Assert.DoesNotContain("MapEventReportView_Report", _app.Phone.Screen());
+        }
+
+        [Fact]
+        public void PlayFetchesTheSpokenSummaryAndTheStatusDrivesThePlayIconAndToolbarStop()
+        {
+            Seed("rt-govor", "PotGovor", ("0011", Road0011), ("0012", Road0012));
+            OpenMyRoutes();
+            Tap("PotGovor");
+            Assert.True(_app.Phone.WaitFor("NaPotiView_RoadClosed"));
+            var played = HostAudioPlayer.Played.Count;
+            _app.Phone.Command("tap btn_play_black");
+            Assert.True(_app.Phone.WaitFor("[toolbar Stop]"), _app.Phone.Screen());
+            Assert.Contains("btn_stop_black", _app.Phone.Screen());
+            Assert.Equal(played + 1, HostAudioPlayer.Played.Count);
+            Assert.Contains("PotGovor", Encoding.UTF8.GetString(HostAudioPlayer.Played.Last()));
+
+            _app.Phone.Command("tap toolbar Stop");
+            Assert.True(_app.Phone.WaitFor("btn_play_black"));
+            Assert.DoesNotContain("[toolbar Stop]", _app.Phone.Screen());
+
+            // Played to its end, the audio reports Stopped as well.
+            _app.Phone.Command("tap btn_play_black");
+            Assert.True(_app.Phone.WaitFor("btn_stop_black"));
+            Assert.True(_app.Phone.WaitFor("btn_play_black", 15000));
+            Assert.DoesNotContain("[toolbar Stop]", _app.Phone.Screen());
+            _app.Home();
+        }
+
+        void OpenMyRoutes()
+        {
+            _app.Home();
+            _app.Phone.Command("tap napotiview_myroutes");
+            Assert.True(_app.Phone.WaitFor("NaPotiViewModel_AddNewRoute"), _app.Phone.Screen());
+            // Pull to refresh, as the list is loaded once: the refresh view runs its command when it starts refreshing.
+            _app.Phone.Ui.Invoke(() => Find<Xamarin.Forms.RefreshView>(Xamarin.Forms.Application.Current.MainPage.Navigation.NavigationStack.Last()).IsRefreshing = true);
+            _app.Phone.Settle();
+        }
+
+        void CloseBuilder()
+        {
+            _app.Phone.Command("tap Back");
+            Assert.True(_app.Phone.WaitFor("NaPotiViewModel_AddNewRoute"), _app.Phone.Screen());
+            _app.Home();
+        }
+
+        void Tap(string text)
+        {
+            Assert.True(_app.Phone.WaitFor(text), _app.Phone.Screen());
+            _app.Phone.Command("tap " + text);
+        }
+
+        static T Find<T>(Xamarin.Forms.Element root) where T : Xamarin.Forms.Element =>
+            root as T ?? ((Xamarin.Forms.IElementController)root).LogicalChildren.Select(Find<T>).FirstOrDefault(e => e != null);
+
+        static bool WaitUntil(Func<bool> condition)
+        {
+            for (var i = 0; i < 100; i++)
+            {
+                if (condition()) return true;
+                System.Threading.Thread.Sleep(100);
+            }
+            return false;
+        }
+
+        static JsonNode[] Reports()
+        {
+            lock (ReportsHub.Received) return ReportsHub.Received.Select(r => JsonNode.Parse(r)).ToArray();
+        }
+
+        HttpClient Server()
+        {
+            var http = new HttpClient { BaseAddress = new Uri(_app.Server.BoundUrl()) };
+            var token = _app.Phone.Ui.Invoke(() => IoC.Get<Data.UserData>().User.AccessToken);
+            http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
+            return http;
+        }
+
+        JsonNode ServerRoute(string id)
+        {
+            var res = Server().GetAsync("/poti/" + id).Result;
+            return res.IsSuccessStatusCode ? JsonNode.Parse(res.Content.ReadAsStringAsync().Result) : null;
+        }
+
+        /// <summary>Saves a route for the app's user as the route editor does: the roads' lines as EPSG:3912 segments with their chainages, first and last point.</summary>
+        void Seed(string id, string title, params (string odsek, double[][] line)[] roads)
+        {
+            string F(double d) => d.ToString(CultureInfo.InvariantCulture);
+            var segments = new JsonArray();
+            double stac = 0;
+            foreach (var (odsek, line) in roads)
+            {
+                var xy = line.Select(p => GisHelper.ConvertEpsg4326ToEpsg3912(p[0], p[1])).ToList();
+                var length = xy.Zip(xy.Skip(1), (a, b) => GisHelper.Length(a, b)).Sum();
+                segments.Add(new JsonObject
+                {
+                    ["Odsek"] = odsek, ["StacionazaStart"] = 0, ["StacionazaStop"] = length, ["Direction"] = 1,
+                    ["RouteStacionazaStart"] = stac, ["RouteStacionazaStop"] = stac + length,
+                    ["WKT"] = "LINESTRING (" + string.Join(", ", xy.Select(c => F(c.x) + " " + F(c.y))) + ")"
+                });
+                stac += length;
+            }
+            var first = roads.First().line.First();
+            var last = roads.Last().line.Last();
+            JsonObject Point(string type, double[] p, double routeStac)
+            {
+                var (x, y) = GisHelper.ConvertEpsg4326ToEpsg3912(p[0], p[1]);
+                return new JsonObject { ["Type"] = type, ["X"] = x, ["Y"] = y, ["RouteStacionaza"] = routeStac };
+            }
+            JsonObject Waypoint(double[] p, string name, int i, string odsek, double routeStac) => new JsonObject
+            {
+                ["type"] = "Feature",
+                ["geometry"] = new JsonObject { ["type"] = "Point", ["coordinates"] = new JsonArray(p[0], p[1]) },
+                ["properties"] = new JsonObject { ["Title"] = name, ["Odsek"] = odsek, ["Stacionaza"] = routeStac, ["routeIdx"] = i }
+            };
+            var route = new JsonObject
+            {
+                ["Id"] = id, ["Title"] = title, ["Profile"] = "fastest", ["Notifications"] = new JsonArray(),
+                ["Data"] = new JsonObject { ["type"] = "FeatureCollection", ["features"] = new JsonArray(Waypoint(first, "Od", 0, roads.First().odsek, 0), Waypoint(last, "Do", 1, roads.Last().odsek, (double)segments.Last()["StacionazaStop"])) },
+                ["Routing"] = new JsonObject
+                {
+                    ["RouteLength"] = stac,
+                    ["PathGeometryDescription"] = segments,
+                    ["PathDescription"] = new JsonArray(Point("first", first, 0), Point("last", last, stac))
+                }
+            };
+            Assert.True(Server().PostAsync("/poti/" + id, new StringContent(route.ToJsonString(), Encoding.UTF8, "application/json")).Result.IsSuccessStatusCode);
+        }
+    }
+}
