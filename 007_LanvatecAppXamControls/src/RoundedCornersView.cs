@@ -5,9 +5,7 @@ namespace Lanvatec.AppXam.Controls
 {
     public class RoundedCornersView : ContentView
     {
-        /// <summary>
-        /// Setting this sets all four corner radii.
-        /// </summary>
+        /// <summary>Setting this sets all four corner radii.</summary>
         public static readonly BindableProperty CornerRadiusProperty = BindableProperty.Create(nameof(CornerRadius), typeof(double),
             typeof(RoundedCornersView), 0d, propertyChanged: (b, o, n) =>
             {

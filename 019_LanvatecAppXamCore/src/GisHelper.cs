@@ -26,9 +26,7 @@ namespace Lanvatec.AppXam.Core
 
         public static (double lon, double lat) ConvertEpsg3912ToEpsg4326((double x, double y) c) => Transform(Epsg3912, Wgs84, c.x, c.y);
 
-        /// <summary>
-        /// Returns a new geometry of the same kind in EPSG:4326; null stays null, other kinds are returned as given.
-        /// </summary>
+        /// <summary>Returns a new geometry of the same kind in EPSG:4326; null stays null, other kinds are returned as given.</summary>
         public static IGeometry Convert2Epsg4326(this IGeometry geometry)
         {
             switch (geometry)
@@ -49,27 +47,21 @@ namespace Lanvatec.AppXam.Core
             }
         }
 
-        /// <summary>
-        /// Plane distance between two grid points, in grid units (metres for EPSG:3912).
-        /// </summary>
+        /// <summary>Plane distance between two grid points, in grid units (metres for EPSG:3912).</summary>
         public static double Length((double x, double y) a, (double x, double y) b)
         {
             double dx = b.x - a.x, dy = b.y - a.y;
             return Math.Sqrt(dx * dx + dy * dy);
         }
 
-        /// <summary>
-        /// Mathematical angle (counter-clockwise from east, radians) to a compass bearing in degrees, 0 to under 360.
-        /// </summary>
+        /// <summary>Mathematical angle (counter-clockwise from east, radians) to a compass bearing in degrees, 0 to under 360.</summary>
         public static double RadiansToBearing(double rad)
         {
             double bearing = (90d - rad * 180d / Math.PI) % 360d;
             return bearing < 0d ? bearing + 360d : bearing;
         }
 
-        /// <summary>
-        /// Signed difference b - a in degrees, taken the short way round (-180 to 180).
-        /// </summary>
+        /// <summary>Signed difference b - a in degrees, taken the short way round (-180 to 180).</summary>
         public static double AngleDiffSigned(double a, double b) => Math.IEEERemainder(b - a, 360d);
 
         private static IEnumerable<IEnumerable<double>> ToWgs84(IEnumerable<IEnumerable<double>> coordinates) =>

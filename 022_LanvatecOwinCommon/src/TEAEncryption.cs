@@ -24,9 +24,7 @@ namespace Lanvatec.Owin.Common
             return Convert.ToBase64String(buffer);
         }
 
-        /// <summary>
-        /// Gives the message back unchanged when it is not a TEA text made with this key.
-        /// </summary>
+        /// <summary>Gives the message back unchanged when it is not a TEA text made with this key.</summary>
         public static string Decrypt(string message, string key)
         {
             byte[] buffer;
@@ -62,9 +60,7 @@ namespace Lanvatec.Owin.Common
             return sb.ToString();
         }
 
-        /// <summary>
-        /// Gives the message back unchanged when it is not a hex text.
-        /// </summary>
+        /// <summary>Gives the message back unchanged when it is not a hex text.</summary>
         public static string fastDecrypt(string message)
         {
             if (message.Length % 2 != 0)

@@ -1,11 +1,14 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using System.Threading;
 using Caliburn.Micro;
 using JallaTro.Host;
+using Lanvatec.AppXam.Aggregators;
 using Server;
 using Xamarin.Forms;
 using Xunit;
@@ -34,16 +37,25 @@ namespace JallaTro.Tests
             _app.Phone.Command("tap " + tile);
         }
 
-        /// <summary>Rewrites the server's feed for the test's span and puts the sample back after it.</summary>
-        void WithFeed(string name, Action<JsonArray> edit, Action test)
+        /// <summary>A pull to refresh on the list shown.</summary>
+        void Pull() => _app.Phone.Ui.Invoke(() => ((Element)((ContentPage)Application.Current.MainPage.Navigation.NavigationStack.Last()).Content)
+            .FindByName<RefreshView>("ContainerRefresh").IsRefreshing = true);
+
+        /// <summary>Rewrites the server's events feed for the test's span, then puts the sample back and has the app fetch it again.</summary>
+        void WithEvents(Action<JsonArray> edit, Action test)
         {
-            var file = Path.Combine(_app.ServerData, "feeds", name + ".json");
+            var file = Path.Combine(_app.ServerData, "feeds", "dogodki.json");
             var original = File.ReadAllText(file);
             var feed = JsonNode.Parse(original);
             edit(feed["features"].AsArray());
             File.WriteAllText(file, feed.ToJsonString());
             try { test(); }
-            finally { File.WriteAllText(file, original); _app.Home(); }
+            finally
+            {
+                File.WriteAllText(file, original);
+                IoC.Get<IEventAggregator>().PublishOnBackgroundThread(new LoadData<Data.Types.Dogodki> { Refresh = true });
+                _app.Home();
+            }
         }
 
         [Fact]
@@ -95,7 +107,7 @@ namespace JallaTro.Tests
         {
             var now = DateTime.UtcNow;
             var hoursAgo = new System.Collections.Generic.Dictionary<string, int> { ["dogodki-1"] = 1, ["dogodki-3"] = 3, ["dogodki-4"] = 2, ["dogodki-2"] = 20 };
-            WithFeed("dogodki", features =>
+            WithEvents(features =>
             {
                 foreach (var f in features)
                     f["properties"]["Updated"] = now.AddHours(-(hoursAgo.TryGetValue((string)f["properties"]["Id"], out var h) ? h : 30)).ToString("o");
@@ -103,11 +115,15 @@ namespace JallaTro.Tests
             {
                 Open("Content_Dogodki");
                 Assert.True(_app.Phone.WaitFor("Nesreča"));
-                var s = Screen;
-                var order = new[] { "CONTENT_DOGODKI_LAST12H", "Zastoj", "Nesreča", "CONTENT_DOGODKI_OTHER", "Zaprta cesta" }.Select(t => s.IndexOf(t)).ToList();
-                Assert.DoesNotContain(-1, order);
-                Assert.Equal(order.OrderBy(i => i), order);
-                Assert.DoesNotContain("Mejni prehod", s);
+                Pull();
+                bool Ordered()
+                {
+                    var s = Screen;
+                    var at = new[] { "CONTENT_DOGODKI_LAST12H", "Zastoj", "Nesreča", "CONTENT_DOGODKI_OTHER", "Zaprta cesta" }.Select(t => s.IndexOf(t)).ToList();
+                    return !at.Contains(-1) && at.SequenceEqual(at.OrderBy(i => i));
+                }
+                Assert.True(SpinWait.SpinUntil(Ordered, 5000), Screen);
+                Assert.DoesNotContain("Mejni prehod", Screen);
 
                 _app.Phone.Command("tap Nesreča");
                 Assert.True(_app.Phone.WaitFor("Promet poteka po enem pasu."));
@@ -170,9 +186,11 @@ namespace JallaTro.Tests
             Assert.Contains("Mejni prehod Šentilj", Screen);
             Assert.DoesNotContain("Nesreča", Screen);
 
-            WithFeed("dogodki", features => { foreach (var f in features) f["properties"]["isMejniPrehod"] = false; }, () =>
+            WithEvents(features => { foreach (var f in features) f["properties"]["isMejniPrehod"] = false; }, () =>
             {
                 Open("Content_MejniPrehodi");
+                Assert.True(_app.Phone.WaitFor("(mejni_prehod)"));
+                Pull();
                 Assert.True(_app.Phone.WaitFor("MejniPrehodi_NoIssues"));
                 Assert.DoesNotContain("Šentilj", Screen);
             });
@@ -212,18 +230,26 @@ namespace JallaTro.Tests
         [Fact]
         public void AListWithoutDataInTimeShowsTheTimeoutMessageAndGoesBack()
         {
+            Open("Content_Burja");
+            Assert.True(_app.Phone.WaitFor("Podnanos"));
+            // A pull to refresh against an aggregator that takes the request and never answers.
+            var silent = new TcpListener(IPAddress.Loopback, 0);
+            silent.Start();
             var settings = IoC.Get<Settings.Settings>();
-            var timeout = settings.ContentTimeout;
-            settings.ContentTimeout = TimeSpan.FromMilliseconds(1);
+            var agg = IoC.Get<Lanvatec.AppXam.Aggregators.Settings>();
+            var (timeout, url) = (settings.ContentTimeout, agg.Url);
+            settings.ContentTimeout = TimeSpan.FromSeconds(1);
+            agg.Url = "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/agg";
             try
             {
-                Open("Content_Burja");
+                Pull();
                 Assert.True(SpinWait.SpinUntil(() => { lock (HostAlerts.Shown) return HostAlerts.Shown.Contains("Warning: TimeoutMessage"); }, 5000));
                 Assert.True(SpinWait.SpinUntil(() => StackCount == 1, 5000));
             }
             finally
             {
-                settings.ContentTimeout = timeout;
+                (settings.ContentTimeout, agg.Url) = (timeout, url);
+                silent.Stop();
                 _app.Home();
             }
         }

@@ -144,20 +144,32 @@ namespace JallaTro.Tests
         {
             _app.Home();
             TrackingOn();
-            Cmd("gps 14.5 46.05 0 0");
-            FreeMap();
-            Cmd("tap mid_GPS");
-            Assert.Equal("Follow", Tracking());
-            Cmd("tap mid_3D");
-            Assert.Equal("FollowWithHeading", Tracking());
-            Cmd("tap mid_2D");
-            Assert.Equal("Follow", Tracking());
+            // Drive mode off, so no fix takes the camera back to heading mode on its own meanwhile.
+            var driveMode = S.DriveMode;
+            P.Ui.Invoke(() => S.DriveMode = false);
+            try
+            {
+                Cmd("gps 14.5 46.05 0 0");
+                FreeMap();
+                P.Ui.Invoke(() => P.Map.MoveCamera(14.5, 46.05, 14, 0, 0)); // a flat map: the button then starts with 2D follow
+                Cmd("tap mid_GPS");
+                Assert.Equal("Follow", Tracking());
+                Cmd("tap mid_3D");
+                Assert.Equal("FollowWithHeading", Tracking());
+                Cmd("tap mid_2D");
+                Assert.Equal("Follow", Tracking());
 
-            FreeMap();
-            P.Ui.Invoke(() => P.Map.MoveCamera(14.5, 46.05, 14, 90, 0));
-            Assert.True(P.WaitFor("mid_kompas"));
-            Cmd("tap mid_kompas");
-            Assert.Contains("heading 0 ", P.Map.Command("summary"));
+                FreeMap();
+                P.Ui.Invoke(() => P.Map.MoveCamera(14.5, 46.05, 14, 90, 0));
+                Assert.True(P.WaitFor("mid_kompas"));
+                Cmd("tap mid_kompas");
+                var summary = P.Map.Command("summary");
+                Assert.True(summary.Contains("heading 0 "), summary);
+            }
+            finally
+            {
+                P.Ui.Invoke(() => S.DriveMode = driveMode);
+            }
         }
 
         [Fact]
@@ -250,7 +262,7 @@ namespace JallaTro.Tests
         {
             _app.Home();
             FreeMap();
-            var tracking = S.MonitorLocation;
+            var (tracking, home) = (S.MonitorLocation, S.HomeLocationNew);
             P.Ui.Invoke(() => { S.HomeLocationNew = null; S.MonitorLocation = false; });
             try
             {
@@ -269,7 +281,7 @@ namespace JallaTro.Tests
             }
             finally
             {
-                P.Ui.Invoke(() => { S.HomeLocationNew = null; S.MonitorLocation = tracking; });
+                P.Ui.Invoke(() => { S.HomeLocationNew = home; S.MonitorLocation = tracking; });
             }
         }
 

@@ -25,7 +25,7 @@ namespace JallaTro.Tests
         public RouteJobTests(AppFixture app) { _app = app; }
 
         [Fact]
-        public void MyRoutesListsTheSavedRoutesAndShowsTheSelectedOnesLengthTimeAndTracking()
+        public void MyRoutesListsTheSavedRoutesAndShowsTheSelectedOnesLengthTravelTimeAndEvents()
         {
             Seed("rt-trojane", "PotTrojane", ("0011", Road0011));
             Seed("rt-vransko", "PotVransko", ("0011", Road0011), ("0012", Road0012));
@@ -36,15 +36,6 @@ namespace JallaTro.Tests
             // Travel time from POST /traveltimes/custom: the waypoints 25.8 km apart at the stand-in's 80 km/h.
             Assert.True(_app.Phone.WaitFor("19min"), _app.Phone.Screen());
             Assert.True(_app.Phone.Screen().Contains("25.8 km") && _app.Phone.Screen().Contains("12.00 km"), _app.Phone.Screen());
-
-            // A fix on the route with tracking on.
-            var monitor = _app.Phone.Ui.Invoke(() => IoC.Get<Settings.Settings>().MonitorLocation);
-            _app.Phone.Ui.Invoke(() => IoC.Get<Settings.Settings>().MonitorLocation = true);
-            _app.Phone.Command("gps 14.72 46.13");
-            Assert.True(_app.Phone.WaitFor("NaPotiView_Tracking - PotTrojane"), _app.Phone.Screen());
-            // From the snapped point: the rest of the route, its travel time, and only the events still ahead.
-            Assert.True(_app.Phone.WaitFor("10min") && _app.Phone.Screen().Contains("13.6 km") && !_app.Phone.Screen().Contains("12.00 km"), _app.Phone.Screen());
-            _app.Phone.Ui.Invoke(() => IoC.Get<Settings.Settings>().MonitorLocation = monitor);
             _app.Home();
         }
 

@@ -38,6 +38,14 @@ namespace JallaTro.Tests
             if (Phone.Screen().Contains("Content_PrometniKoledar")) Phone.Command("back");
         }
 
+        /// <summary>Leaves a slow accurate fix as the last one, so later tests don't start in drive mode.</summary>
+        void SlowFix()
+        {
+            Until(() => ((Plugin.Geolocator.GeolocatorImplementation)Plugin.Geolocator.CrossGeolocator.Current).IsListening);
+            Thread.Sleep(600);
+            Phone.Command("gps 14.5 46.05 1 0");
+        }
+
         static bool Until(Func<bool> condition, int timeoutMs = 10000)
         {
             for (var waited = 0; waited < timeoutMs; waited += 100)
@@ -154,7 +162,7 @@ namespace JallaTro.Tests
 
             Assert.True(Until(() =>
             {
-                Phone.Command("gps 14.51 46.05 20 90");
+                Phone.Command("gps 14.51 46.05 6 90");
                 Phone.Command("acc 1 0 1");
                 return Uploads("agg.acceleration").Length > 0 && Caliburn.Micro.IoC.Get<Lanvatec.AppXam.SensorLibrary.SensorService>().LastKnownPosition?.Longitude == 14.51;
             }));
@@ -168,6 +176,7 @@ namespace JallaTro.Tests
             Phone.Command("tap TrackLocation");
             Phone.Command("back");
             Assert.Equal("false", Preferences.Get("MonitorLocation", (string)null));
+            SlowFix();
             Done();
         }
 
@@ -201,8 +210,9 @@ namespace JallaTro.Tests
             Assert.Equal(14.61, Fix(30.0, 1000));
             Assert.Equal(14.61, Fix(14.62, 200));
             Assert.Equal(14.63, Fix(14.63, 1000));
-            // Later fixes of other tests carry the clock's time: let it pass the last accepted one.
-            Until(() => DateTimeOffset.UtcNow > start.AddMilliseconds(1600), 3000);
+            // Later fixes carry the clock's time: let it pass the last accepted one.
+            Until(() => DateTimeOffset.UtcNow > start.AddMilliseconds(1100), 3000);
+            SlowFix();
             Done();
         }
 
@@ -231,6 +241,7 @@ namespace JallaTro.Tests
             Assert.True(Phone.WaitFor("PopupView"));
             Phone.Command("tap OK");
             Assert.DoesNotContain("PopupView", Phone.Screen());
+            SlowFix();
             Done();
         }
     }

@@ -3,10 +3,12 @@ namespace Lanvatec.AppXam.Controls.Data
 {
     public class ScreenCoordinates
     {
+        public double X { get; }
         public double Y { get; }
 
         public ScreenCoordinates(double x, double y)
         {
+            X = x;
             Y = y;
         }
     }
