@@ -120,6 +120,8 @@ namespace JallaTro.Tests
                 Gps(14.56 - i * 0.001, 46.10 + i * 0.0005, 300);
             Assert.True(SpinWait.SpinUntil(() => Math.Abs((double)Source("way.line").First()["geometry"]["coordinates"][0][0] - 14.5058) < 0.001, 5000));
             Assert.Contains("Lukovica", Phone.Screen());
+            // Re-routes asked for by the last off-route fixes land before the close.
+            Phone.Command("wait 2");
             CloseNavigation();
             Assert.DoesNotContain("NaPotiView_ArrivalTime", Phone.Screen());
         }
