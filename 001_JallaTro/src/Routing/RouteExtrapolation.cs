@@ -674,7 +674,7 @@ namespace JallaTro.Routing
                     if (deltaLng > 0d && deltaLat < 0d)
                         return 90d + GisHelper.RadiansToBearing(Math.Atan2(deltaLng, -deltaLat));
                     if (deltaLng < 0d && deltaLat > 0d)
-                        return 270d + GisHelper.RadiansToBearing(Math.Atan2(deltaLat, -deltaLng));
+                        return 270d + GisHelper.RadiansToBearing(Math.Atan2(-deltaLng, deltaLat));
                 }
             }
 
