@@ -36,6 +36,10 @@ namespace JallaTro.Tests
             // Travel time from POST /traveltimes/custom: the waypoints 25.8 km apart at the stand-in's 80 km/h.
             Assert.True(_app.Phone.WaitFor("19min"), _app.Phone.Screen());
             Assert.True(_app.Phone.Screen().Contains("25.8 km") && _app.Phone.Screen().Contains("12.00 km"), _app.Phone.Screen());
+
+            // The selected route moves down past the next one, and the server keeps the new order.
+            _app.Phone.Command("tap \u25bc");
+            Assert.True(WaitUntil(() => Server().GetStringAsync("/poti").Result is var list && list.IndexOf("rt-vransko") < list.IndexOf("rt-trojane")), _app.Phone.Screen());
             _app.Home();
         }
 

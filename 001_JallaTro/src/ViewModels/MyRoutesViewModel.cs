@@ -1934,6 +1934,7 @@ namespace JallaTro.ViewModels
                         ActiveItem = entry;
                     });
 
+                    entry.CanReorder = true;
 
                     return entry;
                 }).ToList();
@@ -2035,6 +2036,8 @@ namespace JallaTro.ViewModels
         private void SetItems(ObservableCollection<ItemViewModel> col)
         {
             Items = col;
+            foreach (var item in col) item.Parent = col;
+            col.CollectionChanged += ContentEntries_CollectionChanged;
 
             RefreshSelectedItem();
         }
@@ -2121,7 +2124,7 @@ namespace JallaTro.ViewModels
 
         private void ContentEntries_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
-            if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Reset)
+            if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Move)
             {
                 _eventAggregator.PublishOnBackgroundThread(new MessageReorder { RouteIds = Items.Select(x => x.Id).ToList() });
             }

@@ -56,7 +56,9 @@ namespace JallaTro.Views
                     Bound("Title"), Bound("Description"), Bound("DistanceFs", "FormattedText"), Bound("Detail"), Bound("Arrival"), tracking,
                     Action("EnableTracking", "EnableTrackingButtonTap", "EnableTrackingButtonVisible"),
                     Action("MyRoutesView_Start", "StartRoute", "StartRouteButtonVisible"),
-                    Action("NaPotiView_RoadClosed", "ShowDetour", "DetourButtonVisible")
+                    Action("NaPotiView_RoadClosed", "ShowDetour", "DetourButtonVisible"),
+                    // The selected route moves up or down the list through its ITouchActionReorder commands.
+                    Action("▲", "ActiveItem.MoveUp", "ActiveItem.CanReorder"), Action("▼", "ActiveItem.MoveDown", "ActiveItem.CanReorder")
                 }
             };
             var headerFrame = new Frame { Content = header };
