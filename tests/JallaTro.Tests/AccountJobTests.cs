@@ -63,7 +63,7 @@ namespace JallaTro.Tests
             _app.Phone.Command("type RegisterView_RepeatPassword = secret123");
             var toasts = Toasts();
             _app.Phone.Command("tap LoginView_Register");
-            Assert.Contains("RegisterView_SuccessDescription", NewToasts(toasts));
+            Assert.Contains($"Account {email} created.", NewToasts(toasts));
             Assert.True(_app.Phone.WaitFor("LoginView_ForgotPassword"));
 
             SignIn(email, "secret123");

@@ -202,9 +202,9 @@ namespace JallaTro.Tests
             Open("Content_Pocivalisca");
             Assert.True(_app.Phone.WaitFor("Počivališče Lopata"));
             _app.Phone.Command("tap Počivališče Lopata");
-            Assert.True(_app.Phone.WaitFor("Pocivalisca_TruckParkingSpaces"));
+            Assert.True(_app.Phone.WaitFor("Truck parking spaces: 12"));
             var s = Screen;
-            Assert.Contains("Pocivalisca_WorkHours", s);
+            Assert.Contains("Open 0-24", s);
             foreach (var amenity in new[] { "bar", "bencinski_servis", "sanitarije" }) Assert.Contains($"[img {amenity}]", s);
             Assert.DoesNotContain("[img wifi]", s);
             _app.Home();

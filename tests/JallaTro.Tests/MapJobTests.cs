@@ -299,6 +299,7 @@ namespace JallaTro.Tests
             Assert.Contains("46.050000", screen);
             Assert.Contains("Slovenska cesta (", screen);
             Assert.Contains("MyLocationView_Bearing_", screen);
+            Assert.Contains("Accuracy 5 m", screen);
             Cmd("back");
             FreeMap();
         }

@@ -123,7 +123,7 @@ namespace JallaTro.Tests
             // Re-routes asked for by the last off-route fixes land before the close.
             Phone.Command("wait 2");
             CloseNavigation();
-            Assert.DoesNotContain("NaPotiView_ArrivalTime", Phone.Screen());
+            Assert.DoesNotContain("Arrival", Phone.Screen());
         }
 
         [Fact]
