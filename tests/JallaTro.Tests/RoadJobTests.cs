@@ -106,6 +106,7 @@ namespace JallaTro.Tests
             Assert.True(Phone.WaitFor("19.5 km ⋅"), Phone.Screen());
             Assert.Contains("Zastoj 2 km.", Phone.Screen());
             Assert.Contains("+10 min", Phone.Screen());
+            Assert.Matches(@"Arrival \d\d:\d\d", Phone.Screen());
 
             // Driving on along the road, 20 m a fix: the remaining distance shrinks.
             for (var i = 1; i <= 6; i++)
