@@ -87,6 +87,8 @@ namespace JallaTro.Tests
             Assert.True(Phone.WaitFor("NAPOTIVIEW_ROADCLOSED"), Phone.Screen());
             Assert.Equal(new[] { "start", "via", "end" }, Source("way.points").Select(p => (string)p["properties"]["Type"]));
             Assert.Contains(Source("way.events"), e => (string)e["properties"]["Title"] == "Zaprta cesta pri Vranskem");
+            // The feed is in EPSG:4326, so the events are drawn where they are, along the road.
+            Assert.All(Source("way.events"), e => Assert.InRange((double)e["geometry"]["coordinates"][0], 14.5, 15.1));
             // Traffic colours: the queue and the accident make the stretch on 0011 critical, the stretch on 0012 is free.
             Assert.Equal(new[] { "#2E7D32", "#C62828" }, Source("way.line").Select(f => (string)f["properties"]["Color"]).Where(c => c != null).Distinct().OrderBy(c => c));
 

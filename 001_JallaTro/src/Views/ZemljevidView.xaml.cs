@@ -295,7 +295,7 @@ namespace JallaTro.Views
 						return new Feature<object>
 						{
 							properties = props,
-							geometry = geometry.Convert2Epsg4326()
+							geometry = "EPSG:3912".Equals(e.Data.ContentEntry.Projection) ? geometry.Convert2Epsg4326() : geometry
 						};
 					}).Where(x => x != null).ToList();
 				}
