@@ -1,16 +1,7 @@
-// Value converter: true when the text is not empty.
-using System;
-using System.Globalization;
-using Xamarin.Forms;
-
+// Value converter: true when the text is not empty; the dashboard's name for EmptyStringToVisibilityConverter.
 namespace JallaTro.Converters
 {
-    public class Text2Visible : IValueConverter
+    public class Text2Visible : EmptyStringToVisibilityConverter
     {
-        public object Convert(object value, Type targetType, object parameter, CultureInfo culture) =>
-            !string.IsNullOrEmpty(value?.ToString());
-
-        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) =>
-            throw new NotSupportedException();
     }
 }
