@@ -1,4 +1,4 @@
-// Stand-in for the app's servers, recorded audio (the traffic report's voices): GET /audio/{name} answers a short silent WAV.
+// Stand-in for the app's servers, recorded audio (the traffic report's voices, the feeds' sounds): GET /audio/{name} answers the WAV the data folder holds, 404 for any other name.
 namespace Server
 {
     public static class AudioFiles
@@ -6,28 +6,13 @@ namespace Server
         /// <summary>Every name asked for by this process, in order.</summary>
         public static readonly List<string> Requested = new();
 
-        public static void Map(WebApplication app)
+        public static void Map(WebApplication app, string dataDir)
         {
             app.MapGet("/audio/{name}", (string name) =>
             {
                 lock (Requested) Requested.Add(name);
-                return Results.Bytes(SilentWav(2), "audio/wav");
+                return ServerApp.DataFile(dataDir, "audio", name);
             });
-        }
-
-        // 8 kHz 8-bit mono PCM of the given length.
-        static byte[] SilentWav(int seconds)
-        {
-            const int rate = 8000;
-            var ms = new MemoryStream();
-            using (var w = new BinaryWriter(ms))
-            {
-                w.Write("RIFF"u8); w.Write(36 + rate * seconds); w.Write("WAVEfmt "u8);
-                w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(rate); w.Write(rate); w.Write((short)1); w.Write((short)8);
-                w.Write("data"u8); w.Write(rate * seconds);
-                w.Write(Enumerable.Repeat((byte)128, rate * seconds).ToArray());
-            }
-            return ms.ToArray();
         }
     }
 }

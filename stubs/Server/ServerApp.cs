@@ -1,5 +1,6 @@
 // Stand-in for the app's servers: an ASP.NET Core minimal API on loopback, started in-process or by Program.
 using System.Text.Json.Nodes;
+using Microsoft.AspNetCore.StaticFiles;
 
 namespace Server
 {
@@ -25,7 +26,9 @@ namespace Server
             Speech.Map(app);
             TravelTimes.Map(app, dataDir);
             DataCollector.Map(app, dataDir);
-            AudioFiles.Map(app);
+            AudioFiles.Map(app, dataDir);
+            app.MapGet("/images/{name}", (string name) => DataFile(dataDir, "images", name));
+            app.MapGet("/burja/archive", (string groupKey) => DataFile(dataDir, "burja", groupKey + ".png"));
             app.MapHub<ReportsHub>("/hubs/reports");
             app.MapGet("/map/style.json", () => Results.File(Path.Combine(dataDir, "style.json"), "application/json"));
             app.MapPost("/log", () => Results.Ok());
@@ -37,6 +40,13 @@ namespace Server
 
         // The URL the server listens on, with the port chosen at start.
         public static string BoundUrl(this WebApplication app) => app.Urls.First();
+
+        // A file the feeds link, from the data folder; 404 for a name it does not hold.
+        internal static IResult DataFile(string dataDir, string folder, string name)
+        {
+            var path = Path.Combine(dataDir, folder, name);
+            return File.Exists(path) && new FileExtensionContentTypeProvider().TryGetContentType(path, out var type) ? Results.File(path, type) : Results.NotFound();
+        }
 
         internal static IResult Json(JsonNode node) => Results.Content(node.ToJsonString(), "application/json");
     }

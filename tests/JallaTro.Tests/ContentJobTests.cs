@@ -157,12 +157,12 @@ namespace JallaTro.Tests
             Assert.True(_app.Phone.WaitFor("Štajerska"));
             _app.Phone.Command("tap Ljubljana");
             Assert.True(_app.Phone.WaitFor("== ContentPage: Ljubljana =="));
-            Assert.True(_app.Phone.WaitFor("kamere-1.jpg"));
-            Assert.DoesNotContain("kamere-2.jpg", Screen);
+            Assert.True(_app.Phone.WaitFor("kamere-1.png"));
+            Assert.DoesNotContain("kamere-2.png", Screen);
 
             _app.Phone.Command("tap Kamera");
             Assert.True(_app.Phone.WaitFor("Ljubljana - obvoznica"));
-            Assert.Matches(new Regex(Regex.Escape("[img " + _app.Server.BoundUrl() + "/images/kamere-1.jpg?dt=") + @"\d+\]"), Screen);
+            Assert.Matches(new Regex(Regex.Escape("[img " + _app.Server.BoundUrl() + "/images/kamere-1.png?dt=") + @"\d+\]"), Screen);
             _app.Home();
         }
 

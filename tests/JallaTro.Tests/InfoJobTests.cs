@@ -116,8 +116,8 @@ namespace JallaTro.Tests
             var played = HostAudioPlayer.Played.Count;
             _app.Phone.Command("tap btn_play_light");
             Assert.True(_app.Phone.WaitFor("[toolbar Stop]"));
-            Assert.Contains("btn_stop_light", _app.Phone.Screen());
-            Assert.Equal("porocilo-f.mp3", AudioFiles.Requested.Last());
+            Assert.True(_app.Phone.WaitFor("btn_stop_light"));
+            Assert.Equal("porocilo-f.wav", AudioFiles.Requested.Last());
             Assert.Equal(played + 1, HostAudioPlayer.Played.Count);
 
             _app.Phone.Command("tap Stop");

@@ -161,7 +161,7 @@ namespace JallaTro.Tests
             Gps(14.98684, 46.21246);
             Assert.True(Phone.WaitFor("Voznik v napačni smeri"), Phone.Screen());
             Assert.Contains("wrongway_W.png", Phone.Screen());
-            Assert.True(SpinWait.SpinUntil(() => { lock (AudioFiles.Requested) return AudioFiles.Requested.Contains("kontravoznja.mp3"); }, 5000));
+            Assert.True(SpinWait.SpinUntil(() => { lock (AudioFiles.Requested) return AudioFiles.Requested.Contains("kontravoznja.wav"); }, 5000));
             Phone.Command("tap (close)");
             Gps(14.5, 46.05, 200);
         }
