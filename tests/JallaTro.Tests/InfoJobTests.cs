@@ -84,6 +84,9 @@ namespace JallaTro.Tests
             var colours = _app.Phone.Ui.Invoke(() => Current<PrometniKoledarViewModel>().SelectedDay);
             var resources = IoC.Get<JallaTro.Resources.ResourcesManager>();
             Assert.Equal((resources.ColorRed, resources.ColorYellow), (colours.MorningColor, colours.AfternoonColor));
+            // A width change (the view's resize) gives each page the height of its six weeks, as the load does.
+            var pages = _app.Phone.Ui.Invoke(() => { var vm = Current<PrometniKoledarViewModel>(); vm.DayWidth = 40; return vm.Data.Select(m => m.TotalHeight).ToList(); });
+            Assert.All(pages, h => Assert.Equal(30 * 6, h));
 
             var other = new DateTime(today.Year, today.Month, today.Day == 1 ? 2 : 1);
             _app.Phone.Command("tap " + other.Day);

@@ -280,9 +280,7 @@ namespace JallaTro.ViewModels.Content
 
                     if (Data != null)
                     {
-                        // Multiplies by the number of loaded pages, not by weeks as Handle does,
-                        // so heights differ after a width change.
-                        Data.Apply(m => m.TotalHeight = value * Data.Count);
+                        Data.Apply(m => m.TotalHeight = DayHeight * m.Weeks.Count);
                     }
                 }
             }
