@@ -108,7 +108,21 @@ namespace JallaTro.Tests
         public void TrafficReportShowsSectionsAndPlaysAndStopsTheRecording()
         {
             _app.Home();
-            _app.Phone.Command("tap Content_PrometnoPorocilo");
+            // A report from 23:30 UTC shows the day and the time it has in Ljubljana.
+            var feed = Path.Combine(_app.ServerData, "feeds", "porocilo.json");
+            File.SetLastWriteTimeUtc(feed, DateTime.UtcNow.Date.AddDays(1).AddHours(23.5));
+            var tz = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", "Europe/Ljubljana");
+            TimeZoneInfo.ClearCachedData();
+            try
+            {
+                var agg = IoC.Get<DataAggregator>();
+                agg.FetchNewDataForType(agg.GetRegisteredTypes().Single(t => t.ContentName == "porocilo")).Wait();
+                _app.Phone.Command("tap Content_PrometnoPorocilo");
+                var local = TimeZoneInfo.ConvertTimeFromUtc(File.GetLastWriteTimeUtc(feed), TimeZoneInfo.Local);
+                Assert.True(_app.Phone.WaitFor($"{local:d} {local:t}"), _app.Phone.Screen());
+            }
+            finally { Environment.SetEnvironmentVariable("TZ", tz); TimeZoneInfo.ClearCachedData(); }
             Assert.True(_app.Phone.WaitFor("Zastoji"));
             var screen = _app.Phone.Screen();
             Assert.Matches(new Regex(@"== ContentPage: Content_PrometnoPorocilo \d{1,2}[:.]\d{2}"), screen);

@@ -323,11 +323,9 @@ namespace JallaTro.ViewModels.Content
 
 		protected override void UpdateDisplayName()
 		{
-			// The date uses the unconverted value while the time and the title use local time, so
-			// near midnight the two can show different days.
 			if (lastPorociloMessage != null && lastPorociloMessage.LastModified.HasValue)
 			{
-				DateTime value = lastPorociloMessage.LastModified.Value.UtcDateTime;
+				DateTime value = lastPorociloMessage.LastModified.Value.LocalDateTime;
 				LastModifiedDate = value.ToShortDateString();
 				LastModifiedTimeOfDay = value.ToLocalTime().ToShortTimeString();
 				base.DisplayName = string.Format("{0} {1:t}", LocalizationManager.Localize("Content_PrometnoPorocilo"), lastPorociloMessage.LastModified?.ToLocalTime());
