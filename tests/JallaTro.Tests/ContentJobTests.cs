@@ -162,7 +162,10 @@ namespace JallaTro.Tests
 
             _app.Phone.Command("tap Kamera");
             Assert.True(_app.Phone.WaitFor("Ljubljana - obvoznica"));
-            Assert.Matches(new Regex(Regex.Escape("[img " + _app.Server.BoundUrl() + "/images/kamere-1.png?dt=") + @"\d+\]"), Screen);
+            var dt = new Regex(Regex.Escape("[img " + _app.Server.BoundUrl() + "/images/kamere-1.png?dt=") + @"(\d+)\]").Match(Screen);
+            Assert.True(dt.Success, Screen);
+            // The link changes once a minute: its value is a whole minute.
+            Assert.Equal(0, long.Parse(dt.Groups[1].Value) % TimeSpan.TicksPerMinute);
             _app.Home();
         }
 

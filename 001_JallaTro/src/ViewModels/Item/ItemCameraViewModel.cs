@@ -13,10 +13,10 @@ namespace JallaTro.ViewModels.Item
         {
             get
             {
-                // Seconds are trimmed so the cache-busting value changes at most once a minute;
+                // Seconds and below are trimmed so the cache-busting value changes at most once a minute;
                 // reads within the same minute return the same URL and the image is not refetched.
                 var date = DateTime.Now;
-                date = date.AddSeconds(-date.Second);
+                date = date.AddTicks(-(date.Ticks % TimeSpan.TicksPerMinute));
                 // Appends with & when the URL already has a query string, otherwise starts one
                 // with ?, so the timestamp never breaks an existing query.
                 if (image.Contains("?"))
