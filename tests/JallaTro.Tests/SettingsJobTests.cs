@@ -232,6 +232,15 @@ namespace JallaTro.Tests
             Phone.Command("tap Stop recording");
             Assert.True(Until(() => Uploads(Path.Combine("dc", "test.xamarin.location")).Any(u => u.Contains("14.52"))));
 
+            // The extrapolation switch (shown off until first set) turns the service on, off and on again.
+            var extrapolation = Caliburn.Micro.IoC.Get<Lanvatec.AppXam.Core.Interfaces.IRouteExtrapolation>();
+            Phone.Command("tap Extrapolation");
+            Phone.Command("tap Extrapolation");
+            Assert.False(extrapolation.Enabled);
+            Assert.Contains("(off) Extrapolation Disabled", Phone.Screen());
+            Phone.Command("tap Extrapolation");
+            Assert.True(extrapolation.Enabled);
+
             Phone.Command("type slider = 0.95");
             Phone.Command("tap Demo Location");
             Phone.Command("tap Mesto");

@@ -315,11 +315,10 @@ namespace JallaTro.ViewModels
 
         public bool DebugEnableExtrapolation
         {
-            // The getter reads straight from the extrapolation service and the setter writes
-            // nothing back, so assigning this only refreshes the label.
             get => _routeExtrapolation.Enabled;
             set
             {
+                _sensorService.EnableExtrapolation = value;
                 NotifyOfPropertyChange(() => DebugLabel_EnableExtrapolation);
             }
         }
@@ -375,10 +374,7 @@ namespace JallaTro.ViewModels
         public ICommand ToggleExtrapolationTapCommand =>
             new Command(() =>
             {
-                // Assigning the negated value does not flip the service, so the value passed to
-                // the sensor service next is the unchanged Enabled state.
                 DebugEnableExtrapolation = !DebugEnableExtrapolation;
-                _sensorService.EnableExtrapolation = DebugEnableExtrapolation;
             });
         public ICommand RecordLocationTapCommand =>
             new Command(async () =>
