@@ -1,5 +1,5 @@
 // Stand-in for the phone's audio output behind Plugin.SimpleAudioPlayer: reads the audio it is given,
-// reports it, and "plays" it without a sound device for its length (a moment for short or non-WAV audio).
+// reports it and the volume, and "plays" it without a sound device for its length (a moment for short or non-WAV audio).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -21,6 +21,7 @@ namespace JallaTro.Host
 
         public double Duration { get; private set; }
         public bool IsPlaying { get; private set; }
+        public double Volume { get; set; } = 1;
         public event EventHandler PlaybackEnded;
 
         public bool Load(Stream audioStream)
@@ -42,7 +43,7 @@ namespace JallaTro.Host
                 IsPlaying = true;
             }
             lock (Played) Played.Add(_audio);
-            Console.WriteLine("audio: playing");
+            Console.WriteLine($"audio: playing at volume {Volume:0.##}");
             new Timer(t => { ((Timer)t).Dispose(); End(id); }).Change(Math.Max(PlayMs, (int)(Duration * 1000)), Timeout.Infinite);
         }
 

@@ -10,6 +10,9 @@ namespace Plugin.SimpleAudioPlayer
 
         bool Load(Stream audioStream);
 
+        /// <summary>0 (silent) to 1 (full).</summary>
+        double Volume { get; set; }
+
         void Play();
 
         void Stop();

@@ -57,7 +57,7 @@ namespace JallaTro.Tests
         }
 
         [Fact]
-        public void LanguageAndThemeApplyAndAreSavedOnLeaving()
+        public void LanguageThemeAndVolumeApplyAndAreSavedOnLeaving()
         {
             _app.Home();
             Assert.Contains("Content_PrometnoPorocilo", Phone.Screen());
@@ -77,6 +77,20 @@ namespace JallaTro.Tests
             Phone.Command("type SettingsView_AppTheme = SettingsView_AppTheme_Default");
             Phone.Command("back");
             Assert.True(Phone.WaitFor("shortcuts_porocilo_L"));
+
+            // The volume slider, on with its override, is saved, read again at start and played at.
+            Phone.Command("tap SettingsView");
+            Phone.Command("tap SettingsView_AudioVolumeOverride");
+            Phone.Command("type slider = 40");
+            Phone.Command("back");
+            Assert.Equal(40, new Settings.Settings().AudioVolume);
+            var played = HostAudioPlayer.Played.Count;
+            Phone.Command("tap SettingsView");
+            Phone.Command("tap SettingsView_AudioTest");
+            Assert.True(Until(() => HostAudioPlayer.Played.Count > played));
+            Assert.Equal(0.4, ((HostAudioPlayer)Caliburn.Micro.IoC.Get<Plugin.SimpleAudioPlayer.ISimpleAudioPlayer>()).Volume);
+            Phone.Command("tap SettingsView_AudioVolumeOverride");
+            Phone.Command("back");
             Done();
         }
 

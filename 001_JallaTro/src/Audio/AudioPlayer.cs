@@ -61,6 +61,8 @@ namespace JallaTro.Audio
                     Finish(message);
                     return;
                 }
+                var settings = IoC.Get<Settings.Settings>();
+                Player.Volume = settings.OverrideAudioVolume ? settings.AudioVolume / 100 : 1;
                 Player.Play();
                 SetStatus(message, AudioStatus.Playing);
             }

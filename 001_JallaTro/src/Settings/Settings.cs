@@ -20,7 +20,7 @@ namespace JallaTro.Settings
         private static readonly string[] Persisted =
         {
             nameof(MonitorLocation), nameof(AutoPlayNaPoti), nameof(DashboardHome), nameof(DriveMode), nameof(GovorecPlayDogodki),
-            nameof(OverrideAudioVolume), nameof(KontraVoznjaPrompted), nameof(NewApplicationPrompted), nameof(PrivacyPolicyAccepted),
+            nameof(OverrideAudioVolume), nameof(AudioVolume), nameof(KontraVoznjaPrompted), nameof(NewApplicationPrompted), nameof(PrivacyPolicyAccepted),
             nameof(TermsOfServiceAccepted), nameof(SpecialWarningShown), nameof(SurveyPromptReset), nameof(SurveyPrompted),
             nameof(SendNotifications), nameof(SendRoutesNotifications), nameof(SendEmailNotifications), nameof(SendMobileNotifications),
             nameof(GDPRLastPrompted), nameof(SurveyLastPrompted), nameof(Theme), nameof(GovorecTone), nameof(Language),
@@ -78,6 +78,8 @@ namespace JallaTro.Settings
         public bool DriveMode { get => Get(true); set => Set(value); }
         public bool GovorecPlayDogodki { get => Get(true); set => Set(value); }
         public bool OverrideAudioVolume { get => Get(false); set => Set(value); }
+        /// <summary>The audio volume in percent, applied while OverrideAudioVolume is on.</summary>
+        public double AudioVolume { get => Get(100d); set => Set(value); }
         public bool KontraVoznjaPrompted { get => Get(false); set => Set(value); }
         public bool NewApplicationPrompted { get => Get(false); set => Set(value); }
         public bool PrivacyPolicyAccepted { get => Get(false); set => Set(value); }

@@ -144,7 +144,7 @@ namespace JallaTro.ViewModels
             var tones = new[] { GovorecTone.Female, GovorecTone.Male };
             govorecToneItem = Picker("SettingsView_GovorecTone", DtLabelNames.Volume, new[] { LocalizationManager.Localize("SettingsView_GovorecTone_Female"), LocalizationManager.Localize("SettingsView_GovorecTone_Male") }, _settings.GovorecTone == GovorecTone.Male ? 1 : 0, i => _settings.GovorecTone = tones[i]);
             audioVolumeOverrideItem = Switch("SettingsView_AudioVolumeOverride", DtLabelNames.Volume, _settings.OverrideAudioVolume, e => { _settings.OverrideAudioVolume = e; RefreshAudioVolumeItem(); });
-            audioVolumeItem = new ItemSliderViewModel { Title = LocalizationManager.Localize("SettingsView_AudioVolume"), DtIcon = DtLabelNames.Volume, DtIconColor = col };
+            audioVolumeItem = new ItemSliderViewModel { Title = LocalizationManager.Localize("SettingsView_AudioVolume"), DtIcon = DtLabelNames.Volume, DtIconColor = col, SliderValue = _settings.AudioVolume, CmdAction = new Command<double>(v => _settings.AudioVolume = v) };
             RefreshAudioVolumeItem();
             audioTestItem = new ItemPlainViewModel
             {
