@@ -84,6 +84,9 @@ namespace JallaTro.Tests
             var colours = _app.Phone.Ui.Invoke(() => Current<PrometniKoledarViewModel>().SelectedDay);
             var resources = IoC.Get<JallaTro.Resources.ResourcesManager>();
             Assert.Equal((resources.ColorRed, resources.ColorYellow), (colours.MorningColor, colours.AfternoonColor));
+            // A width change (the view's resize) gives each page the height of its six weeks, as the load does.
+            var pages = _app.Phone.Ui.Invoke(() => { var vm = Current<PrometniKoledarViewModel>(); vm.DayWidth = 40; return vm.Data.Select(m => m.TotalHeight).ToList(); });
+            Assert.All(pages, h => Assert.Equal(30 * 6, h));
 
             var other = new DateTime(today.Year, today.Month, today.Day == 1 ? 2 : 1);
             _app.Phone.Command("tap " + other.Day);
@@ -105,7 +108,21 @@ namespace JallaTro.Tests
         public void TrafficReportShowsSectionsAndPlaysAndStopsTheRecording()
         {
             _app.Home();
-            _app.Phone.Command("tap Content_PrometnoPorocilo");
+            // A report from 23:30 UTC shows the day and the time it has in Ljubljana.
+            var feed = Path.Combine(_app.ServerData, "feeds", "porocilo.json");
+            File.SetLastWriteTimeUtc(feed, DateTime.UtcNow.Date.AddDays(1).AddHours(23.5));
+            var tz = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", "Europe/Ljubljana");
+            TimeZoneInfo.ClearCachedData();
+            try
+            {
+                var agg = IoC.Get<DataAggregator>();
+                agg.FetchNewDataForType(agg.GetRegisteredTypes().Single(t => t.ContentName == "porocilo")).Wait();
+                _app.Phone.Command("tap Content_PrometnoPorocilo");
+                var local = TimeZoneInfo.ConvertTimeFromUtc(File.GetLastWriteTimeUtc(feed), TimeZoneInfo.Local);
+                Assert.True(_app.Phone.WaitFor($"{local:d} {local:t}"), _app.Phone.Screen());
+            }
+            finally { Environment.SetEnvironmentVariable("TZ", tz); TimeZoneInfo.ClearCachedData(); }
             Assert.True(_app.Phone.WaitFor("Zastoji"));
             var screen = _app.Phone.Screen();
             Assert.Matches(new Regex(@"== ContentPage: Content_PrometnoPorocilo \d{1,2}[:.]\d{2}"), screen);
@@ -116,8 +133,8 @@ namespace JallaTro.Tests
             var played = HostAudioPlayer.Played.Count;
             _app.Phone.Command("tap btn_play_light");
             Assert.True(_app.Phone.WaitFor("[toolbar Stop]"));
-            Assert.Contains("btn_stop_light", _app.Phone.Screen());
-            Assert.Equal("porocilo-f.mp3", AudioFiles.Requested.Last());
+            Assert.True(_app.Phone.WaitFor("btn_stop_light"));
+            Assert.Equal("porocilo-f.wav", AudioFiles.Requested.Last());
             Assert.Equal(played + 1, HostAudioPlayer.Played.Count);
 
             _app.Phone.Command("tap Stop");
