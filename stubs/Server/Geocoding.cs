@@ -3,15 +3,12 @@ using System.Globalization;
 using System.Text;
 using System.Text.Json.Nodes;
 using Lanvatec.Owin.Common;
-using Lanvatec.Rmap.Gis.CoordinateSystems.Core;
 
 namespace Server
 {
     static class Geocoding
     {
         const string TeaKey = "1234567890123456";
-        static readonly RCoordinateSystem Wgs84 = RCoordinateSystemFactory.createFromCrsCode("EPSG:4326");
-        static readonly RCoordinateSystem Grid = RCoordinateSystemFactory.createFromCrsCode("EPSG:3787");
 
         public static void Map(WebApplication app, string dataDir)
         {
@@ -22,7 +19,7 @@ namespace Server
                 var query = (string)r?["query"];
                 var inCrs = (string)r?["InCrs"] ?? "EPSG:4326";
                 var outCrs = (string)r?["OutCrs"] ?? "EPSG:4326";
-                (double x, double y)? at = r?["x"] != null && r["y"] != null ? ToWgs84(inCrs, (double)r["x"], (double)r["y"]) : null;
+                (double x, double y)? at = r?["x"] != null && r["y"] != null ? Routing.ToGrid(inCrs, (double)r["x"], (double)r["y"]) : null;
                 var places = Places(dataDir);
                 int pageSize = (int?)r?["pageSize"] ?? 10, page = (int?)r?["page"] ?? 0;
                 List<JsonObject> found;
@@ -30,10 +27,10 @@ namespace Server
                 {
                     // Reverse: the nearest place to x,y, with its distance as the nearest address and road.
                     if (at == null) return Answer(new List<JsonObject>(), outCrs, false, 0, pageSize);
-                    var near = places.OrderBy(p => Meters(at.Value, Lonlat(p))).Take(1).ToList();
+                    var near = places.OrderBy(p => Routing.Distance(at.Value, Xy(p))).Take(1).ToList();
                     foreach (var p in near)
                     {
-                        var dist = Math.Round(Meters(at.Value, Lonlat(p)));
+                        var dist = Math.Round(Routing.Distance(at.Value, Xy(p)));
                         p["properties"]!["IsFromXY"] = true;
                         p["properties"]!["Ad"] = new JsonObject { ["descr"] = Describe(p), ["dist"] = dist };
                         if (p["properties"]?["Road"] is JsonNode road)
@@ -43,7 +40,7 @@ namespace Server
                 }
                 var key = Fold(query);
                 found = places.Where(p => Fold((string)p["properties"]?["Title"] + " " + (string)p["properties"]?["Description"]).Contains(key)).ToList();
-                if (at != null) found = found.OrderBy(p => Meters(at.Value, Lonlat(p))).ToList();
+                if (at != null) found = found.OrderBy(p => Routing.Distance(at.Value, Xy(p))).ToList();
                 return Answer(found.Skip(page * pageSize).Take(pageSize).ToList(), outCrs, found.Count > (page + 1) * pageSize, page, pageSize);
             });
         }
@@ -52,8 +49,7 @@ namespace Server
         {
             foreach (var f in features)
             {
-                var (x, y) = Lonlat(f);
-                if (outCrs.EndsWith("3912") || outCrs.EndsWith("3787")) (x, y) = Transform(Wgs84, Grid, x, y);
+                var (x, y) = outCrs.EndsWith("3912") || outCrs.EndsWith("3787") ? Xy(f) : Lonlat(f);
                 f["geometry"] = new JsonObject { ["type"] = "Point", ["coordinates"] = new JsonArray(x, y) };
                 f["properties"]!.AsObject().Remove("Road");
             }
@@ -77,21 +73,7 @@ namespace Server
 
         static (double lon, double lat) Lonlat(JsonObject f) => ((double)f["geometry"]!["coordinates"]![0]!, (double)f["geometry"]!["coordinates"]![1]!);
 
-        static (double, double) ToWgs84(string crs, double x, double y) => crs.EndsWith("3912") || crs.EndsWith("3787") ? Transform(Grid, Wgs84, x, y) : (x, y);
-
-        static (double, double) Transform(RCoordinateSystem from, RCoordinateSystem to, double x, double y)
-        {
-            var dest = new RCoordinate();
-            to.transformFrom(from, new RCoordinate(x, y), dest);
-            return (dest.x, dest.y);
-        }
-
-        static double Meters((double lon, double lat) a, (double lon, double lat) b)
-        {
-            double rad = Math.PI / 180, dLat = (b.lat - a.lat) * rad, dLon = (b.lon - a.lon) * rad;
-            var h = Math.Sin(dLat / 2) * Math.Sin(dLat / 2) + Math.Cos(a.lat * rad) * Math.Cos(b.lat * rad) * Math.Sin(dLon / 2) * Math.Sin(dLon / 2);
-            return 2 * 6371000 * Math.Asin(Math.Sqrt(h));
-        }
+        static (double x, double y) Xy(JsonObject f) => Routing.ToGrid(null, Lonlat(f).lon, Lonlat(f).lat);
 
         // Case- and accent-blind text, so "sentilj" finds "Šentilj".
         static string Fold(string s) => new string((s ?? "").Normalize(NormalizationForm.FormD)

@@ -149,7 +149,8 @@ namespace Server
             };
         }
 
-        static string StatusName(double real, double optimal) => optimal <= 0 || real <= optimal * 1.25 ? "normal" : real <= optimal * 1.75 ? "warning" : "critical";
+        /// <summary>The status of every travel-time answer: up to 1.25 times the free-flow time normal, up to 1.75 a warning, as the app colours routes.</summary>
+        internal static string StatusName(double real, double optimal) => optimal <= 0 || real <= optimal * 1.25 ? "normal" : real <= optimal * 1.75 ? "warning" : "critical";
 
         /// <summary>
         /// Free-flow time of each of the n equal parts of a stretch, and that time plus the delays of the events on it
@@ -243,10 +244,10 @@ namespace Server
 
         static double Length(List<(double x, double y)> line) => line.Skip(1).Select((p, i) => Distance(line[i], p)).Sum();
 
-        static double Distance((double x, double y) a, (double x, double y) b) => Math.Sqrt((b.x - a.x) * (b.x - a.x) + (b.y - a.y) * (b.y - a.y));
+        internal static double Distance((double x, double y) a, (double x, double y) b) => Math.Sqrt((b.x - a.x) * (b.x - a.x) + (b.y - a.y) * (b.y - a.y));
 
         /// <summary>A point in the Slovenian grid (metres); the given crs is EPSG:3912 or else WGS 84.</summary>
-        static (double x, double y) ToGrid(string crs, double x, double y)
+        internal static (double x, double y) ToGrid(string crs, double x, double y)
         {
             if (crs != null && (crs.EndsWith("3912") || crs.EndsWith("3787"))) return (x, y);
             var dest = new RCoordinate();

@@ -16,22 +16,13 @@ namespace Server
                 if (points.Count < 2) return Results.BadRequest();
                 double metres = 0;
                 for (var i = 1; i < points.Count; i++)
-                    metres += Distance((double)points[i - 1]["Longitude"], (double)points[i - 1]["Latitude"], (double)points[i]["Longitude"], (double)points[i]["Latitude"]);
+                    metres += Routing.Distance(Routing.ToGrid(null, (double)points[i - 1]["Longitude"], (double)points[i - 1]["Latitude"]), Routing.ToGrid(null, (double)points[i]["Longitude"], (double)points[i]["Latitude"]));
                 var file = Path.Combine(dataDir, "traveltimes.json");
                 var delay = File.Exists(file) ? (double?)JsonNode.Parse(await File.ReadAllTextAsync(file))?["Delay"] ?? 1 : 1;
                 var optimal = Math.Round(metres / FreeFlowMs);
                 var real = Math.Round(optimal * delay);
-                var status = delay < 1.25 ? "normal" : delay < 1.5 ? "warning" : "critical";
-                return ServerApp.Json(new JsonObject { ["RealTime"] = real, ["OptimalTime"] = optimal, ["Status"] = status });
+                return ServerApp.Json(new JsonObject { ["RealTime"] = real, ["OptimalTime"] = optimal, ["Status"] = Routing.StatusName(real, optimal) });
             });
-        }
-
-        // Great-circle distance in metres.
-        static double Distance(double lon1, double lat1, double lon2, double lat2)
-        {
-            double Rad(double d) => d * Math.PI / 180;
-            var a = Math.Pow(Math.Sin(Rad(lat2 - lat1) / 2), 2) + Math.Cos(Rad(lat1)) * Math.Cos(Rad(lat2)) * Math.Pow(Math.Sin(Rad(lon2 - lon1) / 2), 2);
-            return 6371000 * 2 * Math.Asin(Math.Sqrt(a));
         }
     }
 }
