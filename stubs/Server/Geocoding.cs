@@ -1,4 +1,4 @@
-// Stand-in for the app's geocoding server: search and reverse over the place list <dataDir>/places.json (TEA-encrypted request body).
+// Stand-in for the app's geocoding server: search and reverse over the place list <dataDir>/places.json (TEA-encrypted request body), each place with the section and chainage of the nearest road of <dataDir>/roads.json.
 using System.Globalization;
 using System.Text;
 using System.Text.Json.Nodes;
@@ -26,7 +26,7 @@ namespace Server
                 if (string.IsNullOrWhiteSpace(query))
                 {
                     // Reverse: the nearest place to x,y, with its distance as the nearest address and road.
-                    if (at == null) return Answer(new List<JsonObject>(), outCrs, false, 0, pageSize);
+                    if (at == null) return Answer(dataDir, new List<JsonObject>(), outCrs, false, 0, pageSize);
                     var near = places.OrderBy(p => Routing.Distance(at.Value, Xy(p))).Take(1).ToList();
                     foreach (var p in near)
                     {
@@ -36,20 +36,25 @@ namespace Server
                         if (p["properties"]?["Road"] is JsonNode road)
                             p["properties"]!["Cesta"] = new JsonObject { ["descr"] = (string)road, ["dist"] = dist };
                     }
-                    return Answer(near, outCrs, false, 0, pageSize);
+                    return Answer(dataDir, near, outCrs, false, 0, pageSize);
                 }
                 var key = Fold(query);
                 found = places.Where(p => Fold((string)p["properties"]?["Title"] + " " + (string)p["properties"]?["Description"]).Contains(key)).ToList();
                 if (at != null) found = found.OrderBy(p => Routing.Distance(at.Value, Xy(p))).ToList();
-                return Answer(found.Skip(page * pageSize).Take(pageSize).ToList(), outCrs, found.Count > (page + 1) * pageSize, page, pageSize);
+                return Answer(dataDir, found.Skip(page * pageSize).Take(pageSize).ToList(), outCrs, found.Count > (page + 1) * pageSize, page, pageSize);
             });
         }
 
-        static IResult Answer(List<JsonObject> features, string outCrs, bool more, int page, int pageSize)
+        static IResult Answer(string dataDir, List<JsonObject> features, string outCrs, bool more, int page, int pageSize)
         {
             foreach (var f in features)
             {
                 var (x, y) = outCrs.EndsWith("3912") || outCrs.EndsWith("3787") ? Xy(f) : Lonlat(f);
+                if (Routing.Chainage(dataDir, Xy(f)) is (string odsek, var stac))
+                {
+                    f["properties"]!["Odsek"] = odsek;
+                    f["properties"]!["Stacionaza"] = Math.Round(stac);
+                }
                 f["geometry"] = new JsonObject { ["type"] = "Point", ["coordinates"] = new JsonArray(x, y) };
                 f["properties"]!.AsObject().Remove("Road");
             }

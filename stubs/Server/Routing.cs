@@ -179,8 +179,12 @@ namespace Server
                 .SelectMany(f => JsonNode.Parse(File.ReadAllText(f))?["features"]?.AsArray() ?? new JsonArray())
                 .Select(f => f?["properties"]).Where(p => p != null).ToList();
 
-        /// <summary>The road nearest to both points, when both lie within OnRoadM of it.</summary>
-        static Road RoadOf(string dataDir, (double x, double y) a, (double x, double y) b)
+        /// <summary>The section and chainage of the point on the nearest road, or null without roads.</summary>
+        internal static (string odsek, double stac)? Chainage(string dataDir, (double x, double y) p) =>
+            RoadOf(dataDir, p, p, double.MaxValue) is Road road ? (road.Odsek, road.StacFrom + Project(road.Line, p).along) : null;
+
+        /// <summary>The road nearest to both points, when both lie within the given distance (OnRoadM) of it.</summary>
+        static Road RoadOf(string dataDir, (double x, double y) a, (double x, double y) b, double within = OnRoadM)
         {
             var file = Path.Combine(dataDir, "roads.json");
             if (!File.Exists(file)) return null;
@@ -188,7 +192,7 @@ namespace Server
                 (string)f["properties"]?["Odsek"], (double?)f["properties"]?["StacFrom"] ?? 0,
                 f["geometry"]["coordinates"].AsArray().Select(c => ToGrid(null, (double)c[0], (double)c[1])).ToList()));
             return roads.Select(r => (road: r, d: Math.Max(Project(r.Line, a).dist, Project(r.Line, b).dist)))
-                .Where(x => x.d <= OnRoadM).OrderBy(x => x.d).Select(x => x.road).FirstOrDefault();
+                .Where(x => x.d <= within).OrderBy(x => x.d).Select(x => x.road).FirstOrDefault();
         }
 
         /// <summary>Distance of the point from the line and the length along the line to its nearest point.</summary>

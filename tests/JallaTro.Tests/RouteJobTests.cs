@@ -87,12 +87,27 @@ namespace JallaTro.Tests
         [Fact]
         public void EditOpensTheRouteBuilderOnTheSavedRoute()
         {
-            Seed("rt-uredi", "PotUredi", ("0011", Road0011));
+            // Saved from the builder with the geocoder's places (an entry takes the search typed into the last empty one).
+            Seed("rt-izbrana", "PotIzbrana", ("0011", Road0011));
             OpenMyRoutes();
+            _app.Phone.Command("tap NaPotiViewModel_AddNewRoute");
+            foreach (var (place, row) in new[] { ("Vransko", "3305 Vransko"), ("Lukovica", "1225 Lukovica"), ("Trojane", "1222 Trojane") })
+            {
+                if (place == "Trojane") _app.Phone.Command("tap RouteBuilderMapOverlayView_AddVia");
+                _app.Phone.Command("type : = " + place);
+                Tap(row);
+            }
+            _app.Phone.Command("type RouteEditor_RouteName = PotUredi");
+            Tap("Save");
+
+            // Edited while another route is selected, it opens with its start, via point and end, and no busy popup stays up.
+            Tap("PotIzbrana");
+            Assert.True(_app.Phone.WaitFor("Tracking - PotIzbrana"), _app.Phone.Screen());
             _app.Phone.Command("long PotUredi");
             _app.Phone.Command("tap edit");
             Assert.True(_app.Phone.WaitFor("<RouteEditor_RouteName: PotUredi>"), _app.Phone.Screen());
-            Assert.Contains("RouteBuilderMapOverlayView_AddVia", _app.Phone.Screen());
+            Assert.Matches("<: Lukovica>(.|\n)*<: Trojane>(.|\n)*<: Vransko>", _app.Phone.Screen());
+            Assert.True(WaitUntil(() => _app.Phone.Ui.Invoke(() => Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.Count == 0)), _app.Phone.Screen());
             CloseBuilder();
         }
 

@@ -703,7 +703,7 @@ namespace JallaTro.ViewModels
                         try
                         {
                             await _popupService.ShowActivityIndicatorPopup();
-                            await OpenRouteEditor(await GetRouteFromParameter(route));
+                            await OpenRouteEditor(await GetRouteFromParameter(route, false));
                         }
                         catch (Exception e)
                         {
@@ -815,7 +815,7 @@ namespace JallaTro.ViewModels
 
 
 
-        private async Task<UserRouteLegacy> GetRouteFromParameter(object param)
+        private async Task<UserRouteLegacy> GetRouteFromParameter(object param, bool showBusy = true)
         {
             UserRouteLegacy rt = null;
 
@@ -831,9 +831,9 @@ namespace JallaTro.ViewModels
                 }
                 else
                 {
-                    await _popupService.ShowActivityIndicatorPopup();
+                    if (showBusy) await _popupService.ShowActivityIndicatorPopup();
                     rt = await _myRoutesManager.Get(strParam);
-                    _popupService.HideActivityIndicatorPopup();
+                    if (showBusy) _popupService.HideActivityIndicatorPopup();
                 }
             }
 
