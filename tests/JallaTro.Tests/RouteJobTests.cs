@@ -37,6 +37,16 @@ namespace JallaTro.Tests
             Assert.True(_app.Phone.WaitFor("19min"), _app.Phone.Screen());
             Assert.True(_app.Phone.Screen().Contains("25.8 km") && _app.Phone.Screen().Contains("12.00 km"), _app.Phone.Screen());
 
+            // Driving along the road with tracking on, the remaining length and the events' distances go down.
+            _app.Phone.Ui.Invoke(() => IoC.Get<Settings.Settings>().MonitorLocation = true);
+            for (var i = 1; i <= 4; i++)
+            {
+                System.Threading.Thread.Sleep(550);
+                _app.Phone.Command(FormattableString.Invariant($"gps {14.58 + i * 0.0022} {46.08 + i * 0.00094} 25 60"));
+            }
+            Assert.True(WaitUntil(() => Km(@"(\d+\.\d) km\b") <= 25.2 && Km(@"(\d+\.\d\d) km") <= 11.4), _app.Phone.Screen());
+            _app.Phone.Ui.Invoke(() => IoC.Get<Settings.Settings>().MonitorLocation = false);
+
             // The selected route moves down past the next one, and the server keeps the new order.
             _app.Phone.Command("tap \u25bc");
             Assert.True(WaitUntil(() => Server().GetStringAsync("/poti").Result is var list && list.IndexOf("rt-vransko") < list.IndexOf("rt-trojane")), _app.Phone.Screen());
@@ -222,6 +232,12 @@ namespace JallaTro.Tests
         {
             Assert.True(_app.Phone.WaitFor(text), _app.Phone.Screen());
             _app.Phone.Command("tap " + text);
+        }
+
+        double Km(string pattern)
+        {
+            var m = System.Text.RegularExpressions.Regex.Match(_app.Phone.Screen(), pattern);
+            return m.Success ? double.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture) : double.NaN;
         }
 
         static T Find<T>(Xamarin.Forms.Element root) where T : Xamarin.Forms.Element =>

@@ -356,6 +356,7 @@ namespace JallaTro.ViewModels
             _routingService = routingService;
             _zemljevid = zemljevid;
             _mapEventService = mapEventService;
+            RouteSnapping.SnapHistoryTimeLength = _settings.RouteRecalculationTimeThreshold;
             _serveTimer = new Timer(OnTimer, null, Timeout.Infinite, Timeout.Infinite);
             _mapEventsTimer = new Timer(SetEvents, null, Timeout.Infinite, Timeout.Infinite);
 
