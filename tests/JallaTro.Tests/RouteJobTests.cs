@@ -6,6 +6,7 @@ using System.Net.Http.Headers;
 using System.Text;
 using System.Text.Json.Nodes;
 using Caliburn.Micro;
+using JallaTro.Data.UserRoute;
 using JallaTro.Host;
 using Lanvatec.AppXam.Core;
 using Server;
@@ -119,6 +120,17 @@ namespace JallaTro.Tests
             Assert.Matches("<: Lukovica>(.|\n)*<: Trojane>(.|\n)*<: Vransko>", _app.Phone.Screen());
             Assert.True(WaitUntil(() => _app.Phone.Ui.Invoke(() => Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.Count == 0)), _app.Phone.Screen());
             CloseBuilder();
+        }
+
+        [Fact]
+        public void AnEventOnASectionDrivenAgainstItsChainageIsCountedDownFromTheSectionsStart()
+        {
+            // The section runs from chainage 25000 down to 19000: an event at 23000 in that direction is 2 km on.
+            var section = new PathGeometryDescription { Odsek = "0011", StacionazaStart = 25000, StacionazaStop = 19000, RouteStacionazaStart = 0, RouteStacionazaStop = 6000 };
+            var route = new UserRouteLegacy { Routing = new UserRouteDetails { PathGeometryDescription = new System.Collections.Generic.List<PathGeometryDescription> { section } } };
+            var dogodek = new Lanvatec.Owin.Common.GeoJSON.Feature<Data.Types.Dogodki>(new Data.Types.Dogodki { Id = "d", Odsek = "0011", Stacionaza = 23000, SmerStacionaza = -1 });
+            route.LoadEvents(new[] { Lanvatec.AppXam.Pages.ContentEntry.FormatEntry<object>("Okvara", dogodek, null, null, null, "dogodki", "d", null, null, null, null) });
+            Assert.Equal(2000, route.Events.Single().Data.Distance);
         }
 
         [Fact]

@@ -88,7 +88,8 @@ namespace JallaTro.ViewModels
                     StacionazaStop = ft.properties.StacTo,
                     RouteStacionazaStart = stac,
                     RouteStacionazaStop = stac += Math.Abs(ft.properties.StacTo - ft.properties.StacFrom),
-                    Direction = ft.properties.StacTo >= ft.properties.StacFrom ? 1 : -1,
+                    // The line runs the way the route is driven, as RouteSnappingNew loads it: direction 1 either way.
+                    Direction = 1,
                     WKT = "LINESTRING (" + string.Join(", ", coords.Select(c => FormattableString.Invariant($"{c.x} {c.y}"))) + ")"
                 });
             }

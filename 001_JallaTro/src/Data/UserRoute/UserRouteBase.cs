@@ -119,11 +119,10 @@ namespace JallaTro.Data.UserRoute
                             if ((rout.StacFrom <= eventItem.Stacionaza.Value && eventItem.Stacionaza.Value <= rout.StacTo && eventItem.SmerStacionaza.HasValue && eventItem.SmerStacionaza >= 0)
                             || (rout.StacTo <= eventItem.Stacionaza.Value && eventItem.Stacionaza.Value <= rout.StacFrom && eventItem.SmerStacionaza.HasValue && eventItem.SmerStacionaza <= 0))
                             {
-                                // The offset is taken from whichever of StacFrom or StacTo is
-                                // lower, so with StacFrom 500, StacTo 200, route start 1000 and
-                                // event at 300 the result is 1000 + (300 - 200) = 1100, not
-                                // counted from 500.
-                                stac = rout.RouteStacionazaStart + ((rout.StacTo > rout.StacFrom) ? (eventItem.Stacionaza.Value - rout.StacFrom) : (eventItem.Stacionaza.Value - rout.StacTo));
+                                // The offset is counted from StacFrom in the direction driven,
+                                // so with StacFrom 500, StacTo 200, route start 1000 and event at
+                                // 300 the result is 1000 + (500 - 300) = 1200.
+                                stac = rout.RouteStacionazaStart + ((rout.StacTo > rout.StacFrom) ? (eventItem.Stacionaza.Value - rout.StacFrom) : (rout.StacFrom - eventItem.Stacionaza.Value));
                                 break;
                             }
                         }
