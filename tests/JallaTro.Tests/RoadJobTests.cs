@@ -78,6 +78,13 @@ namespace JallaTro.Tests
             Assert.True(SpinWait.SpinUntil(() => Source("way.labels").Count == 1, 5000));
             Assert.Equal(new[] { "start", "end" }, Source("way.points").Select(p => (string)p["properties"]["Type"]));
             Assert.Matches(@"\d+ min · 3\d\.\d km", Phone.Screen());
+            // With the destination cleared there is no route: its line, the bar and Start go.
+            Phone.Command("tap Close");
+            Assert.True(SpinWait.SpinUntil(() => Source("way.line").Count == 0 && !Phone.Screen().Contains("MyRoutesView_Start"), 5000), Phone.Screen());
+            Phone.Command("type : = Vransko");
+            Assert.True(Phone.WaitFor("3305 Vransko"), Phone.Screen());
+            Phone.Command("tap 3305 Vransko");
+            Assert.True(Phone.WaitFor("MyRoutesView_Start"), Phone.Screen());
 
             // Via Trojane the route follows both roads, and the closure on 0012 shows in the bottom bar.
             Phone.Command("tap RouteBuilderMapOverlayView_AddVia");

@@ -180,14 +180,21 @@ namespace JallaTro.ViewModels.Other.ZemljevidWrapperComponents
 
         /// <summary>
         /// Routes through the entries once each has a place, then previews the route with its time, length and
-        /// status; the options' button gets the route and status as its command parameter.
+        /// status; the options' button gets the route and status as its command parameter. While an entry has no
+        /// place there is no route: the preview and the button's route are cleared.
         /// </summary>
         private async Task CalculateRoute()
         {
             var wrapper = IoC.Get<ZemljevidWrapperViewModel>();
-            if (Items.Any(x => x.Data == null))
-                return;
             routeCts?.Cancel();
+            if (Items.Any(x => x.Data == null))
+            {
+                route = null;
+                if (options.Button != null)
+                    options.Button.CommandParameter = null;
+                Execute.OnUIThread(() => wrapper.ShowRouteBuilderPreview(new List<UserRouteNew>(), null));
+                return;
+            }
             var cts = routeCts = new CancellationTokenSource();
             try
             {
