@@ -190,6 +190,13 @@ namespace JallaTro.Tests
 
             Phone.Command("tap btn_play_light");
             Assert.True(SpinWait.SpinUntil(() => Spoken("M2") && Spoken("Voznik v napačni smeri"), 5000));
+
+            // A tap on an event opens its card on the map; closing the card brings the list back.
+            Phone.Command("tap Cesta je zaprta.");
+            Assert.True(Phone.WaitFor("== ZemljevidWrapperView"), Phone.Screen());
+            Assert.Contains("Cesta je zaprta.", Phone.Screen());
+            Phone.Command("tap (close)");
+            Assert.True(Phone.WaitFor("== ContentPage: FreerideView"), Phone.Screen());
             Phone.Command("back");
         }
     }

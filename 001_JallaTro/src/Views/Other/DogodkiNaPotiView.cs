@@ -1,4 +1,4 @@
-// List of the events along a route, with a "no events" row when the list is empty.
+// List of the events along a route, with a "no events" row when the list is empty; a tap on an event runs its CmdAction.
 using System.Collections;
 using JallaTro.DataTemplates;
 using Xamarin.Forms;
@@ -23,7 +23,12 @@ namespace JallaTro.Views.Other
 
             var list = new StackLayout { Spacing = 0 };
             list.SetBinding(BindableLayout.ItemsSourceProperty, new Binding(nameof(Events), source: this));
-            BindableLayout.SetItemTemplate(list, new DataTemplate(typeof(DtItemDescriptionView)));
+            BindableLayout.SetItemTemplate(list, new DataTemplate(() =>
+            {
+                var tap = new TapGestureRecognizer();
+                tap.SetBinding(TapGestureRecognizer.CommandProperty, "CmdAction");
+                return new DtItemDescriptionView { GestureRecognizers = { tap } };
+            }));
             BindableLayout.SetEmptyView(list, noEvents);
             Content = list;
         }
