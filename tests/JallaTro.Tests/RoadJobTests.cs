@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Threading;
+using Caliburn.Micro;
 using JallaTro.Host;
 using Newtonsoft.Json.Linq;
 using Server;
@@ -144,6 +145,11 @@ namespace JallaTro.Tests
             Gps(14.729904, 46.132476);
             Assert.True(Phone.WaitFor("še 1.0 km ⋅"), Phone.Screen());
             Assert.Contains("RemainingDistance_MapEvent", Phone.Screen());
+            // Six minutes on, the cached time is too old: the next fix asks again, and the one after shows the time.
+            Phone.Ui.Invoke(() => IoC.Get<ViewModels.Other.NaDogodkuViewModel>().eventDict["dogodki-11"].TimeStamp = DateTime.Now.AddMinutes(-6));
+            Gps(14.7305, 46.13265);
+            Gps(14.731, 46.1328);
+            Assert.True(Phone.WaitFor("še 0.8 km ⋅"), Phone.Screen());
             // Leaving the queue hides the banner.
             Gps(14.5, 46.05, 200);
             Assert.True(SpinWait.SpinUntil(() => !Phone.Screen().Contains("še "), 5000), Phone.Screen());

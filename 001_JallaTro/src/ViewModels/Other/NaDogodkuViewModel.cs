@@ -169,9 +169,11 @@ namespace JallaTro.ViewModels.Other
                 await semafor.WaitAsync();
 
 
-                // Any cached entry, even a stale one or one for another direction, stops a new
-                // query here. So once an event has an entry, it is never refreshed by this method.
-                if (eventDict.TryGetValue(eventItem.Dogodek.Id, out _))
+                // An entry that GetTime would return (same direction, no older than
+                // MaxTravelTimeOnEventAgeS) stops a new query here; a stale one or one for the
+                // other direction is refreshed.
+                if (eventDict.TryGetValue(eventItem.Dogodek.Id, out TravelTimeData cached) && cached.Direction == eventItem.Feature.properties.Direction &&
+                    (DateTime.Now - cached.TimeStamp).TotalSeconds <= _settings.MaxTravelTimeOnEventAgeS)
                 {
                     return;
                 }
