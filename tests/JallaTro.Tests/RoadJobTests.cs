@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading;
 using Caliburn.Micro;
 using JallaTro.Host;
+using Lanvatec.AppXam.Aggregators;
 using Newtonsoft.Json.Linq;
 using Server;
 using Xunit;
@@ -122,6 +124,22 @@ namespace JallaTro.Tests
             for (var i = 1; i <= 6; i++)
                 Gps(14.585514 + i * 20 * 1.102e-5, 46.082363 + i * 20 * 4.72e-6, 58);
             Assert.True(SpinWait.SpinUntil(() => Remaining() <= 19.4, 5000), Phone.Screen());
+
+            // A new event on the route (the accident past Lukovica moved to 15 km) is spoken at once, as auto-play is on.
+            var feed = Path.Combine(_app.ServerData, "feeds", "dogodki.json");
+            var original = File.ReadAllText(feed);
+            var events = IoC.Get<IEventAggregator>();
+            File.WriteAllText(feed, original.Replace("\"Stacionaza\":22000,", "\"Stacionaza\":15000,").Replace("\"dogodki-14\"", "\"dogodki-15\"").Replace("Nesreča pred Trojanami", "Nesreča pri Blagovici"));
+            try
+            {
+                events.PublishOnBackgroundThread(new LoadData<Data.Types.Dogodki> { Refresh = true });
+                Assert.True(SpinWait.SpinUntil(() => Spoken("Nesreča pri Blagovici"), 5000));
+            }
+            finally
+            {
+                File.WriteAllText(feed, original);
+                events.PublishOnBackgroundThread(new LoadData<Data.Types.Dogodki> { Refresh = true });
+            }
 
             Phone.Command("tap btn_play_black");
             Assert.True(SpinWait.SpinUntil(() => Spoken("Zastoj pred Trojanami"), 5000));

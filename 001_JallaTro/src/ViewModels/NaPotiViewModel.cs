@@ -512,8 +512,8 @@ namespace JallaTro.ViewModels
 
             Events = Route?.Events;
 
-            // The first load is skipped for audio. Later loads clear NewEvents when auto-play is
-            // on and differences exist.
+            // The first load is skipped for audio. Later loads speak NewEvents and clear them when
+            // auto-play is on and differences exist.
             if (!firstEventsLoad)
             {
                 NaPotiAmebis naPotiAmebis = GetNaPotiAmebis();
@@ -522,6 +522,10 @@ namespace JallaTro.ViewModels
                     if (!PlayEventsOnStart && firstEventsPlay)
                     {
                         firstEventsPlay = false;
+                    }
+                    else
+                    {
+                        _eventAggregator.PublishOnBackgroundThread(new PlayNaPotiAmebis(naPotiAmebis));
                     }
 
                     Route?.NewEvents?.Clear();
