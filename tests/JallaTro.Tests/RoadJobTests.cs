@@ -112,7 +112,8 @@ namespace JallaTro.Tests
         public void GuidanceShowsProgressAndEventsSpeaksAndReroutesOffTheRoute()
         {
             TrackingOn();
-            AtRoadStart();
+            // 150 m beside the road's start, out of the snapper's reach: the first fix on the road only seeds it.
+            Gps(14.58449, 46.08351);
             RouteTo("Lukovica", "1225 Lukovica");
             Phone.Command("tap MyRoutesView_Start");
             Assert.True(Phone.WaitFor("19.5 km ⋅"), Phone.Screen());
@@ -124,6 +125,8 @@ namespace JallaTro.Tests
             for (var i = 1; i <= 6; i++)
                 Gps(14.585514 + i * 20 * 1.102e-5, 46.082363 + i * 20 * 4.72e-6, 58);
             Assert.True(SpinWait.SpinUntil(() => Remaining() <= 19.4, 5000), Phone.Screen());
+            // On the road, from that first fix on, the route is not computed again.
+            Assert.InRange((double)Source("way.line").First()["geometry"]["coordinates"][0][0], 14.58, 14.59);
 
             // A new event on the route (the accident past Lukovica moved to 15 km) is spoken at once, as auto-play is on.
             var feed = Path.Combine(_app.ServerData, "feeds", "dogodki.json");
@@ -144,10 +147,14 @@ namespace JallaTro.Tests
             Phone.Command("tap btn_play_black");
             Assert.True(SpinWait.SpinUntil(() => Spoken("Zastoj pred Trojanami"), 5000));
 
-            // Off the road for a while: the route is computed again from the nearest place (Prešernov trg).
-            for (var i = 0; i < 14 && ((double)Source("way.line").First()["geometry"]["coordinates"][0][0]) > 14.51; i++)
+            // Off the road for longer than RouteRecalculationTimeThreshold (3 s here), the route is computed again from the
+            // nearest place (Prešernov trg).
+            var settings = IoC.Get<Settings.Settings>();
+            settings.RouteRecalculationTimeThreshold = 3000;
+            for (var i = 0; i < 24 && ((double)Source("way.line").First()["geometry"]["coordinates"][0][0]) > 14.51; i++)
                 Gps(14.56 - i * 0.001, 46.10 + i * 0.0005, 300);
             Assert.True(SpinWait.SpinUntil(() => Math.Abs((double)Source("way.line").First()["geometry"]["coordinates"][0][0] - 14.5058) < 0.001, 5000));
+            settings.RouteRecalculationTimeThreshold = 30000;
             Assert.Contains("Lukovica", Phone.Screen());
             // Re-routes asked for by the last off-route fixes land before the close.
             Phone.Command("wait 2");

@@ -330,6 +330,7 @@ namespace JallaTro.ViewModels
                     lastStatus = null;
                     lastTimeSpan = null;
                     lastTimeUpdate = null;
+                    lastOnRoute = DateTime.Now;
                     locationData = _sensorService.GetLastPublishedLocationData();
 
                     //kreiram barvni indeks posameznemu segmentu
@@ -376,6 +377,8 @@ namespace JallaTro.ViewModels
         private ILocationData locationData = null;
 
         private DateTime lastRecalculatedRoute;
+        // When the route was set or a fix last snapped onto it.
+        private DateTime lastOnRoute;
 
         public string RecalculateProfile { get; set; }
 
@@ -935,7 +938,7 @@ namespace JallaTro.ViewModels
 
                 if (_settings.MonitorLocation)
                 {
-                    RouteSnapping.Snap(message.Longitude, message.Latitude, message.Accuracy);
+                    if (RouteSnapping.Snap(message.Longitude, message.Latitude, message.Accuracy)?.Any() == true) lastOnRoute = DateTime.Now;
                     RouteSnapping?.Route?.UpdateObservableCollection(RouteSnapping?.LastSnapPoint?.RouteStacionazaSnap);
 
                     UserLocationRouteStacionaza = RouteSnapping.LastSnapRouteStacionaza;
@@ -965,10 +968,11 @@ namespace JallaTro.ViewModels
                             if (Route != null)
                             {
                                 // Recalculates only when no entry in the snap history lies on the
-                                // route. The history length is set from
-                                // RouteRecalculationTimeThreshold, so a brief off-route glitch
-                                // does not trigger a reroute.
-                                if (RouteSnapping.SnapHistory.Find(x => x.SnappedToRoute) == null)
+                                // route and no fix snapped onto it for
+                                // RouteRecalculationTimeThreshold since the route was set, so a
+                                // brief off-route glitch, or the first fix that only seeds the
+                                // snapper, does not trigger a reroute.
+                                if (RouteSnapping.SnapHistory.Find(x => x.SnappedToRoute) == null && DateTime.Now.Subtract(lastOnRoute).TotalMilliseconds > _settings.RouteRecalculationTimeThreshold)
                                 {
                                     //Recalculate route only when there's connectivity
                                     bool hasConnectivity = true;
