@@ -149,7 +149,8 @@ namespace Server
             };
         }
 
-        static string StatusName(double real, double optimal) => optimal <= 0 || real <= optimal * 1.25 ? "normal" : real <= optimal * 1.75 ? "warning" : "critical";
+        /// <summary>The status of every travel-time answer: up to 1.25 times the free-flow time normal, up to 1.75 a warning, as the app colours routes.</summary>
+        internal static string StatusName(double real, double optimal) => optimal <= 0 || real <= optimal * 1.25 ? "normal" : real <= optimal * 1.75 ? "warning" : "critical";
 
         /// <summary>
         /// Free-flow time of each of the n equal parts of a stretch, and that time plus the delays of the events on it
@@ -178,8 +179,12 @@ namespace Server
                 .SelectMany(f => JsonNode.Parse(File.ReadAllText(f))?["features"]?.AsArray() ?? new JsonArray())
                 .Select(f => f?["properties"]).Where(p => p != null).ToList();
 
-        /// <summary>The road nearest to both points, when both lie within OnRoadM of it.</summary>
-        static Road RoadOf(string dataDir, (double x, double y) a, (double x, double y) b)
+        /// <summary>The section and chainage of the point on the nearest road, or null without roads.</summary>
+        internal static (string odsek, double stac)? Chainage(string dataDir, (double x, double y) p) =>
+            RoadOf(dataDir, p, p, double.MaxValue) is Road road ? (road.Odsek, road.StacFrom + Project(road.Line, p).along) : null;
+
+        /// <summary>The road nearest to both points, when both lie within the given distance (OnRoadM) of it.</summary>
+        static Road RoadOf(string dataDir, (double x, double y) a, (double x, double y) b, double within = OnRoadM)
         {
             var file = Path.Combine(dataDir, "roads.json");
             if (!File.Exists(file)) return null;
@@ -187,7 +192,7 @@ namespace Server
                 (string)f["properties"]?["Odsek"], (double?)f["properties"]?["StacFrom"] ?? 0,
                 f["geometry"]["coordinates"].AsArray().Select(c => ToGrid(null, (double)c[0], (double)c[1])).ToList()));
             return roads.Select(r => (road: r, d: Math.Max(Project(r.Line, a).dist, Project(r.Line, b).dist)))
-                .Where(x => x.d <= OnRoadM).OrderBy(x => x.d).Select(x => x.road).FirstOrDefault();
+                .Where(x => x.d <= within).OrderBy(x => x.d).Select(x => x.road).FirstOrDefault();
         }
 
         /// <summary>Distance of the point from the line and the length along the line to its nearest point.</summary>
@@ -243,10 +248,10 @@ namespace Server
 
         static double Length(List<(double x, double y)> line) => line.Skip(1).Select((p, i) => Distance(line[i], p)).Sum();
 
-        static double Distance((double x, double y) a, (double x, double y) b) => Math.Sqrt((b.x - a.x) * (b.x - a.x) + (b.y - a.y) * (b.y - a.y));
+        internal static double Distance((double x, double y) a, (double x, double y) b) => Math.Sqrt((b.x - a.x) * (b.x - a.x) + (b.y - a.y) * (b.y - a.y));
 
         /// <summary>A point in the Slovenian grid (metres); the given crs is EPSG:3912 or else WGS 84.</summary>
-        static (double x, double y) ToGrid(string crs, double x, double y)
+        internal static (double x, double y) ToGrid(string crs, double x, double y)
         {
             if (crs != null && (crs.EndsWith("3912") || crs.EndsWith("3787"))) return (x, y);
             var dest = new RCoordinate();

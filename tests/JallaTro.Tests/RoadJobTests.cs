@@ -1,10 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading;
+using Caliburn.Micro;
 using JallaTro.Host;
+using Lanvatec.AppXam.Aggregators;
 using Newtonsoft.Json.Linq;
 using Server;
 using Xunit;
@@ -78,6 +81,13 @@ namespace JallaTro.Tests
             Assert.True(SpinWait.SpinUntil(() => Source("way.labels").Count == 1, 5000));
             Assert.Equal(new[] { "start", "end" }, Source("way.points").Select(p => (string)p["properties"]["Type"]));
             Assert.Matches(@"\d+ min · 3\d\.\d km", Phone.Screen());
+            // With the destination cleared there is no route: its line, the bar and Start go.
+            Phone.Command("tap Close");
+            Assert.True(SpinWait.SpinUntil(() => Source("way.line").Count == 0 && !Phone.Screen().Contains("MyRoutesView_Start"), 5000), Phone.Screen());
+            Phone.Command("type : = Vransko");
+            Assert.True(Phone.WaitFor("3305 Vransko"), Phone.Screen());
+            Phone.Command("tap 3305 Vransko");
+            Assert.True(Phone.WaitFor("MyRoutesView_Start"), Phone.Screen());
 
             // Via Trojane the route follows both roads, and the closure on 0012 shows in the bottom bar.
             Phone.Command("tap RouteBuilderMapOverlayView_AddVia");
@@ -102,7 +112,8 @@ namespace JallaTro.Tests
         public void GuidanceShowsProgressAndEventsSpeaksAndReroutesOffTheRoute()
         {
             TrackingOn();
-            AtRoadStart();
+            // 150 m beside the road's start, out of the snapper's reach: the first fix on the road only seeds it.
+            Gps(14.58449, 46.08351);
             RouteTo("Lukovica", "1225 Lukovica");
             Phone.Command("tap MyRoutesView_Start");
             Assert.True(Phone.WaitFor("19.5 km ⋅"), Phone.Screen());
@@ -114,14 +125,36 @@ namespace JallaTro.Tests
             for (var i = 1; i <= 6; i++)
                 Gps(14.585514 + i * 20 * 1.102e-5, 46.082363 + i * 20 * 4.72e-6, 58);
             Assert.True(SpinWait.SpinUntil(() => Remaining() <= 19.4, 5000), Phone.Screen());
+            // On the road, from that first fix on, the route is not computed again.
+            Assert.InRange((double)Source("way.line").First()["geometry"]["coordinates"][0][0], 14.58, 14.59);
+
+            // A new event on the route (the accident past Lukovica moved to 15 km) is spoken at once, as auto-play is on.
+            var feed = Path.Combine(_app.ServerData, "feeds", "dogodki.json");
+            var original = File.ReadAllText(feed);
+            var events = IoC.Get<IEventAggregator>();
+            File.WriteAllText(feed, original.Replace("\"Stacionaza\":22000,", "\"Stacionaza\":15000,").Replace("\"dogodki-14\"", "\"dogodki-15\"").Replace("Nesreča pred Trojanami", "Nesreča pri Blagovici"));
+            try
+            {
+                events.PublishOnBackgroundThread(new LoadData<Data.Types.Dogodki> { Refresh = true });
+                Assert.True(SpinWait.SpinUntil(() => Spoken("Nesreča pri Blagovici"), 5000));
+            }
+            finally
+            {
+                File.WriteAllText(feed, original);
+                events.PublishOnBackgroundThread(new LoadData<Data.Types.Dogodki> { Refresh = true });
+            }
 
             Phone.Command("tap btn_play_black");
             Assert.True(SpinWait.SpinUntil(() => Spoken("Zastoj pred Trojanami"), 5000));
 
-            // Off the road for a while: the route is computed again from the nearest place (Prešernov trg).
-            for (var i = 0; i < 14 && ((double)Source("way.line").First()["geometry"]["coordinates"][0][0]) > 14.51; i++)
+            // Off the road for longer than RouteRecalculationTimeThreshold (3 s here), the route is computed again from the
+            // nearest place (Prešernov trg).
+            var settings = IoC.Get<Settings.Settings>();
+            settings.RouteRecalculationTimeThreshold = 3000;
+            for (var i = 0; i < 24 && ((double)Source("way.line").First()["geometry"]["coordinates"][0][0]) > 14.51; i++)
                 Gps(14.56 - i * 0.001, 46.10 + i * 0.0005, 300);
             Assert.True(SpinWait.SpinUntil(() => Math.Abs((double)Source("way.line").First()["geometry"]["coordinates"][0][0] - 14.5058) < 0.001, 5000));
+            settings.RouteRecalculationTimeThreshold = 30000;
             Assert.Contains("Lukovica", Phone.Screen());
             // Re-routes asked for by the last off-route fixes land before the close.
             Phone.Command("wait 2");
@@ -137,6 +170,11 @@ namespace JallaTro.Tests
             Gps(14.729904, 46.132476);
             Assert.True(Phone.WaitFor("še 1.0 km ⋅"), Phone.Screen());
             Assert.Contains("RemainingDistance_MapEvent", Phone.Screen());
+            // Six minutes on, the cached time is too old: the next fix asks again, and the one after shows the time.
+            Phone.Ui.Invoke(() => IoC.Get<ViewModels.Other.NaDogodkuViewModel>().eventDict["dogodki-11"].TimeStamp = DateTime.Now.AddMinutes(-6));
+            Gps(14.7305, 46.13265);
+            Gps(14.731, 46.1328);
+            Assert.True(Phone.WaitFor("še 0.8 km ⋅"), Phone.Screen());
             // Leaving the queue hides the banner.
             Gps(14.5, 46.05, 200);
             Assert.True(SpinWait.SpinUntil(() => !Phone.Screen().Contains("še "), 5000), Phone.Screen());
@@ -183,6 +221,13 @@ namespace JallaTro.Tests
 
             Phone.Command("tap btn_play_light");
             Assert.True(SpinWait.SpinUntil(() => Spoken("M2") && Spoken("Voznik v napačni smeri"), 5000));
+
+            // A tap on an event opens its card on the map; closing the card brings the list back.
+            Phone.Command("tap Cesta je zaprta.");
+            Assert.True(Phone.WaitFor("== ZemljevidWrapperView"), Phone.Screen());
+            Assert.Contains("Cesta je zaprta.", Phone.Screen());
+            Phone.Command("tap (close)");
+            Assert.True(Phone.WaitFor("== ContentPage: FreerideView"), Phone.Screen());
             Phone.Command("back");
         }
     }

@@ -6,6 +6,7 @@ using System.Net.Http.Headers;
 using System.Text;
 using System.Text.Json.Nodes;
 using Caliburn.Micro;
+using JallaTro.Data.UserRoute;
 using JallaTro.Host;
 using Lanvatec.AppXam.Core;
 using Server;
@@ -36,6 +37,16 @@ namespace JallaTro.Tests
             // Travel time from POST /traveltimes/custom: the waypoints 25.8 km apart at the stand-in's 80 km/h.
             Assert.True(_app.Phone.WaitFor("19min"), _app.Phone.Screen());
             Assert.True(_app.Phone.Screen().Contains("25.8 km") && _app.Phone.Screen().Contains("12.00 km"), _app.Phone.Screen());
+
+            // Driving along the road with tracking on, the remaining length and the events' distances go down.
+            _app.Phone.Ui.Invoke(() => IoC.Get<Settings.Settings>().MonitorLocation = true);
+            for (var i = 1; i <= 4; i++)
+            {
+                System.Threading.Thread.Sleep(550);
+                _app.Phone.Command(FormattableString.Invariant($"gps {14.58 + i * 0.0022} {46.08 + i * 0.00094} 25 60"));
+            }
+            Assert.True(WaitUntil(() => Km(@"(\d+\.\d) km\b") <= 25.2 && Km(@"(\d+\.\d\d) km") <= 11.4), _app.Phone.Screen());
+            _app.Phone.Ui.Invoke(() => IoC.Get<Settings.Settings>().MonitorLocation = false);
 
             // The selected route moves down past the next one, and the server keeps the new order.
             _app.Phone.Command("tap \u25bc");
@@ -87,13 +98,39 @@ namespace JallaTro.Tests
         [Fact]
         public void EditOpensTheRouteBuilderOnTheSavedRoute()
         {
-            Seed("rt-uredi", "PotUredi", ("0011", Road0011));
+            // Saved from the builder with the geocoder's places (an entry takes the search typed into the last empty one).
+            Seed("rt-izbrana", "PotIzbrana", ("0011", Road0011));
             OpenMyRoutes();
+            _app.Phone.Command("tap NaPotiViewModel_AddNewRoute");
+            foreach (var (place, row) in new[] { ("Vransko", "3305 Vransko"), ("Lukovica", "1225 Lukovica"), ("Trojane", "1222 Trojane") })
+            {
+                if (place == "Trojane") _app.Phone.Command("tap RouteBuilderMapOverlayView_AddVia");
+                _app.Phone.Command("type : = " + place);
+                Tap(row);
+            }
+            _app.Phone.Command("type RouteEditor_RouteName = PotUredi");
+            Tap("Save");
+
+            // Edited while another route is selected, it opens with its start, via point and end, and no busy popup stays up.
+            Tap("PotIzbrana");
+            Assert.True(_app.Phone.WaitFor("Tracking - PotIzbrana"), _app.Phone.Screen());
             _app.Phone.Command("long PotUredi");
             _app.Phone.Command("tap edit");
             Assert.True(_app.Phone.WaitFor("<RouteEditor_RouteName: PotUredi>"), _app.Phone.Screen());
-            Assert.Contains("RouteBuilderMapOverlayView_AddVia", _app.Phone.Screen());
+            Assert.Matches("<: Lukovica>(.|\n)*<: Trojane>(.|\n)*<: Vransko>", _app.Phone.Screen());
+            Assert.True(WaitUntil(() => _app.Phone.Ui.Invoke(() => Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.Count == 0)), _app.Phone.Screen());
             CloseBuilder();
+        }
+
+        [Fact]
+        public void AnEventOnASectionDrivenAgainstItsChainageIsCountedDownFromTheSectionsStart()
+        {
+            // The section runs from chainage 25000 down to 19000: an event at 23000 in that direction is 2 km on.
+            var section = new PathGeometryDescription { Odsek = "0011", StacionazaStart = 25000, StacionazaStop = 19000, RouteStacionazaStart = 0, RouteStacionazaStop = 6000 };
+            var route = new UserRouteLegacy { Routing = new UserRouteDetails { PathGeometryDescription = new System.Collections.Generic.List<PathGeometryDescription> { section } } };
+            var dogodek = new Lanvatec.Owin.Common.GeoJSON.Feature<Data.Types.Dogodki>(new Data.Types.Dogodki { Id = "d", Odsek = "0011", Stacionaza = 23000, SmerStacionaza = -1 });
+            route.LoadEvents(new[] { Lanvatec.AppXam.Pages.ContentEntry.FormatEntry<object>("Okvara", dogodek, null, null, null, "dogodki", "d", null, null, null, null) });
+            Assert.Equal(2000, route.Events.Single().Data.Distance);
         }
 
         [Fact]
@@ -207,6 +244,12 @@ namespace JallaTro.Tests
         {
             Assert.True(_app.Phone.WaitFor(text), _app.Phone.Screen());
             _app.Phone.Command("tap " + text);
+        }
+
+        double Km(string pattern)
+        {
+            var m = System.Text.RegularExpressions.Regex.Match(_app.Phone.Screen(), pattern);
+            return m.Success ? double.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture) : double.NaN;
         }
 
         static T Find<T>(Xamarin.Forms.Element root) where T : Xamarin.Forms.Element =>

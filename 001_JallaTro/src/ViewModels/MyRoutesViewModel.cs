@@ -356,6 +356,7 @@ namespace JallaTro.ViewModels
             _routingService = routingService;
             _zemljevid = zemljevid;
             _mapEventService = mapEventService;
+            RouteSnapping.SnapHistoryTimeLength = _settings.RouteRecalculationTimeThreshold;
             _serveTimer = new Timer(OnTimer, null, Timeout.Infinite, Timeout.Infinite);
             _mapEventsTimer = new Timer(SetEvents, null, Timeout.Infinite, Timeout.Infinite);
 
@@ -703,7 +704,7 @@ namespace JallaTro.ViewModels
                         try
                         {
                             await _popupService.ShowActivityIndicatorPopup();
-                            await OpenRouteEditor(await GetRouteFromParameter(route));
+                            await OpenRouteEditor(await GetRouteFromParameter(route, false));
                         }
                         catch (Exception e)
                         {
@@ -815,7 +816,7 @@ namespace JallaTro.ViewModels
 
 
 
-        private async Task<UserRouteLegacy> GetRouteFromParameter(object param)
+        private async Task<UserRouteLegacy> GetRouteFromParameter(object param, bool showBusy = true)
         {
             UserRouteLegacy rt = null;
 
@@ -831,9 +832,9 @@ namespace JallaTro.ViewModels
                 }
                 else
                 {
-                    await _popupService.ShowActivityIndicatorPopup();
+                    if (showBusy) await _popupService.ShowActivityIndicatorPopup();
                     rt = await _myRoutesManager.Get(strParam);
-                    _popupService.HideActivityIndicatorPopup();
+                    if (showBusy) _popupService.HideActivityIndicatorPopup();
                 }
             }
 
