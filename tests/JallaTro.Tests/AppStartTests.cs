@@ -1,4 +1,8 @@
+using System;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using JallaTro.Host;
 using Xunit;
 
 namespace JallaTro.Tests
@@ -15,8 +19,26 @@ namespace JallaTro.Tests
             _app.Home();
             Assert.Contains("ZemljevidWrapperView", _app.Phone.Screen());
             var sources = _app.Phone.Map.Sources;
-            foreach (var feed in new[] { "dogodki", "delo", "kamere", "burja", "pocivalisca", "potovalnicasi", "mejniprehodi" })
+            var feeds = new[] { "dogodki", "delo", "kamere", "burja", "pocivalisca", "potovalnicasi", "mejniprehodi" };
+            foreach (var feed in feeds)
                 Assert.True(sources.ContainsKey(feed) && sources[feed].Any(), feed);
+
+            // Started twice on one data folder, as the user does (the second start finds the feeds in its database),
+            // the host shows every layer each time.
+            var data = Path.Combine(Path.GetTempPath(), "jallatro-restart-" + Guid.NewGuid().ToString("N"));
+            string Start()
+            {
+                var start = new ProcessStartInfo("dotnet", $"\"{typeof(Phone).Assembly.Location}\"") { RedirectStandardInput = true, RedirectStandardOutput = true };
+                start.Environment["JALLATRO_DATA_DIR"] = data;
+                start.Environment.Remove("JALLATRO_SERVER_URL");
+                using var host = Process.Start(start);
+                host.StandardInput.Write("wait 4\nmap summary\nquit\n");
+                return host.StandardOutput.ReadToEnd();
+            }
+            Start();
+            var summary = Start();
+            foreach (var feed in feeds)
+                Assert.Contains($"source {feed}: {sources[feed].Count} ", summary);
 
             _app.Phone.Command("tap Meni");
             Assert.True(_app.Phone.WaitFor("Content_PrometniKoledar"));
