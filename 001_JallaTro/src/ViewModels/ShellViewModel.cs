@@ -209,8 +209,6 @@ namespace JallaTro.ViewModels
                 // The map wrapper is opened only after the shell view is attached, so alerts have
                 // a view to use.
                 await NavigateToViewModelAsync<ZemljevidWrapperViewModel>();                
-                // The map then takes the placeholder's place as root, so back and "go to root" stop at it.
-                ShellView?.Navigation.RemovePage(ShellView.RootPage);
             }
             catch(Exception ex)
             {
