@@ -92,18 +92,11 @@ namespace JallaTro.Host
             return "no field";
         }
 
-        /// <summary>The hardware back button: the top popup first, then the page stack.</summary>
+        /// <summary>The hardware back button: a shown alert or sheet first, else the app's main page (its shell steps through popups).</summary>
         public static string Back()
         {
             if (HostAlerts.Pending != null) return HostAlerts.Answer(false);
             if (HostAlerts.PendingSheet != null) return HostAlerts.Choose(HostAlerts.PendingSheet.Cancel);
-            var popups = Rg.Plugins.Popup.Services.PopupNavigation.Instance;
-            var popup = popups.PopupStack.LastOrDefault();
-            if (popup != null)
-            {
-                if (!popup.SendBackButtonPressed()) popups.RemovePageAsync(popup);
-                return "back (popup)";
-            }
             return Application.Current.MainPage.SendBackButtonPressed() ? "back" : "back would close the app";
         }
     }

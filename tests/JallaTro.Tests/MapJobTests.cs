@@ -70,6 +70,7 @@ namespace JallaTro.Tests
             Assert.True(P.WaitFor("PPTOSPromptView_LegalNotice_Title"));
             Cmd("tap TermsOfService (off)");
             Cmd("tap OK");
+            Cmd("back");
             Assert.Contains("PPTOSPromptView_LegalNotice_Title", Screen());
 
             Cmd("tap PrivacyPolicy");

@@ -88,11 +88,15 @@ namespace JallaTro.Tests
         public void EditOpensTheRouteBuilderOnTheSavedRoute()
         {
             Seed("rt-uredi", "PotUredi", ("0011", Road0011));
+            Seed("rt-druga", "PotDruga", ("0011", Road0011));
             OpenMyRoutes();
+            // Another route shown, so the edit loads this one from the server under a second wait indicator.
+            Tap("PotDruga");
             _app.Phone.Command("long PotUredi");
             _app.Phone.Command("tap edit");
             Assert.True(_app.Phone.WaitFor("<RouteEditor_RouteName: PotUredi>"), _app.Phone.Screen());
             Assert.Contains("RouteBuilderMapOverlayView_AddVia", _app.Phone.Screen());
+            Assert.DoesNotContain("PleaseWait", _app.Phone.Screen());
             CloseBuilder();
         }
 

@@ -82,6 +82,8 @@ namespace JallaTro.Service
 
         public async Task ShowActivityIndicatorPopup(params CancellationTokenSource[] cts)
         {
+            // One still shown (a nested call) is closed first, as no later Hide reaches it once replaced.
+            this.activityIndicatorPopup?.Close();
             this.activityIndicatorPopup = await this.ShowPopup<ActivityIndicatorViewModel>(null, LocalizationManager.Localize("PleaseWait"));
             // Stored only after the popup is pushed; an empty params call yields an empty array,
             // so the timeout cancels nothing.
