@@ -138,6 +138,10 @@ namespace JallaTro.Tests
             Assert.Contains("camera: 14.86 46.19", summary);
             Cmd("back");
             Assert.DoesNotContain("Počivališče Lopata", Screen());
+
+            Assert.Contains("potovalnicasi-2", Cmd("map tap 13.7301 45.5481"));
+            Assert.True(P.WaitFor("70 min (+10 min)"));
+            Cmd("back");
         }
 
         [Fact]
