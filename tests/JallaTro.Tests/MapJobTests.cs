@@ -305,6 +305,7 @@ namespace JallaTro.Tests
             Assert.Contains("Slovenska cesta (", screen);
             Assert.Contains("MyLocationView_Bearing_", screen);
             Assert.Contains("Accuracy 5 m", screen);
+            Assert.Contains("72 km/h", screen);
             Cmd("back");
             FreeMap();
         }

@@ -277,9 +277,9 @@ namespace JallaTro.ViewModels
             // speed
             if(msg.Speed != 0)
             {
-                // Rounded to whole numbers with a fixed unit suffix. A speed of 0 leaves the
-                // earlier text unchanged.
-                Speed.FormatText($"{msg.Speed:F0} km/h");
+                // Metres per second shown in km/h, rounded to whole numbers. A speed of 0 leaves
+                // the earlier text unchanged.
+                Speed.FormatText($"{msg.Speed * 3.6:F0} km/h");
             }
             Speed.IsLoading = false;
 
