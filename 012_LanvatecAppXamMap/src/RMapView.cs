@@ -746,6 +746,7 @@ namespace Lanvatec.AppXam.Map
 
                         routes.RemoveAt(selected);
                         routes.Add(_tmp_selectedRoute);
+                        selected = routes.Count - 1;
                     }
 
                     FeatureCollection<object, object> lines = new FeatureCollection<object, object>();
@@ -762,9 +763,7 @@ namespace Lanvatec.AppXam.Map
                         {
                             // The selected route should have its points and events on display, other routes only have lines
                             points = routes[selected].WayPoints;
-                            // Events are taken from every route in the list, not only from the
-                            // selected one.
-                            events.features = routes.SelectMany(r => r.Events.features).ToList();
+                            events.features = routes[selected].Events.features.ToList();
                         }
 
                         // Routes without label properties or geometry simply have no label. The

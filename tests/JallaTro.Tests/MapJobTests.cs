@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -7,6 +8,8 @@ using JallaTro.Host;
 using JallaTro.ViewModels;
 using Lanvatec.AppXam.Map.DTO;
 using Lanvatec.AppXam.Map.Interfaces;
+using Lanvatec.Owin.Common.GeoJSON;
+using Lanvatec.Owin.Common.GeoJSON.Geometry;
 using Xunit;
 
 namespace JallaTro.Tests
@@ -202,6 +205,24 @@ namespace JallaTro.Tests
                 P.Ui.Invoke(() => S.EnterDrivingModeOverThresholdAfterUserAction = pause);
                 FreeMap();
             }
+        }
+
+        [Fact]
+        public void ShownRoutesDrawTheSelectedOnesPointsAndEvents()
+        {
+            _app.Home();
+            FeatureCollection<object, object> One(string title) => new FeatureCollection<object, object> { features = { new Feature<object>(new { Title = title }) { geometry = Point.CreateFromLonLat(14.5, 46.05) } } };
+            RMapViewRoute Route(string name) => new RMapViewRoute { Line = One(name), FCD = new(), WayPoints = One(name + " start"), Events = One(name + " event"), Label = new() };
+            string[] Titles(string source) => P.Map.Sources[source].Select(f => (string)f["properties"]["Title"]).ToArray();
+            var (points, events) = P.Ui.Invoke(() =>
+            {
+                P.Map.View.ShowRoutes(new List<RMapViewRoute> { Route("A"), Route("B") }, 0);
+                var shown = (Titles("way.points"), Titles("way.events"));
+                P.Map.View.ClearRoutes();
+                return shown;
+            });
+            Assert.Equal(new[] { "A start" }, points);
+            Assert.Equal(new[] { "A event" }, events);
         }
 
         [Fact]
