@@ -173,6 +173,11 @@ namespace JallaTro.Tests
                 Cmd("tap mid_kompas");
                 var summary = P.Map.Command("summary");
                 Assert.True(summary.Contains("heading 0 "), summary);
+                // Then the compass fades out over the second it asks for.
+                var compass = (Xamarin.Forms.VisualElement)P.Ui.Invoke(() => Touch.Find(JallaTro.Host.Screen.Draw(), "mid_kompas").Element);
+                Assert.True(Until(() => P.Ui.Invoke(() => compass.Opacity) < 1));
+                Thread.Sleep(400);
+                Assert.True(P.Ui.Invoke(() => compass.Opacity) > 0);
             }
             finally
             {

@@ -184,12 +184,11 @@ namespace Lanvatec.AppXam.Map.Views
             await Execute.OnUIThreadAsync(async () =>
             {
                 control.IsVisible = true;
-                // The fade always takes 250 ms; duration only decides whether to fade at all, and
-                // 0 shows the control at once without changing Opacity.
+                // The fade takes duration ms; 0 shows the control at once without changing Opacity.
                 if (duration > 0 && control.Opacity < 1)
                 {
                     control.CancelAnimations();
-                    await control.FadeTo(1, 250u);
+                    await control.FadeTo(1, duration);
                 }
                 UpdateScreenTapCommand(control);
             });
@@ -198,12 +197,13 @@ namespace Lanvatec.AppXam.Map.Views
         {
             await Execute.OnUIThreadAsync(async () =>
             {
-                // As in ShowControl, a nonzero duration still fades for 250 ms. IsVisible is
-                // cleared only after the fade, so the tap area is removed last.
+                // As in ShowControl, the fade takes duration ms. IsVisible is cleared only after
+                // the fade, so the tap area is removed last; a fade cut short by ShowControl
+                // leaves the control shown.
                 if (duration > 0 && control.Opacity > 0)
                 {
                     control.CancelAnimations();
-                    await control.FadeTo(0, 250u);
+                    if (await control.FadeTo(0, duration)) return;
                 }
                 control.IsVisible = false;
                 UpdateScreenTapCommand(control);
