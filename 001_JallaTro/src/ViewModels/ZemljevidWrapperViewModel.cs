@@ -892,9 +892,7 @@ namespace JallaTro.ViewModels
 				queuedEvents = events.Where(delegate(MapEventMessage x)
 				{
 					// An OnEvent the user closed by hand stays hidden until one minute has passed
-					// since the last time it was seen. Each repeat within that minute pushes the
-					// closing time forward, so an event that keeps arriving stays hidden until it
-					// goes quiet for a full minute.
+					// since it was closed.
 					if (x.EventData.OnEvent)
 					{
 						if (userClosedOnEvent.TryGetValue(x.EventData.EventId, out var closedAt))
@@ -903,7 +901,6 @@ namespace JallaTro.ViewModels
 							{
 								return true;
 							}
-							userClosedOnEvent[x.EventData.EventId] = DateTimeOffset.Now;
 							return false;
 						}
 						return true;
