@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -7,6 +8,8 @@ using JallaTro.Host;
 using JallaTro.ViewModels;
 using Lanvatec.AppXam.Map.DTO;
 using Lanvatec.AppXam.Map.Interfaces;
+using Lanvatec.Owin.Common.GeoJSON;
+using Lanvatec.Owin.Common.GeoJSON.Geometry;
 using Xunit;
 
 namespace JallaTro.Tests
@@ -70,6 +73,7 @@ namespace JallaTro.Tests
             Assert.True(P.WaitFor("PPTOSPromptView_LegalNotice_Title"));
             Cmd("tap TermsOfService (off)");
             Cmd("tap OK");
+            Cmd("back");
             Assert.Contains("PPTOSPromptView_LegalNotice_Title", Screen());
 
             Cmd("tap PrivacyPolicy");
@@ -137,6 +141,10 @@ namespace JallaTro.Tests
             Assert.Contains("camera: 14.86 46.19", summary);
             Cmd("back");
             Assert.DoesNotContain("Počivališče Lopata", Screen());
+
+            Assert.Contains("potovalnicasi-2", Cmd("map tap 13.7301 45.5481"));
+            Assert.True(P.WaitFor("70 min (+10 min)"));
+            Cmd("back");
         }
 
         [Fact]
@@ -165,6 +173,11 @@ namespace JallaTro.Tests
                 Cmd("tap mid_kompas");
                 var summary = P.Map.Command("summary");
                 Assert.True(summary.Contains("heading 0 "), summary);
+                // Then the compass fades out over the second it asks for.
+                var compass = (Xamarin.Forms.VisualElement)P.Ui.Invoke(() => Touch.Find(JallaTro.Host.Screen.Draw(), "mid_kompas").Element);
+                Assert.True(Until(() => P.Ui.Invoke(() => compass.Opacity) < 1));
+                Thread.Sleep(400);
+                Assert.True(P.Ui.Invoke(() => compass.Opacity) > 0);
             }
             finally
             {
@@ -197,6 +210,24 @@ namespace JallaTro.Tests
                 P.Ui.Invoke(() => S.EnterDrivingModeOverThresholdAfterUserAction = pause);
                 FreeMap();
             }
+        }
+
+        [Fact]
+        public void ShownRoutesDrawTheSelectedOnesPointsAndEvents()
+        {
+            _app.Home();
+            FeatureCollection<object, object> One(string title) => new FeatureCollection<object, object> { features = { new Feature<object>(new { Title = title }) { geometry = Point.CreateFromLonLat(14.5, 46.05) } } };
+            RMapViewRoute Route(string name) => new RMapViewRoute { Line = One(name), FCD = new(), WayPoints = One(name + " start"), Events = One(name + " event"), Label = new() };
+            string[] Titles(string source) => P.Map.Sources[source].Select(f => (string)f["properties"]["Title"]).ToArray();
+            var (points, events) = P.Ui.Invoke(() =>
+            {
+                P.Map.View.ShowRoutes(new List<RMapViewRoute> { Route("A"), Route("B") }, 0);
+                var shown = (Titles("way.points"), Titles("way.events"));
+                P.Map.View.ClearRoutes();
+                return shown;
+            });
+            Assert.Equal(new[] { "A start" }, points);
+            Assert.Equal(new[] { "A event" }, events);
         }
 
         [Fact]
@@ -300,6 +331,7 @@ namespace JallaTro.Tests
             Assert.Contains("Slovenska cesta (", screen);
             Assert.Contains("MyLocationView_Bearing_", screen);
             Assert.Contains("Accuracy 5 m", screen);
+            Assert.Contains("72 km/h", screen);
             Cmd("back");
             FreeMap();
         }
