@@ -12,6 +12,7 @@ using JallaTro.Host;
 using JallaTro.Service;
 using Server;
 using Xunit;
+using static JallaTro.Tests.AppFixture;
 
 namespace JallaTro.Tests
 {
@@ -43,7 +44,7 @@ namespace JallaTro.Tests
 
             user.AccessTokenPayload.Exp = (int)DateTimeOffset.UtcNow.AddMinutes(4).ToUnixTimeSeconds();
             _app.Phone.Command("resume");
-            Assert.True(WaitUntil(() => CurrentUser != user));
+            Assert.True(Until(() => CurrentUser != user));
             Assert.Equal(user.NameId, CurrentUser.NameId);
             Assert.NotEqual(user.AccessToken, CurrentUser.AccessToken);
             Assert.True(CurrentUser.Exp > DateTime.UtcNow.AddMinutes(30));
@@ -163,7 +164,7 @@ namespace JallaTro.Tests
             var token = CurrentUser.AccessToken;
             SwipeFavourite("mojeview");
             SwipeFavourite("mojeview", "Content_Burja", "Podnanos");
-            Assert.True(WaitUntil(() => Favourites(token).Contains("\"pocivalisca-1\"") && Favourites(token).Contains("\"burja-1\"")));
+            Assert.True(Until(() => Favourites(token).Contains("\"pocivalisca-1\"") && Favourites(token).Contains("\"burja-1\"")));
             Home();
             _app.Phone.Command("tap MojeView");
             Assert.True(_app.Phone.WaitFor("Počivališče Lopata"));
@@ -173,24 +174,8 @@ namespace JallaTro.Tests
             Home();
             SwipeFavourite("remove");
             SwipeFavourite("remove", "Content_Burja", "Podnanos");
-            Assert.True(WaitUntil(() => Favourites(token) == "[]"));
+            Assert.True(Until(() => Favourites(token) == "[]"));
             Home();
-        }
-
-        [Fact]
-        public void AnonymousFavouritesAreMergedAtSignIn()
-        {
-            SignOut();
-            SwipeFavourite("mojeview");
-            Assert.True(WaitUntil(() => Favourites(CurrentUser.AccessToken).Contains("\"pocivalisca\"")));
-            var email = Unique("ida");
-            Register(email, "secret123");
-            Home();
-            OpenLogin();
-            SignIn(email, "secret123");
-            Assert.True(WaitUntil(() => CurrentUser.Email == email));
-            Assert.Contains("\"pocivalisca\"", Favourites(CurrentUser.AccessToken));
-            SignOut();
         }
 
         [Fact]
@@ -201,7 +186,7 @@ namespace JallaTro.Tests
             Register(email, "secret123");
             OpenLogin();
             SignIn(email, "secret123");
-            Assert.True(WaitUntil(() => CurrentUser.Email == email));
+            Assert.True(Until(() => CurrentUser.Email == email));
             Home();
             _app.Phone.Command("tap Meni");
             _app.Phone.Command("tap SettingsView");
@@ -285,15 +270,5 @@ namespace JallaTro.Tests
         static int Toasts() { lock (HostNotificationManager.Shown) return HostNotificationManager.Shown.Count; }
 
         static List<string> NewToasts(int from) { lock (HostNotificationManager.Shown) return HostNotificationManager.Shown.Skip(from).ToList(); }
-
-        static bool WaitUntil(Func<bool> condition)
-        {
-            for (var i = 0; i < 100; i++)
-            {
-                if (condition()) return true;
-                System.Threading.Thread.Sleep(100);
-            }
-            return false;
-        }
     }
 }

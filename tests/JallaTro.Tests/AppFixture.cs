@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using JallaTro.Host;
 using Microsoft.AspNetCore.Builder;
 using Server;
@@ -44,6 +45,17 @@ namespace JallaTro.Tests
                     || map.RouteBuilder != null || map.MapBackground.MapMode != JallaTro.ViewModels.MapMode.Normal)) break;
                 Phone.Command("back");
             }
+        }
+
+        /// <summary>Polls the condition every 100 ms until it holds or the time is up.</summary>
+        public static bool Until(Func<bool> condition, int timeoutMs = 10000)
+        {
+            for (var waited = 0; waited < timeoutMs; waited += 100)
+            {
+                if (condition()) return true;
+                Thread.Sleep(100);
+            }
+            return condition();
         }
 
         static void Copy(string from, string to)

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Caliburn.Micro;
@@ -10,7 +9,6 @@ using JallaTro.Data.DTO.ServiceArea;
 using JallaTro.Data.Types;
 using JallaTro.Service;
 using Lanvatec.AppXam.Aggregators;
-using Lanvatec.AppXam.Data;
 using Lanvatec.AppXam.Pages;
 using Lanvatec.AppXam.SensorLibrary;
 using Lanvatec.Owin.Common.GeoJSON;
@@ -20,8 +18,12 @@ using GeoPolygon = Lanvatec.Owin.Common.GeoJSON.Geometry.Polygon;
 
 namespace JallaTro.Tests
 {
+    [Collection("App")]
     public class AppServicesTests
     {
+        /// <summary>The services are the booted app's, from its container.</summary>
+        public AppServicesTests(AppFixture app) { }
+
         private class Listener : IHandle<List<MapEventMessage>>
         {
             public TaskCompletionSource<List<MapEventMessage>> Next = new TaskCompletionSource<List<MapEventMessage>>();
@@ -33,9 +35,8 @@ namespace JallaTro.Tests
         [Fact]
         public async Task MapEventServiceReportsEventsAheadOfPosition()
         {
-            var aggregator = new EventAggregator();
-            var dbPath = Path.Combine(Path.GetTempPath(), "mapevents-" + Guid.NewGuid().ToString("N") + ".db3");
-            var service = new MapEventService(aggregator, new Database(dbPath));
+            var aggregator = IoC.Get<IEventAggregator>();
+            var service = IoC.Get<MapEventService>();
             var listener = new Listener();
             aggregator.Subscribe(listener);
 
@@ -60,11 +61,20 @@ namespace JallaTro.Tests
                 return listener.Next.Task.Result;
             }
 
-            var ahead = Assert.Single(await At(14.51, 46.05, 90));
-            Assert.Equal(("e1", "zastoj", false), (ahead.EventData.EventId, ahead.EventData.Type, ahead.EventData.OnEvent));
-            Assert.InRange(ahead.EventData.Distance.Value, 700, 800);
-            Assert.Empty(await At(14.51, 46.05, 270));
-            Assert.Empty(await At(14.51, 46.06, 90));
+            try
+            {
+                var ahead = Assert.Single(await At(14.51, 46.05, 90));
+                Assert.Equal(("e1", "zastoj", false), (ahead.EventData.EventId, ahead.EventData.Type, ahead.EventData.OnEvent));
+                Assert.InRange(ahead.EventData.Distance.Value, 700, 800);
+                Assert.Empty(await At(14.51, 46.05, 270));
+                Assert.Empty(await At(14.51, 46.06, 90));
+            }
+            finally
+            {
+                // The app's events go back to the service.
+                aggregator.Unsubscribe(listener);
+                aggregator.PublishOnBackgroundThread(new LoadData<Dogodki>());
+            }
         }
 
         // A route status colours the route from the current segment on: one timeline span per segment, and one

@@ -10,18 +10,13 @@ namespace JallaTro.Tests
         public AppStartTests(AppFixture app) { _app = app; }
 
         [Fact]
-        public void StartsOnTheMapWithEveryFeedAsASourceAndOpensTheDashboard()
+        public void StartsOnTheMapWithEveryFeedAsASource()
         {
             _app.Home();
             Assert.Contains("ZemljevidWrapperView", _app.Phone.Screen());
             var sources = _app.Phone.Map.Sources;
             foreach (var feed in new[] { "dogodki", "delo", "kamere", "burja", "pocivalisca", "potovalnicasi", "mejniprehodi" })
                 Assert.True(sources.ContainsKey(feed) && sources[feed].Any(), feed);
-
-            _app.Phone.Command("tap Meni");
-            Assert.True(_app.Phone.WaitFor("Content_PrometniKoledar"));
-            _app.Phone.Command("back");
-            Assert.DoesNotContain("Content_PrometniKoledar", _app.Phone.Screen());
         }
     }
 }

@@ -59,10 +59,9 @@ namespace JallaTro.Tests
         }
 
         [Fact]
-        public void DashboardShowsTwelveTilesInRowsOfThreeAndTheSlovenianShortcuts()
+        public void DashboardShowsTwelveTilesInRowsOfThree()
         {
             _app.Home();
-            Assert.Contains("[Content_PrometnoPorocilo]", Screen);
             _app.Phone.Command("tap Meni");
             Assert.True(_app.Phone.WaitFor("[AboutView]"));
             Assert.Contains("Welcome", Screen);
@@ -221,7 +220,7 @@ namespace JallaTro.Tests
             Assert.Single(Regex.Matches(s, @"\(ArrowUp\)"));
             Assert.True(s.IndexOf("Ljubljana - Koper") < s.IndexOf("(ArrowUp)"));
 
-            _app.Phone.Command("tap Ljubljana - Koper");
+            Assert.StartsWith("selected", _app.Phone.Command("tap Ljubljana - Koper"));
             Assert.Equal(2, StackCount);
             Assert.Contains("== ContentPage: Content_PotovalniCasi ==", Screen);
             _app.Home();

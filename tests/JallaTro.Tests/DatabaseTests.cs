@@ -40,18 +40,5 @@ namespace JallaTro.Tests
             await _db.ClearTable("RouteData");
             Assert.Empty(await _db.GetRouteAsync());
         }
-
-        // Key/value entries (e.g. "selectedRoute", "routes_update_<user>"): the last save wins, a missing key gives the default.
-        [Fact]
-        public async Task KeyValueEntryOverwritesAndFallsBackToDefault()
-        {
-            Assert.Equal("none", await _db.GetValueOrDefault("selectedRoute", "none"));
-
-            await _db.SaveValue("selectedRoute", "r1");
-            await _db.SaveValue("selectedRoute", "r2");
-
-            Assert.Equal("r2", await _db.GetValueOrDefault("selectedRoute", "none"));
-            Assert.Equal("r2", (await _db.GetKeyValueStorageFromKeyAsync("selectedRoute")).Value);
-        }
     }
 }

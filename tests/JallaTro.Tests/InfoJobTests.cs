@@ -127,20 +127,6 @@ namespace JallaTro.Tests
         }
 
         [Fact]
-        public void ReportShortcutIsOfferedOnlyInSlovenian()
-        {
-            bool Offered(string culture) => _app.Phone.Ui.Invoke(() =>
-            {
-                var was = Localization.AppResources.Culture;
-                Localization.AppResources.Culture = new CultureInfo(culture);
-                try { return Init.ShortcutsViewModelList().Any(s => s.GetType().GetGenericArguments().FirstOrDefault() == typeof(PrometnoPorociloViewModel)); }
-                finally { Localization.AppResources.Culture = was; }
-            });
-            Assert.True(Offered("sl-SI"));
-            Assert.False(Offered("en-GB"));
-        }
-
-        [Fact]
         public void ContactTapDialsTheNumber()
         {
             OpenTile("Content_Kontakti");

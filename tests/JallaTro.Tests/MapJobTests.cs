@@ -1,13 +1,13 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Caliburn.Micro;
 using JallaTro.Host;
 using JallaTro.ViewModels;
 using Lanvatec.AppXam.Map.DTO;
 using Lanvatec.AppXam.Map.Interfaces;
 using Xunit;
+using static JallaTro.Tests.AppFixture;
 
 namespace JallaTro.Tests
 {
@@ -22,16 +22,6 @@ namespace JallaTro.Tests
         Settings.Settings S => P.Ui.Invoke(() => IoC.Get<Settings.Settings>());
         string Cmd(string line) => P.Command(line);
         string Screen() => P.Screen();
-
-        static bool Until(Func<bool> ok, int ms = 8000)
-        {
-            for (var waited = 0; waited < ms; waited += 100)
-            {
-                if (ok()) return true;
-                Thread.Sleep(100);
-            }
-            return ok();
-        }
 
         void CloseDashboard()
         {
@@ -209,6 +199,7 @@ namespace JallaTro.Tests
             Cmd("tap Settings");
             Cmd("tap tab SettingsView_Map");
             Cmd("tap kamere (on)");
+            Assert.True(Shown());
             Cmd("back");
             Assert.False(Shown());
             Assert.False(P.Ui.Invoke(() => P.Map.Layers["kamere"].Visible));

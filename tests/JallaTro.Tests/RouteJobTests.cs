@@ -8,8 +8,10 @@ using System.Text.Json.Nodes;
 using Caliburn.Micro;
 using JallaTro.Host;
 using Lanvatec.AppXam.Core;
+using Lanvatec.AppXam.Pages;
 using Server;
 using Xunit;
+using static JallaTro.Tests.AppFixture;
 
 namespace JallaTro.Tests
 {
@@ -33,13 +35,16 @@ namespace JallaTro.Tests
             Assert.True(_app.Phone.WaitFor("PotVransko"));
             Tap("PotTrojane");
             Assert.True(_app.Phone.WaitFor("NaPotiView_NotTracking - PotTrojane"));
-            // Travel time from POST /traveltimes/custom: the waypoints 25.8 km apart at the stand-in's 80 km/h.
-            Assert.True(_app.Phone.WaitFor("19min"), _app.Phone.Screen());
+            // The travel time shown is the real time that POST /traveltimes/custom answers for the route's waypoints.
+            JsonObject At(double[] p) => new JsonObject { ["Longitude"] = p[0], ["Latitude"] = p[1] };
+            var asked = new JsonObject { ["Points"] = new JsonArray(At(Road0011.First()), At(Road0011.Last())) };
+            var answer = JsonNode.Parse(Server().PostAsync("/traveltimes/custom", new StringContent(asked.ToJsonString(), Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result);
+            Assert.True(_app.Phone.WaitFor(TimeSpan.FromSeconds((double)answer["RealTime"]).RToString(true)), _app.Phone.Screen());
             Assert.True(_app.Phone.Screen().Contains("25.8 km") && _app.Phone.Screen().Contains("12.00 km"), _app.Phone.Screen());
 
             // The selected route moves down past the next one, and the server keeps the new order.
             _app.Phone.Command("tap \u25bc");
-            Assert.True(WaitUntil(() => Server().GetStringAsync("/poti").Result is var list && list.IndexOf("rt-vransko") < list.IndexOf("rt-trojane")), _app.Phone.Screen());
+            Assert.True(Until(() => Server().GetStringAsync("/poti").Result is var list && list.IndexOf("rt-vransko") < list.IndexOf("rt-trojane")), _app.Phone.Screen());
             _app.Home();
         }
 
@@ -79,7 +84,7 @@ namespace JallaTro.Tests
             _app.Phone.Command("long PotBrisi");
             _app.Phone.Command("tap delete");
             _app.Phone.Command("tap Yes");
-            Assert.True(WaitUntil(() => ServerRoute("rt-brisi") == null));
+            Assert.True(Until(() => ServerRoute("rt-brisi") == null));
             Assert.DoesNotContain("PotBrisi", _app.Phone.Screen());
             _app.Home();
         }
@@ -106,7 +111,7 @@ namespace JallaTro.Tests
             Assert.True(_app.Phone.WaitFor("NotificationSettingsView_EnableNotifications"));
             foreach (var c in new[] { "tap (off)", "tap Monday", "tap Friday", "tap RouteEditor_Notifications_Evening", "tap OK" })
                 _app.Phone.Command(c);
-            Assert.True(WaitUntil(() => ServerRoute("rt-obvestila")?["Notifications"]?.AsArray().Count == 1));
+            Assert.True(Until(() => ServerRoute("rt-obvestila")?["Notifications"]?.AsArray().Count == 1));
             var n = ServerRoute("rt-obvestila")["Notifications"][0];
             Assert.Equal(1 | 16, (int)n["Days"]);
             Assert.Equal(17 * 3600, (int)n["StartSeconds"]);
@@ -117,7 +122,7 @@ namespace JallaTro.Tests
             _app.Phone.Command("tap notifications");
             _app.Phone.Command("tap (on)");
             _app.Phone.Command("tap OK");
-            Assert.True(WaitUntil(() => ServerRoute("rt-obvestila")?["Notifications"]?.AsArray().Count == 0));
+            Assert.True(Until(() => ServerRoute("rt-obvestila")?["Notifications"]?.AsArray().Count == 0));
             _app.Home();
         }
 
@@ -132,7 +137,7 @@ namespace JallaTro.Tests
             _app.Phone.Command("tap mapevent_nesreca");
             _app.Phone.Command("tap mapeventreportview_oppositedirection");
             _app.Phone.Command("tap MapEventReportView_Report");
-            Assert.True(WaitUntil(() => Reports().Any(r => (string)r["type"] == "nesreca")));
+            Assert.True(Until(() => Reports().Any(r => (string)r["type"] == "nesreca")));
             var report = Reports().Last(r => (string)r["type"] == "nesreca");
             Assert.Equal(1, (int)report["direction"]);
             Assert.Equal(14.51, (double)report["longitude"], 3);
@@ -155,8 +160,9 @@ namespace JallaTro.Tests
         {
             _app.Home();
             _app.Phone.Ui.Invoke(() => IoC.Get<Settings.Settings>().MonitorLocation = false);
+            var toasts = HostNotificationManager.Shown.Count;
             _app.Phone.Command("tap mid_kolobar_B.png");
-            Assert.Contains("CouldNotLocate", HostNotificationManager.Shown.LastOrDefault());
+            Assert.Contains("CouldNotLocate", HostNotificationManager.Shown.Skip(toasts).LastOrDefault());
             Assert.DoesNotContain("MapEventReportView_Report", _app.Phone.Screen());
         }
 
@@ -211,16 +217,6 @@ namespace JallaTro.Tests
 
         static T Find<T>(Xamarin.Forms.Element root) where T : Xamarin.Forms.Element =>
             root as T ?? ((Xamarin.Forms.IElementController)root).LogicalChildren.Select(Find<T>).FirstOrDefault(e => e != null);
-
-        static bool WaitUntil(Func<bool> condition)
-        {
-            for (var i = 0; i < 100; i++)
-            {
-                if (condition()) return true;
-                System.Threading.Thread.Sleep(100);
-            }
-            return false;
-        }
 
         static JsonNode[] Reports()
         {

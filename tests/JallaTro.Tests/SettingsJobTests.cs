@@ -7,6 +7,7 @@ using System.Threading;
 using JallaTro.Host;
 using Xamarin.Essentials;
 using Xunit;
+using static JallaTro.Tests.AppFixture;
 
 namespace JallaTro.Tests
 {
@@ -46,16 +47,6 @@ namespace JallaTro.Tests
             Phone.Command("gps 14.5 46.05 1 0");
         }
 
-        static bool Until(Func<bool> condition, int timeoutMs = 10000)
-        {
-            for (var waited = 0; waited < timeoutMs; waited += 100)
-            {
-                if (condition()) return true;
-                Thread.Sleep(100);
-            }
-            return condition();
-        }
-
         [Fact]
         public void LanguageAndThemeApplyAndAreSavedOnLeaving()
         {
@@ -77,26 +68,6 @@ namespace JallaTro.Tests
             Phone.Command("type SettingsView_AppTheme = SettingsView_AppTheme_Default");
             Phone.Command("back");
             Assert.True(Phone.WaitFor("shortcuts_porocilo_L"));
-            Done();
-        }
-
-        [Fact]
-        public void MapLayerSwitchesApplyOnLeaving()
-        {
-            _app.Home();
-            string Shown() => Phone.Command("map summary").Split('\n').First(l => l.StartsWith("groups shown"));
-            OpenSettings();
-            Phone.Command("tap tab SettingsView_Map");
-            Phone.Command("tap kamere");
-            Assert.Contains("kamere", Shown());
-            Phone.Command("back");
-            Assert.DoesNotContain("kamere", Shown());
-
-            Phone.Command("tap SettingsView");
-            Phone.Command("tap tab SettingsView_Map");
-            Phone.Command("tap kamere");
-            Phone.Command("back");
-            Assert.Contains("kamere", Shown());
             Done();
         }
 

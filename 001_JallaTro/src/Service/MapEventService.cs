@@ -31,7 +31,7 @@ namespace JallaTro.Service
         private LocationData lastLocation;
         private bool active = true;
 
-        public MapEventService(IEventAggregator eventAggregator, Database database, Settings.Settings settings = null)
+        public MapEventService(IEventAggregator eventAggregator, Database database, Settings.Settings settings)
         {
             _eventAggregator = eventAggregator;
             _database = database;
@@ -216,7 +216,7 @@ namespace JallaTro.Service
                     ContentName = data.ContentName ?? (data is Delo ? "delo" : "dogodki"),
                     // A wrong-way driver has its own layout and sound.
                     SoundUrl = data.AdditionalData != null && data.AdditionalData.TryGetValue("SoundUrl", out var sound) ? (string)sound : null,
-                    ViewContext = type == _settings?.KontraVoznjaKey ? "WrongWayDriver" : "Dogodki"
+                    ViewContext = type == _settings.KontraVoznjaKey ? "WrongWayDriver" : "Dogodki"
                 }
             };
         }
