@@ -1,8 +1,11 @@
-// A content view with per-corner radii, an optional border and an elevation, for the platform renderer to draw.
 using Xamarin.Forms;
 
 namespace Lanvatec.AppXam.Controls
 {
+    /// <summary>
+    /// A content view with per-corner radii, an optional border and an elevation, for the platform
+    /// renderer to draw.
+    /// </summary>
     public class RoundedCornersView : ContentView
     {
         /// <summary>Setting this sets all four corner radii.</summary>

@@ -1,8 +1,10 @@
-// A one-unit line, horizontal or vertical; its colour comes from BackgroundColor.
 using Xamarin.Forms;
 
 namespace Lanvatec.AppXam.Controls
 {
+    /// <summary>
+    /// A one-unit line, horizontal or vertical; its colour comes from BackgroundColor.
+    /// </summary>
     public class Separator : BoxView
     {
         public static readonly BindableProperty OrientationProperty = BindableProperty.Create(nameof(Orientation), typeof(SeparatorOrientation),

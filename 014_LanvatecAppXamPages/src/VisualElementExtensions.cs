@@ -1,8 +1,10 @@
-// Height animation used to slide overlay strips open and shut.
 using System.Threading.Tasks;
 using Xamarin.Forms;
 
 namespace Lanvatec.AppXam.Pages {
+	/// <summary>
+	/// Height animation used to slide overlay strips open and shut.
+	/// </summary>
 	public static class VisualElementExtensions {
 		public static Task<bool> HeightTo(this VisualElement view, double height, uint length = 250) {
 			var done = new TaskCompletionSource<bool>();

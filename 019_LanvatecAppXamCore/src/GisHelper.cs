@@ -1,4 +1,3 @@
-// Conversions between WGS84 (EPSG:4326) and the D48/GK grid (EPSG:3912, built as 018's EPSG:3787), plus plane geometry helpers.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,6 +6,10 @@ using Lanvatec.Rmap.Gis.CoordinateSystems.Core;
 
 namespace Lanvatec.AppXam.Core
 {
+    /// <summary>
+    /// Conversions between WGS84 (EPSG:4326) and the D48/GK grid (EPSG:3912, built as 018's
+    /// EPSG:3787), plus plane geometry helpers.
+    /// </summary>
     public static class GisHelper
     {
         private static readonly RCoordinateSystem Wgs84 = RCoordinateSystemFactory.createFromCrsCode("EPSG:4326");

@@ -1,4 +1,3 @@
-// Keeps the registered contents, fetches them from the aggregator server and publishes them.
 using Caliburn.Micro;
 using Lanvatec.AppXam.Aggregators.PublishTypes.Register;
 using Lanvatec.AppXam.Data;
@@ -15,6 +14,9 @@ using System.Threading.Tasks;
 
 namespace Lanvatec.AppXam.Aggregators
 {
+    /// <summary>
+    /// Keeps the registered contents, fetches them from the aggregator server and publishes them.
+    /// </summary>
     public class DataAggregator : IHandleWithTask<LoadData>, IHandleWithTask<List<LoadDataDetail>>, IHandleWithTask<FetchNewData>, IHandleWithTask<PostData>
     {
         private static readonly Logger logger = NLog.LogManager.GetCurrentClassLogger();

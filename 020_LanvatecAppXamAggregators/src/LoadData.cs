@@ -1,8 +1,10 @@
-// Asks the DataAggregator for a content's data; Refresh forces a fetch from the server.
 using System;
 
 namespace Lanvatec.AppXam.Aggregators
 {
+    /// <summary>
+    /// Asks the DataAggregator for a content's data; Refresh forces a fetch from the server.
+    /// </summary>
     public class LoadData
     {
         public Type Type { get; protected set; }

@@ -1,6 +1,8 @@
-// One entry of a detail request (a list of these is published); answered with NewDataDetail.
 namespace Lanvatec.AppXam.Aggregators
 {
+    /// <summary>
+    /// One entry of a detail request (a list of these is published); answered with NewDataDetail.
+    /// </summary>
     public class LoadDataDetail
     {
         public string ContentName { get; set; }

@@ -1,10 +1,12 @@
-// Published by the DataAggregator when a content's data is loaded or changes.
 using Lanvatec.AppXam.Pages;
 using System;
 using System.Collections.Generic;
 
 namespace Lanvatec.AppXam.Aggregators
 {
+    /// <summary>
+    /// Published by the DataAggregator when a content's data is loaded or changes.
+    /// </summary>
     public class NewData
     {
         public string ContentName { get; set; }

@@ -1,8 +1,10 @@
-// Uploads Data to the aggregator as the content named by T's Aggregator attribute.
 using System;
 
 namespace Lanvatec.AppXam.Aggregators
 {
+    /// <summary>
+    /// Uploads Data to the aggregator as the content named by the Aggregator attribute of Type.
+    /// </summary>
     public class PostData
     {
         public Type Type { get; protected set; }

@@ -1,8 +1,10 @@
-// Settings of the DataAggregator, filled in by the app at start.
 using System;
 
 namespace Lanvatec.AppXam.Aggregators
 {
+    /// <summary>
+    /// Settings of the DataAggregator, filled in by the app at start.
+    /// </summary>
     public class Settings
     {
         public string Url { get; set; }

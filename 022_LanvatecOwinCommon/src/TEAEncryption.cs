@@ -1,9 +1,12 @@
-// Request/reply body encoding: TEA (128-bit key, PKCS#7 padding, base64 text) and a keyless "fast" XOR scheme (hex text).
 using System;
 using System.Text;
 
 namespace Lanvatec.Owin.Common
 {
+    /// <summary>
+    /// Request/reply body encoding: TEA (128-bit key, PKCS#7 padding, base64 text) and a keyless
+    /// "fast" XOR scheme (hex text).
+    /// </summary>
     public static class TEAEncryption
     {
         private const uint Delta = 0x9E3779B9;

@@ -1,4 +1,3 @@
-// Plays the audio each Play message names through the platform's ISimpleAudioPlayer and publishes its Status.
 using System;
 using System.IO;
 using System.Text;
@@ -8,6 +7,10 @@ using Plugin.SimpleAudioPlayer;
 
 namespace JallaTro.Audio
 {
+    /// <summary>
+    /// Plays the audio each Play message names through the platform's ISimpleAudioPlayer and
+    /// publishes its Status.
+    /// </summary>
     public class AudioPlayer : IHandle<Play>, IHandle<Stop>, IHandle<RequestStatus>
     {
         private static readonly Logger logger = LogManager.GetCurrentClassLogger();

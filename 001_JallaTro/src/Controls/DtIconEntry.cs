@@ -1,9 +1,11 @@
-// Entry with a DT font icon in front of it.
 using Lanvatec.AppXam.Controls;
 using Xamarin.Forms;
 
 namespace JallaTro.Controls
 {
+    /// <summary>
+    /// Entry with a DT font icon in front of it.
+    /// </summary>
     public class DtIconEntry : ContentView
     {
         public static readonly BindableProperty DtIconProperty = BindableProperty.Create(nameof(DtIcon), typeof(DtLabelNames), typeof(DtIconEntry), DtLabelNames.dt_default);

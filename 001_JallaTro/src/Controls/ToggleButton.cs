@@ -1,9 +1,12 @@
-// Button that flips IsToggled on each click and shows it through the ToggledOn/ToggledOff visual states.
 using System;
 using Xamarin.Forms;
 
 namespace JallaTro.Controls
 {
+    /// <summary>
+    /// Button that flips IsToggled on each click and shows it through the ToggledOn/ToggledOff
+    /// visual states.
+    /// </summary>
     public class ToggleButton : Button
     {
         public static readonly BindableProperty IsToggledProperty = BindableProperty.Create(nameof(IsToggled), typeof(bool), typeof(ToggleButton), false, BindingMode.TwoWay,

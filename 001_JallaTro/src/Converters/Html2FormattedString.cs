@@ -1,4 +1,3 @@
-// Value converter: simple HTML (bold, italic, paragraphs, line breaks, lists) to a FormattedString.
 using System;
 using System.Globalization;
 using System.Net;
@@ -7,6 +6,9 @@ using Xamarin.Forms;
 
 namespace JallaTro.Converters
 {
+    /// <summary>
+    /// Simple HTML (bold, italic, paragraphs, line breaks, lists) to a FormattedString.
+    /// </summary>
     public class Html2FormattedString : IValueConverter
     {
         private static readonly Regex Tokens = new Regex(@"<(/?)([a-zA-Z0-9]+)[^>]*?(/?)>|[^<]+|<", RegexOptions.Compiled);

@@ -1,10 +1,12 @@
-// Value converter: an image path (file name or http URL) to an ImageSource.
 using System;
 using System.Globalization;
 using Xamarin.Forms;
 
 namespace JallaTro.Converters
 {
+    /// <summary>
+    /// An image path (file name or http URL) to an ImageSource.
+    /// </summary>
     public class ImagePathConverter : IValueConverter
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)

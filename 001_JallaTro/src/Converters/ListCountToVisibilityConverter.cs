@@ -1,4 +1,3 @@
-// Value converter: true when the list has items.
 using System;
 using System.Collections;
 using System.Globalization;
@@ -6,6 +5,9 @@ using Xamarin.Forms;
 
 namespace JallaTro.Converters
 {
+    /// <summary>
+    /// True when the list has items.
+    /// </summary>
     public class ListCountToVisibilityConverter : IValueConverter
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture) =>

@@ -1,4 +1,3 @@
-// Value converter: a localization key to its localized text.
 using System;
 using System.Globalization;
 using JallaTro.Localization.Manager;

@@ -1,4 +1,3 @@
-// Value converter: text to lower case.
 using System;
 using System.Globalization;
 using Xamarin.Forms;

@@ -1,4 +1,3 @@
-// Value converter: boolean not, both ways.
 using System;
 using System.Globalization;
 using Xamarin.Forms;

@@ -1,10 +1,12 @@
-// Value converter: true when the value is set.
 using System;
 using System.Globalization;
 using Xamarin.Forms;
 
 namespace JallaTro.Converters
 {
+    /// <summary>
+    /// True when the value is set.
+    /// </summary>
     public class NullValueToVisibilityConverter : IValueConverter
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture) =>

@@ -1,10 +1,12 @@
-// Value converter: a calendar day or month name shortened to its first three letters.
 using System;
 using System.Globalization;
 using Xamarin.Forms;
 
 namespace JallaTro.Converters
 {
+    /// <summary>
+    /// A calendar day or month name shortened to its first three letters.
+    /// </summary>
     public class ShortCalendarNameConverter : IValueConverter
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)

@@ -1,6 +1,8 @@
-// Value converter: true when the text is not empty; the dashboard's name for EmptyStringToVisibilityConverter.
 namespace JallaTro.Converters
 {
+    /// <summary>
+    /// The dashboard's name for EmptyStringToVisibilityConverter.
+    /// </summary>
     public class Text2Visible : EmptyStringToVisibilityConverter
     {
     }

@@ -1,10 +1,12 @@
-// Value converter: true when the text is empty.
 using System;
 using System.Globalization;
 using Xamarin.Forms;
 
 namespace JallaTro.Converters
 {
+    /// <summary>
+    /// True when the text is empty.
+    /// </summary>
     public class Text2VisibleInverse : IValueConverter
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture) =>

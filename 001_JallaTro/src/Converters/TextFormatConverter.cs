@@ -1,10 +1,12 @@
-// Value converter: formats the value with the format string given as parameter.
 using System;
 using System.Globalization;
 using Xamarin.Forms;
 
 namespace JallaTro.Converters
 {
+    /// <summary>
+    /// Formats the value with the format string given as parameter.
+    /// </summary>
     public class TextFormatConverter : IValueConverter
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture) =>

@@ -1,4 +1,3 @@
-// Plays a demo GPS track (embedded Resources.DemoLocation.<name>.json) to the sensor service as mock locations.
 using System;
 using System.IO;
 using System.Linq;
@@ -13,6 +12,10 @@ using Plugin.Geolocator.Abstractions;
 
 namespace JallaTro.Demo
 {
+    /// <summary>
+    /// Plays a demo GPS track (embedded Resources.DemoLocation.&lt;name&gt;.json) to the sensor service
+    /// as mock locations.
+    /// </summary>
     public class DemoLocation : MockLocationProviderBase
     {
         private static readonly Logger logger = LogManager.GetCurrentClassLogger();

@@ -1,10 +1,13 @@
-// Settings icons of the notification sources: a font icon, or an image file where the theme gives one.
 using Caliburn.Micro;
 using JallaTro.Resources;
 using Lanvatec.AppXam.Controls;
 
 namespace JallaTro.Data.DTO
 {
+    /// <summary>
+    /// Settings icons of the notification sources: a font icon, or an image file where the theme
+    /// gives one.
+    /// </summary>
     public static class NotificationSourceExtensions
     {
         public static DtLabelNames ToDtIcon(this UCUserEntityDTO.NotificationSourceEnum source)

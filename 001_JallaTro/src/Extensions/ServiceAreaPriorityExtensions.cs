@@ -1,10 +1,12 @@
-// Colour of an event notification priority, from the current theme palette.
 using Caliburn.Micro;
 using JallaTro.Resources;
 using Xamarin.Forms;
 
 namespace JallaTro.Data.DTO.ServiceArea
 {
+    /// <summary>
+    /// Colour of an event notification priority, from the current theme palette.
+    /// </summary>
     public static class ServiceAreaPriorityExtensions
     {
         public static Color ToColor(this ServiceAreaPriorityEnum priority)

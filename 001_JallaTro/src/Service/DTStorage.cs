@@ -1,10 +1,13 @@
-// Device key/value storage for the signed-in user's tokens and the anonymous user's data; values are kept as JSON.
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Xamarin.Essentials;
 
 namespace JallaTro.Service
 {
+    /// <summary>
+    /// Device key/value storage for the signed-in user's tokens and the anonymous user's data;
+    /// values are kept as JSON.
+    /// </summary>
     public static class DTStorage
     {
         private const string Prefix = "DTStorage.";

@@ -1,4 +1,3 @@
-// Snaps each location fix to the route the extrapolation currently follows and publishes the result as SnappedLocationData.
 using System.Linq;
 using Caliburn.Micro;
 using JallaTro.Routing;
@@ -9,6 +8,10 @@ using NetTopologySuite.Geometries;
 
 namespace JallaTro.Service
 {
+    /// <summary>
+    /// Snaps each location fix to the route the extrapolation currently follows and publishes the
+    /// result as SnappedLocationData.
+    /// </summary>
     public class LocationSnappingService : ILocationSnapping
     {
         private readonly IEventAggregator _eventAggregator;

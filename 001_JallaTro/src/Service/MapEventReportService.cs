@@ -1,4 +1,3 @@
-// Sends the user's traffic event reports, with the current location, to the reports SignalR hub.
 using System;
 using System.Threading.Tasks;
 using Caliburn.Micro;
@@ -9,6 +8,10 @@ using Lanvatec.AppXam.SignalR;
 
 namespace JallaTro.Service
 {
+    /// <summary>
+    /// Sends the user's traffic event reports, with the current location, to the reports SignalR
+    /// hub.
+    /// </summary>
     public class MapEventReportService : SignalRClient
     {
         private readonly Settings.Settings _settings;

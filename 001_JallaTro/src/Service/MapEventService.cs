@@ -1,4 +1,3 @@
-// Matches the current location against the service areas of the event feeds and publishes the events ahead and the one the user is on.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,6 +19,10 @@ using NLog;
 
 namespace JallaTro.Service
 {
+    /// <summary>
+    /// Matches the current location against the service areas of the event feeds and publishes the
+    /// events ahead and the one the user is on.
+    /// </summary>
     public class MapEventService : IHandle<NewData<Dogodki>>, IHandle<NewData<Delo>>, IHandle<LocationData>
     {
         private static readonly Logger logger = LogManager.GetCurrentClassLogger();

@@ -1,4 +1,3 @@
-// Client of the routing endpoints: routes through waypoints, most probable route, route status and travel time.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,6 +13,10 @@ using NLog;
 
 namespace JallaTro.Service
 {
+    /// <summary>
+    /// Client of the routing endpoints: routes through waypoints, most probable route, route status
+    /// and travel time.
+    /// </summary>
     public class RoutingService
     {
         private static readonly Logger logger = LogManager.GetCurrentClassLogger();

@@ -1,4 +1,3 @@
-// While enabled, uploads location samples in batches (UCUserLocation) and critical accelerations (agg.acceleration) through the aggregator.
 using System;
 using System.Collections.Generic;
 using Caliburn.Micro;
@@ -8,6 +7,10 @@ using Lanvatec.AppXam.SensorLibrary;
 
 namespace JallaTro.Service
 {
+    /// <summary>
+    /// While enabled, uploads location samples in batches (UCUserLocation) and critical
+    /// accelerations (agg.acceleration) through the aggregator.
+    /// </summary>
     public class SensorDataPersisterService : IHandle<LocationData>, IHandle<AccelerationData>, IHandle<NewData<DTSettings>>
     {
         private const int BatchSize = 30;

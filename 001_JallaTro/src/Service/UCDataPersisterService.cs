@@ -1,4 +1,3 @@
-// Reads and stores the user's notification profile at {UcUrl}/user/user.
 using System;
 using System.Net.Http;
 using System.Threading;
@@ -9,6 +8,9 @@ using NLog;
 
 namespace JallaTro.Service
 {
+    /// <summary>
+    /// Reads and stores the user's notification profile at {UcUrl}/user/user.
+    /// </summary>
     public class UCDataPersisterService
     {
         private static readonly Logger logger = LogManager.GetCurrentClassLogger();

@@ -1,4 +1,3 @@
-// App settings: server URLs derived from ServerUrl, fixed thresholds, and user choices kept in Preferences.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -13,6 +12,10 @@ using Xamarin.Forms;
 
 namespace JallaTro.Settings
 {
+    /// <summary>
+    /// App settings: server URLs derived from ServerUrl, fixed thresholds, and user choices kept in
+    /// Preferences.
+    /// </summary>
     public class Settings : INotifyPropertyChanged, Lanvatec.AppXam.Core.Interfaces.ISettings
     {
         public event PropertyChangedEventHandler PropertyChanged;

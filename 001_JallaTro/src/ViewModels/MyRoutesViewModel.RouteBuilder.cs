@@ -1,4 +1,3 @@
-// The route builder's answer for a saved route: a detour starts navigation on it, otherwise the route is saved.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,6 +18,10 @@ namespace JallaTro.ViewModels
 {
     public partial class MyRoutesViewModel
     {
+        /// <summary>
+        /// The route builder's answer for a saved route: a detour starts navigation on it, otherwise the
+        /// route is saved.
+        /// </summary>
         private async Task OnRouteBuilderResponse(RouteBuilderResponse response, UserRouteLegacy parameter, ZemljevidWrapperViewModel wrapper, Command navBack)
         {
             if (response?.Route == null)

@@ -1,4 +1,3 @@
-// Main part of the code-built about page: its named elements, constructor and safe-area padding.
 using Xamarin.Forms;
 
 namespace JallaTro.Views

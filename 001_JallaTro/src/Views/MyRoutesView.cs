@@ -1,4 +1,3 @@
-// Main part of the saved-routes view, built in code: the selected route's header and actions, the route list and its events.
 using System.Threading.Tasks;
 using JallaTro.Controls;
 using JallaTro.Converters;
@@ -8,6 +7,10 @@ using Xamarin.Forms;
 
 namespace JallaTro.Views
 {
+    /// <summary>
+    /// The saved-routes view, built in code: the selected route's header and actions, the route
+    /// list and its events.
+    /// </summary>
     public partial class MyRoutesView : ContentView
     {
         private readonly ScrollView _scroll;

@@ -1,6 +1,8 @@
-// A touch point in screen coordinates.
 namespace Lanvatec.AppXam.Controls.Data
 {
+    /// <summary>
+    /// A touch point in screen coordinates.
+    /// </summary>
     public class ScreenCoordinates
     {
         public double X { get; }

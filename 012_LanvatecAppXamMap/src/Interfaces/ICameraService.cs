@@ -1,9 +1,11 @@
-// Camera of the platform map.
 using Lanvatec.AppXam.Map.DTO;
 using Lanvatec.Owin.Common.GeoJSON.Geometry;
 
 namespace Lanvatec.AppXam.Map.Interfaces
 {
+    /// <summary>
+    /// Camera of the platform map.
+    /// </summary>
     public interface ICameraService
     {
         bool TiltEnabled { get; set; }

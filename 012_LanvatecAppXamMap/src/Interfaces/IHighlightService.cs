@@ -1,9 +1,11 @@
-// Highlight overlays of the platform map (see Services.HighlightService).
 using Lanvatec.AppXam.Map.DTO;
 using Lanvatec.Owin.Common.GeoJSON.Geometry;
 
 namespace Lanvatec.AppXam.Map.Interfaces
 {
+    /// <summary>
+    /// Highlight overlays of the platform map (see Services.HighlightService).
+    /// </summary>
     public interface IHighlightService
     {
         void Highlight(IGeometry highlight, RMapHighlightOptions opts);

@@ -1,4 +1,3 @@
-// Calls from the platform map renderer (or the host) into the shared RMapView.
 using Lanvatec.AppXam.Map.DTO;
 using Lanvatec.AppXam.Map.DTO.Mapbox;
 using Lanvatec.AppXam.Map.Services;
@@ -6,6 +5,9 @@ using Lanvatec.Owin.Common.GeoJSON;
 
 namespace Lanvatec.AppXam.Map.Interfaces
 {
+    /// <summary>
+    /// Calls from the platform map renderer (or the host) into the shared RMapView.
+    /// </summary>
     public interface IRMapViewSharedHandler
     {
         DataService DatabaseService { get; }

@@ -1,9 +1,11 @@
-// GeoJSON sources of the platform map.
 using System;
 using Lanvatec.Owin.Common.GeoJSON;
 
 namespace Lanvatec.AppXam.Map.Interfaces
 {
+    /// <summary>
+    /// GeoJSON sources of the platform map.
+    /// </summary>
     public interface ISourcesService
     {
         void SourceExists(string sourceId, Action<bool> result);

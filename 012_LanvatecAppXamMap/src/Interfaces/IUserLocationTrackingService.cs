@@ -1,9 +1,12 @@
-// User location display and tracking of the platform map (see Services.UserLocationTrackingService).
 using System;
 using Lanvatec.AppXam.Map.DTO;
 
 namespace Lanvatec.AppXam.Map.Interfaces
 {
+    /// <summary>
+    /// User location display and tracking of the platform map (see
+    /// Services.UserLocationTrackingService).
+    /// </summary>
     public interface IUserLocationTrackingService
     {
         EventHandler<RMapUserTrackingMode> TrackingModeChange { get; set; }

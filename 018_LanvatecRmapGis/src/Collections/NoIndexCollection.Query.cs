@@ -1,4 +1,3 @@
-// The storage and linear Query() half of NoIndexCollection<T>.
 using System.Collections.Generic;
 using System.Linq;
 using Lanvatec.Rmap.Gis.Coordinates;

@@ -1,6 +1,8 @@
-// Screen size and orientation passed on an orientation change.
 namespace Lanvatec.AppXam.Core.Classes
 {
+    /// <summary>
+    /// Screen size and orientation passed on an orientation change.
+    /// </summary>
     public class ScreenData
     {
         public int Width { get; set; }

@@ -1,6 +1,8 @@
-// Orientation helpers.
 namespace Lanvatec.AppXam.Core.Classes
 {
+    /// <summary>
+    /// Orientation helpers.
+    /// </summary>
     public static class ScreenExtensions
     {
         public static bool IsLandscape(this ScreenOrientationMode mode) =>

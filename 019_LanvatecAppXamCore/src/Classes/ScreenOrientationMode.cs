@@ -1,6 +1,8 @@
-// Screen orientation as the app and the sensor library name it.
 namespace Lanvatec.AppXam.Core.Classes
 {
+    /// <summary>
+    /// Screen orientation as the app and the sensor library name it.
+    /// </summary>
     public enum ScreenOrientationMode
     {
         Undefined,

@@ -1,8 +1,11 @@
-// A location fix as the sensor library publishes it (implemented by the sensor library's LocationData).
 using System;
 
 namespace Lanvatec.AppXam.Core.Interfaces
 {
+    /// <summary>
+    /// A location fix as the sensor library publishes it (implemented by the sensor library's
+    /// LocationData).
+    /// </summary>
     public interface ILocationData
     {
         double Longitude { get; set; }

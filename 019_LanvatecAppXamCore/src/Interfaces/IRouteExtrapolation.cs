@@ -1,6 +1,8 @@
-// Moves the published location along the loaded route between fixes (implemented by the app).
 namespace Lanvatec.AppXam.Core.Interfaces
 {
+    /// <summary>
+    /// Moves the published location along the loaded route between fixes (implemented by the app).
+    /// </summary>
     public interface IRouteExtrapolation
     {
         bool Enabled { get; }

@@ -1,6 +1,8 @@
-// Marks a route snapping implementation.
 namespace Lanvatec.AppXam.Core.Interfaces
 {
+    /// <summary>
+    /// Marks a route snapping implementation.
+    /// </summary>
     public interface IRouteSnappingProvider
     {
     }

@@ -1,4 +1,3 @@
-// Saved route as kept by the routes server: waypoints in Data and station-referenced route details (EPSG:3912).
 using System.Collections.Generic;
 using System.Linq;
 using JallaTro.Data.DTO;
@@ -7,6 +6,10 @@ using Lanvatec.Owin.Common.GeoJSON;
 
 namespace JallaTro.Data.UserRoute
 {
+    /// <summary>
+    /// Saved route as kept by the routes server: waypoints in Data and station-referenced route
+    /// details (EPSG:3912).
+    /// </summary>
     public class UserRouteLegacy : UserRouteBase
     {
         public UserRouteDetails Routing { get; set; }

@@ -1,4 +1,3 @@
-// Named elements of the code-built calendar view, assigned in InitializeComponent.
 using JallaTro.Views.Other;
 using Xamarin.Forms;
 

@@ -1,4 +1,3 @@
-// Wraps a view under a header with a back arrow that runs Command.
 using System.Windows.Input;
 using JallaTro.Localization.Manager;
 using Lanvatec.AppXam.Controls;
@@ -6,6 +5,9 @@ using Xamarin.Forms;
 
 namespace JallaTro.Views.Other
 {
+    /// <summary>
+    /// Wraps a view under a header with a back arrow that runs Command.
+    /// </summary>
     [ContentProperty(nameof(ViewContent))]
     public class BackButtonWrapperView : ContentView
     {

@@ -1,8 +1,10 @@
-// Card with an optional coloured header, a padded body and an optional coloured footer.
 using Xamarin.Forms;
 
 namespace JallaTro.Views.Other
 {
+    /// <summary>
+    /// Card with an optional coloured header, a padded body and an optional coloured footer.
+    /// </summary>
     public class CardView : ContentView
     {
         public static readonly BindableProperty HeaderProperty = BindableProperty.Create(nameof(Header), typeof(View), typeof(CardView), propertyChanged: (b, o, n) => ((CardView)b).Refresh());

@@ -1,10 +1,12 @@
-// List of the events along a route, with a "no events" row when the list is empty.
 using System.Collections;
 using JallaTro.DataTemplates;
 using Xamarin.Forms;
 
 namespace JallaTro.Views.Other
 {
+    /// <summary>
+    /// List of the events along a route, with a "no events" row when the list is empty.
+    /// </summary>
     public class DogodkiNaPotiView : ContentView
     {
         public static readonly BindableProperty EventsProperty = BindableProperty.Create(nameof(Events), typeof(IEnumerable), typeof(DogodkiNaPotiView));

@@ -1,4 +1,3 @@
-// Map event notification DTOs published by MapEventService and the report item used by MapEventReportService.
 using System;
 using System.Collections.Generic;
 using JallaTro.Data.DTO.ServiceArea;

@@ -1,4 +1,3 @@
-// Travel-time status of a posted route: totals to the end and per-segment times, applied as colours to the route.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,6 +6,10 @@ using Lanvatec.Owin.Common.GeoJSON;
 
 namespace JallaTro.Data.DTO.Routing
 {
+    /// <summary>
+    /// Travel-time status of a posted route: totals to the end and per-segment times, applied as
+    /// colours to the route.
+    /// </summary>
     public class RouteStatusResponseDTO
     {
         /// <summary>Server id of the posted route, for later status reads.</summary>

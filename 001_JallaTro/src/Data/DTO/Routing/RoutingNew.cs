@@ -1,4 +1,3 @@
-// Routing service DTOs: the route feature collection, its segment properties and the FCD overlay features.
 using System.Collections.Generic;
 using System.Linq;
 using Lanvatec.Owin.Common.GeoJSON;

@@ -1,8 +1,10 @@
-// Travel-time request and answer for a saved route's remaining waypoints (TravelTimesCustomUrl, routing travel time).
 using System.Collections.Generic;
 
 namespace JallaTro.Data.DTO.Routing
 {
+    /// <summary>
+    /// A saved route's remaining waypoints, posted to TravelTimesCustomUrl for their travel time.
+    /// </summary>
     public class TravelTimesLegacyRequest
     {
         public List<TravelTimesLegacyPoint> Points { get; set; } = new List<TravelTimesLegacyPoint>();

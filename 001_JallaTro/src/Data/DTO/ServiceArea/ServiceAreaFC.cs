@@ -1,10 +1,13 @@
-// An event's service areas: polygons around the road leading to (or along) the event, with the road line through each.
 using System.Collections.Generic;
 using Lanvatec.Owin.Common.GeoJSON;
 
 namespace JallaTro.Data.DTO.ServiceArea
 {
-    /// <summary>The collection's properties describe the event's area as a whole (its Direction wins over the event's own).</summary>
+    /// <summary>
+    /// An event's service areas: polygons around the road leading to (or along) the event, with the
+    /// road line through each. The collection's properties describe the event's area as a whole
+    /// (its Direction wins over the event's own).
+    /// </summary>
     public class ServiceAreaFC : FeatureCollection<ServiceAreaProperties, ServiceAreaProperties>
     {
     }

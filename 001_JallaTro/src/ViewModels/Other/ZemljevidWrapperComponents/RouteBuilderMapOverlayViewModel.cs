@@ -1,4 +1,3 @@
-// Route builder overlay: edits the waypoints (search, add, swap, remove), computes the route through them and previews it on the map.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -21,6 +20,10 @@ using Xamarin.Forms;
 
 namespace JallaTro.ViewModels.Other.ZemljevidWrapperComponents
 {
+    /// <summary>
+    /// Route builder overlay: edits the waypoints (search, add, swap, remove), computes the route
+    /// through them and previews it on the map.
+    /// </summary>
     public class RouteBuilderMapOverlayViewModel : RScreen
     {
         private readonly GeoCodingService _geoCodingService;

@@ -1,4 +1,3 @@
-// Route timeline (travel-time colours and the user's position along the route) beside the list of events on the route.
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using JallaTro.Converters;
@@ -9,6 +8,10 @@ using Xamarin.Forms;
 
 namespace JallaTro.Views.Other.NaPoti
 {
+    /// <summary>
+    /// Route timeline (travel-time colours and the user's position along the route) beside the list
+    /// of events on the route.
+    /// </summary>
     public class NaPotiEventsView : ContentView
     {
         public static readonly BindableProperty RouteProperty = BindableProperty.Create(nameof(Route), typeof(UserRouteNew), typeof(NaPotiEventsView));

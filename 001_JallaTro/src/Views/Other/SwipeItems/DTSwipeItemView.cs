@@ -1,4 +1,3 @@
-// Swipe action drawn as a coloured tile with an icon over a caption.
 using JallaTro.Localization.Manager;
 using Caliburn.Micro;
 using JallaTro.Resources;
@@ -8,6 +7,9 @@ using Xamarin.Forms;
 
 namespace JallaTro.Views.Other.SwipeItems
 {
+    /// <summary>
+    /// Swipe action drawn as a coloured tile with an icon over a caption.
+    /// </summary>
     public class DTSwipeItemView : SwipeItemView
     {
         public static readonly BindableProperty TextProperty = BindableProperty.Create(nameof(Text), typeof(string), typeof(DTSwipeItemView));
