@@ -32,7 +32,6 @@ using JallaTro.Service;
 using Lanvatec.AppXam.Aggregators.PublishTypes;
 using JallaTro.Resources;
 using Lanvatec.AppXam.Pages;
-using Lanvatec.AppXam.Core.Helpers;
 using Lanvatec.AppXam.Data.Types;
 using JallaTro.Data;
 using JallaTro.Data.Routes;

@@ -183,7 +183,7 @@ namespace JallaTro.DataTemplates
                     case nameof(IItemDescription.DescriptionColor):
                         Description.TextColor = vm.DescriptionColor;
                         break;
-                    // Badges is matched by the name taken from MyItem. The same name is raised by
+                    // Badges is matched by the name taken from IItem. The same name is raised by
                     // any item.
                     case nameof(IItem.Badges):
                     case nameof(IItemDescription.BadgePositioning):

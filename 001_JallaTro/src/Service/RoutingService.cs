@@ -9,7 +9,6 @@ using JallaTro.Data.UserRoute;
 using Lanvatec.AppXam.Core.Interfaces;
 using Lanvatec.AppXam.HttpClient;
 using Lanvatec.Owin.Common.GeoJSON;
-using NLog;
 
 namespace JallaTro.Service
 {
@@ -19,7 +18,6 @@ namespace JallaTro.Service
     /// </summary>
     public class RoutingService
     {
-        private static readonly Logger logger = LogManager.GetCurrentClassLogger();
         private readonly RHttpClient _httpClient;
         private readonly Settings.Settings _settings;
         /// <summary>Id the server gave the last posted route; later status reads refer to it.</summary>

@@ -42,7 +42,6 @@ using Lanvatec.AppXam.Core.Interfaces;
 using Lanvatec.AppXam.Data;
 using Lanvatec.AppXam.HttpClient;
 using Lanvatec.AppXam.Map.DTO;
-using Lanvatec.AppXam.MapMB;
 using Lanvatec.AppXam.Pages;
 using Lanvatec.AppXam.Permissions;
 using Lanvatec.AppXam.SensorLibrary;
