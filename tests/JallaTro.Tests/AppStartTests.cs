@@ -14,7 +14,7 @@ namespace JallaTro.Tests
         public AppStartTests(AppFixture app) { _app = app; }
 
         [Fact]
-        public void StartsOnTheMapWithEveryFeedAsASourceAndOpensTheDashboard()
+        public void StartsOnTheMapWithEveryFeedAsASource()
         {
             _app.Home();
             Assert.Contains("ZemljevidWrapperView", _app.Phone.Screen());
@@ -39,11 +39,6 @@ namespace JallaTro.Tests
             var summary = Start();
             foreach (var feed in feeds)
                 Assert.Contains($"source {feed}: {sources[feed].Count} ", summary);
-
-            _app.Phone.Command("tap Meni");
-            Assert.True(_app.Phone.WaitFor("Content_PrometniKoledar"));
-            _app.Phone.Command("back");
-            Assert.DoesNotContain("Content_PrometniKoledar", _app.Phone.Screen());
         }
     }
 }

@@ -9,8 +9,10 @@ using Caliburn.Micro;
 using JallaTro.Data.UserRoute;
 using JallaTro.Host;
 using Lanvatec.AppXam.Core;
+using Lanvatec.AppXam.Pages;
 using Server;
 using Xunit;
+using static JallaTro.Tests.AppFixture;
 
 namespace JallaTro.Tests
 {
@@ -34,8 +36,11 @@ namespace JallaTro.Tests
             Assert.True(_app.Phone.WaitFor("PotVransko"));
             Tap("PotTrojane");
             Assert.True(_app.Phone.WaitFor("NaPotiView_NotTracking - PotTrojane"));
-            // Travel time from POST /traveltimes/custom: the waypoints 25.8 km apart at the stand-in's 80 km/h.
-            Assert.True(_app.Phone.WaitFor("19min"), _app.Phone.Screen());
+            // The travel time shown is the real time that POST /traveltimes/custom answers for the route's waypoints.
+            JsonObject At(double[] p) => new JsonObject { ["Longitude"] = p[0], ["Latitude"] = p[1] };
+            var asked = new JsonObject { ["Points"] = new JsonArray(At(Road0011.First()), At(Road0011.Last())) };
+            var answer = JsonNode.Parse(Server().PostAsync("/traveltimes/custom", new StringContent(asked.ToJsonString(), Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result);
+            Assert.True(_app.Phone.WaitFor(TimeSpan.FromSeconds((double)answer["RealTime"]).RToString(true)), _app.Phone.Screen());
             Assert.True(_app.Phone.Screen().Contains("25.8 km") && _app.Phone.Screen().Contains("12.00 km"), _app.Phone.Screen());
 
             // Driving along the road with tracking on, the remaining length and the events' distances go down.
@@ -45,12 +50,12 @@ namespace JallaTro.Tests
                 System.Threading.Thread.Sleep(550);
                 _app.Phone.Command(FormattableString.Invariant($"gps {14.58 + i * 0.0022} {46.08 + i * 0.00094} 25 60"));
             }
-            Assert.True(WaitUntil(() => Km(@"(\d+\.\d) km\b") <= 25.2 && Km(@"(\d+\.\d\d) km") <= 11.4), _app.Phone.Screen());
+            Assert.True(Until(() => Km(@"(\d+\.\d) km\b") <= 25.2 && Km(@"(\d+\.\d\d) km") <= 11.4), _app.Phone.Screen());
             _app.Phone.Ui.Invoke(() => IoC.Get<Settings.Settings>().MonitorLocation = false);
 
             // The selected route moves down past the next one, and the server keeps the new order.
             _app.Phone.Command("tap \u25bc");
-            Assert.True(WaitUntil(() => Server().GetStringAsync("/poti").Result is var list && list.IndexOf("rt-vransko") < list.IndexOf("rt-trojane")), _app.Phone.Screen());
+            Assert.True(Until(() => Server().GetStringAsync("/poti").Result is var list && list.IndexOf("rt-vransko") < list.IndexOf("rt-trojane")), _app.Phone.Screen());
             _app.Home();
         }
 
@@ -90,7 +95,7 @@ namespace JallaTro.Tests
             _app.Phone.Command("long PotBrisi");
             _app.Phone.Command("tap delete");
             _app.Phone.Command("tap Yes");
-            Assert.True(WaitUntil(() => ServerRoute("rt-brisi") == null));
+            Assert.True(Until(() => ServerRoute("rt-brisi") == null));
             Assert.DoesNotContain("PotBrisi", _app.Phone.Screen());
             _app.Home();
         }
@@ -118,7 +123,7 @@ namespace JallaTro.Tests
             _app.Phone.Command("tap edit");
             Assert.True(_app.Phone.WaitFor("<RouteEditor_RouteName: PotUredi>"), _app.Phone.Screen());
             Assert.Matches("<: Lukovica>(.|\n)*<: Trojane>(.|\n)*<: Vransko>", _app.Phone.Screen());
-            Assert.True(WaitUntil(() => _app.Phone.Ui.Invoke(() => Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.Count == 0)), _app.Phone.Screen());
+            Assert.True(Until(() => _app.Phone.Ui.Invoke(() => Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.Count == 0)), _app.Phone.Screen());
             CloseBuilder();
         }
 
@@ -143,7 +148,7 @@ namespace JallaTro.Tests
             Assert.True(_app.Phone.WaitFor("NotificationSettingsView_EnableNotifications"));
             foreach (var c in new[] { "tap (off)", "tap Monday", "tap Friday", "tap RouteEditor_Notifications_Evening", "tap OK" })
                 _app.Phone.Command(c);
-            Assert.True(WaitUntil(() => ServerRoute("rt-obvestila")?["Notifications"]?.AsArray().Count == 1));
+            Assert.True(Until(() => ServerRoute("rt-obvestila")?["Notifications"]?.AsArray().Count == 1));
             var n = ServerRoute("rt-obvestila")["Notifications"][0];
             Assert.Equal(1 | 16, (int)n["Days"]);
             Assert.Equal(17 * 3600, (int)n["StartSeconds"]);
@@ -154,7 +159,7 @@ namespace JallaTro.Tests
             _app.Phone.Command("tap notifications");
             _app.Phone.Command("tap (on)");
             _app.Phone.Command("tap OK");
-            Assert.True(WaitUntil(() => ServerRoute("rt-obvestila")?["Notifications"]?.AsArray().Count == 0));
+            Assert.True(Until(() => ServerRoute("rt-obvestila")?["Notifications"]?.AsArray().Count == 0));
             _app.Home();
         }
 
@@ -169,7 +174,7 @@ namespace JallaTro.Tests
             _app.Phone.Command("tap mapevent_nesreca");
             _app.Phone.Command("tap mapeventreportview_oppositedirection");
             _app.Phone.Command("tap MapEventReportView_Report");
-            Assert.True(WaitUntil(() => Reports().Any(r => (string)r["type"] == "nesreca")));
+            Assert.True(Until(() => Reports().Any(r => (string)r["type"] == "nesreca")));
             var report = Reports().Last(r => (string)r["type"] == "nesreca");
             Assert.Equal(1, (int)report["direction"]);
             Assert.Equal(14.51, (double)report["longitude"], 3);
@@ -192,8 +197,9 @@ namespace JallaTro.Tests
         {
             _app.Home();
             _app.Phone.Ui.Invoke(() => IoC.Get<Settings.Settings>().MonitorLocation = false);
+            var toasts = HostNotificationManager.Shown.Count;
             _app.Phone.Command("tap mid_kolobar_B.png");
-            Assert.Contains("CouldNotLocate", HostNotificationManager.Shown.LastOrDefault());
+            Assert.Contains("CouldNotLocate", HostNotificationManager.Shown.Skip(toasts).LastOrDefault());
             Assert.DoesNotContain("MapEventReportView_Report", _app.Phone.Screen());
         }
 
@@ -254,16 +260,6 @@ namespace JallaTro.Tests
 
         static T Find<T>(Xamarin.Forms.Element root) where T : Xamarin.Forms.Element =>
             root as T ?? ((Xamarin.Forms.IElementController)root).LogicalChildren.Select(Find<T>).FirstOrDefault(e => e != null);
-
-        static bool WaitUntil(Func<bool> condition)
-        {
-            for (var i = 0; i < 100; i++)
-            {
-                if (condition()) return true;
-                System.Threading.Thread.Sleep(100);
-            }
-            return false;
-        }
 
         static JsonNode[] Reports()
         {

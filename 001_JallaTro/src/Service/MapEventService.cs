@@ -1,4 +1,3 @@
-// Matches the current location against the service areas of the event feeds and publishes the events ahead and the one the user is on.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,6 +19,10 @@ using NLog;
 
 namespace JallaTro.Service
 {
+    /// <summary>
+    /// Matches the current location against the service areas of the event feeds and publishes the
+    /// events ahead and the one the user is on.
+    /// </summary>
     public class MapEventService : IHandle<NewData<Dogodki>>, IHandle<NewData<Delo>>, IHandle<LocationData>
     {
         private static readonly Logger logger = LogManager.GetCurrentClassLogger();
@@ -31,7 +34,7 @@ namespace JallaTro.Service
         private LocationData lastLocation;
         private bool active = true;
 
-        public MapEventService(IEventAggregator eventAggregator, Database database, Settings.Settings settings = null)
+        public MapEventService(IEventAggregator eventAggregator, Database database, Settings.Settings settings)
         {
             _eventAggregator = eventAggregator;
             _database = database;
@@ -216,7 +219,7 @@ namespace JallaTro.Service
                     ContentName = data.ContentName ?? (data is Delo ? "delo" : "dogodki"),
                     // A wrong-way driver has its own layout and sound.
                     SoundUrl = data.AdditionalData != null && data.AdditionalData.TryGetValue("SoundUrl", out var sound) ? (string)sound : null,
-                    ViewContext = type == _settings?.KontraVoznjaKey ? "WrongWayDriver" : "Dogodki"
+                    ViewContext = type == _settings.KontraVoznjaKey ? "WrongWayDriver" : "Dogodki"
                 }
             };
         }

@@ -1,4 +1,3 @@
-// Client of the routing endpoints: routes through waypoints, most probable route, route status and travel time.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,13 +9,15 @@ using JallaTro.Data.UserRoute;
 using Lanvatec.AppXam.Core.Interfaces;
 using Lanvatec.AppXam.HttpClient;
 using Lanvatec.Owin.Common.GeoJSON;
-using NLog;
 
 namespace JallaTro.Service
 {
+    /// <summary>
+    /// Client of the routing endpoints: routes through waypoints, most probable route, route status
+    /// and travel time.
+    /// </summary>
     public class RoutingService
     {
-        private static readonly Logger logger = LogManager.GetCurrentClassLogger();
         private readonly RHttpClient _httpClient;
         private readonly Settings.Settings _settings;
         /// <summary>Id the server gave the last posted route; later status reads refer to it.</summary>
