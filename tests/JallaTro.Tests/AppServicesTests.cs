@@ -73,7 +73,7 @@ namespace JallaTro.Tests
             {
                 // The app's events go back to the service.
                 aggregator.Unsubscribe(listener);
-                aggregator.PublishOnBackgroundThread(new LoadData<Dogodki>());
+                service.Handle(new NewData<Dogodki> { ContentEntrys = IoC.Get<DataAggregator>().GetRegisteredTypes().Single(t => t.ContentName == "dogodki").ContentEntrys });
             }
         }
 
