@@ -239,10 +239,20 @@ namespace JallaTro.Tests
             var (timeout, url) = (settings.ContentTimeout, agg.Url);
             settings.ContentTimeout = TimeSpan.FromSeconds(1);
             agg.Url = "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/agg";
+            int Timeouts() { lock (HostAlerts.Shown) return HostAlerts.Shown.Count(a => a == "Warning: TimeoutMessage"); }
+            var shown = Timeouts();
             try
             {
+                // Left while it loads, the list does not time out later over another screen.
                 Pull();
-                Assert.True(SpinWait.SpinUntil(() => { lock (HostAlerts.Shown) return HostAlerts.Shown.Contains("Warning: TimeoutMessage"); }, 5000));
+                _app.Phone.Command("back");
+                Thread.Sleep(1500);
+                Assert.Equal(shown, Timeouts());
+
+                _app.Phone.Command("tap Content_Burja");
+                Assert.True(_app.Phone.WaitFor("Podnanos"));
+                Pull();
+                Assert.True(SpinWait.SpinUntil(() => Timeouts() > shown, 5000));
                 Assert.True(SpinWait.SpinUntil(() => StackCount == 1, 5000));
             }
             finally

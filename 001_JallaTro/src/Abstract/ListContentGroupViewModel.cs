@@ -83,6 +83,8 @@ namespace JallaTro.Abstract
                 // Cleared first so the spinner stops and the timer is disarmed before the alert
                 // shows.
                 IsRefreshing = false;
+                // A screen the user has left shows no alert and sends no one back.
+                if (!IsActive) return;
                 await IoC.Get<ShellViewModel>().DisplayAlert(
                     LocalizationManager.Localize("Warning"),
                     LocalizationManager.Localize("TimeoutMessage"),

@@ -110,6 +110,8 @@ namespace JallaTro.Abstract
                 // Clearing the flag first stops the timer, and the spinner is gone before the
                 // alert shows.
                 IsRefreshing = false;
+                // A screen the user has left shows no alert and sends no one back.
+                if (!IsActive) return;
                 await Caliburn.Micro.IoC.Get<JallaTro.ViewModels.ShellViewModel>().DisplayAlert(JallaTro.Localization.Manager.LocalizationManager.Localize("Warning"), JallaTro.Localization.Manager.LocalizationManager.Localize("TimeoutMessage"), JallaTro.Localization.Manager.LocalizationManager.Localize("OK"));
                 // Goes back only after the alert is dismissed.
                 await base.GoBackAsync(true);
