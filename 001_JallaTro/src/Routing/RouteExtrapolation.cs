@@ -347,7 +347,7 @@ namespace JallaTro.Routing
                 {
                     if (updateHistory != null && updateHistory.Count > 0)
                     {
-                        var last = updateHistory.LastOrDefault()!;
+                        var last = updateHistory.LastOrDefault()!.Copy();
                         last.Time = DateTime.UtcNow;
 
                         Publish(new RouteSnapPoint(last));
@@ -683,7 +683,8 @@ namespace JallaTro.Routing
 
         private (ILocationData?, ILocationData?) GetExtrapolationData()
         {
-            return (updateHistory[updateHistory.Count - 2], updateHistory.Last())!;
+            // Copies, so a point stamped for publishing leaves the raw fixes' times as they came.
+            return (updateHistory[updateHistory.Count - 2].Copy(), updateHistory.Last().Copy())!;
         }
         private (ILocationData?, ILocationData?) GetMostProbableRouteData(bool useRawData = false, double minDist = 20)
         {
@@ -786,7 +787,7 @@ namespace JallaTro.Routing
         {
             try
             {
-                var last = updateHistory.Last();
+                var last = updateHistory.Last().Copy();
 
                 var snap = SnapToRoute(last, "EPSG:4326", "EPSG:4326");
 
