@@ -1154,15 +1154,7 @@ namespace JallaTro.ViewModels
 						select new NetTopologySuite.Geometries.Coordinate(c.ElementAt(0), c.ElementAt(1));
 					}).ToArray())).ToArray());
 				step = 5;
-				Lanvatec.Owin.Common.GeoJSON.Geometry.IGeometry geometry = new Lanvatec.Owin.Common.GeoJSON.Geometry.Polygon(new List<List<List<double>>>
-				{
-					(from x in (routesBbox.Envelope as NetTopologySuite.Geometries.Polygon).Coordinates
-						select new List<double>
-						{
-							x.X,
-							x.Y
-						}).ToList()
-				});
+				Lanvatec.Owin.Common.GeoJSON.Geometry.IGeometry geometry = null;
 				// A NetTopologySuite envelope is a Polygon, but it becomes a LineString or a Point
 				// when the extent collapses, for example with one vertical line or a single
 				// coordinate.
