@@ -37,8 +37,9 @@ namespace Lanvatec.AppXam.Data
                     try
                     {
                         // Ticks storage must agree with the DateTime parameters bound in the raw
-                        // cleanup command, or the Timestamp comparison would mix formats.
-                        _database = new SQLiteAsyncConnection(_dbPath, storeDateTimeAsTicks: true);
+                        // cleanup command, or the Timestamp comparison would mix formats. Opened
+                        // without FullMutex, the async calls take the connection's lock and run one at a time.
+                        _database = new SQLiteAsyncConnection(_dbPath, SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create, storeDateTimeAsTicks: true);
                         _database.GetConnection();
 
                         createTableTaskKeyValueStorage = _database.CreateTableAsync<KeyValueStorage>();

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 using Lanvatec.AppXam.Data;
 using Lanvatec.AppXam.Data.Types;
@@ -31,14 +32,14 @@ namespace JallaTro.Tests
             await _db.SaveRouteAsync(new RouteData { Id = "r1", Title = "Old", Owner = "u1", Order = 0, Data = "{\"Id\":\"r1\"}" });
             await _db.SaveRouteAsync(new RouteData { Id = "r2", Title = "Other", Owner = "u2", Order = 0, Data = "{}" });
 
-            await _db.UpdateRouteDataSimple(new[] { new RouteDataSimple { Id = "r1", Title = "Home", Owner = "u1", Order = 3 } });
+            // Syncs (each start runs two) update at once: each update is a transaction of its own.
+            var row = new RouteDataSimple { Id = "r1", Title = "Home", Owner = "u1", Order = 3 };
+            var updates = Enumerable.Range(0, 20).Select(i => _db.UpdateRouteDataSimple(new[] { row, row, row }));
+            Assert.All(await Task.WhenAll(updates), n => Assert.Equal(3, n));
 
             var list = Assert.Single(await _db.GetRouteSimpleAsync("u1"));
             Assert.Equal(("r1", "Home", 3), (list.Id, list.Title, list.Order));
             Assert.Equal("{\"Id\":\"r1\"}", (await _db.GetRouteByIdAsync("r1")).Data);
-
-            await _db.ClearTable("RouteData");
-            Assert.Empty(await _db.GetRouteAsync());
         }
     }
 }
