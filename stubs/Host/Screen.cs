@@ -22,6 +22,8 @@ namespace JallaTro.Host
     public class Screen
     {
         public List<ScreenLine> Lines { get; } = new List<ScreenLine>();
+        /// <summary>The first line of the top popup: a popup covers the page under it, so touches reach it and what is above it only.</summary>
+        public int Top { get; private set; }
         readonly StringBuilder _out = new StringBuilder();
 
         public static IEnumerable<Page> Pages()
@@ -48,6 +50,7 @@ namespace JallaTro.Host
             foreach (var page in Pages())
             {
                 if (page is NavigationPage || page is FlyoutPage) continue;
+                if (page is Rg.Plugins.Popup.Pages.PopupPage) screen.Top = screen.Lines.Count;
                 if (page is TabbedPage tabs)
                 {
                     foreach (var child in tabs.Children)

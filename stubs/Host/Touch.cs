@@ -11,8 +11,9 @@ namespace JallaTro.Host
         /// <summary>The line whose text is the given text, or else the first that contains it.</summary>
         public static ScreenLine Find(Screen screen, string text)
         {
-            return screen.Lines.LastOrDefault(l => string.Equals(Strip(l.Text), text, StringComparison.OrdinalIgnoreCase))
-                ?? screen.Lines.LastOrDefault(l => l.Text.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0);
+            var lines = screen.Lines.Skip(screen.Top).ToList();
+            return lines.LastOrDefault(l => string.Equals(Strip(l.Text), text, StringComparison.OrdinalIgnoreCase))
+                ?? lines.LastOrDefault(l => l.Text.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0);
         }
 
         static string Strip(string text) => text.Trim('[', ']', '<', '>', '(', ')', '*', ' ');

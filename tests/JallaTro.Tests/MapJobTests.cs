@@ -66,6 +66,9 @@ namespace JallaTro.Tests
             Cmd("tap OK");
             Cmd("back");
             Assert.Contains("PPTOSPromptView_LegalNotice_Title", Screen());
+            // The popup covers the dashboard: its tiles can't be reached.
+            Cmd("tap Settings");
+            Assert.DoesNotContain("SettingsView_General", Screen());
 
             Cmd("tap PrivacyPolicy");
             Assert.True(P.WaitFor("/legal/"));
