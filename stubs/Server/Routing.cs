@@ -7,7 +7,8 @@ namespace Server
 {
     static class Routing
     {
-        const double FreeFlowMs = 80 / 3.6, OnRoadM = 1000, SegmentM = 1000;
+        internal const double FreeFlowMs = 80 / 3.6;
+        const double OnRoadM = 1000, SegmentM = 1000;
         static readonly RCoordinateSystem Wgs84 = RCoordinateSystemFactory.createFromCrsCode("EPSG:4326");
         static readonly RCoordinateSystem Grid = RCoordinateSystemFactory.createFromCrsCode("EPSG:3787");
 

@@ -5,9 +5,7 @@ namespace Server
 {
     static class TravelTimes
     {
-        // Free-flow speed of the stand-in; <dataDir>/traveltimes.json {"Delay": 1.5} slows the real time down.
-        const double FreeFlowMs = 80 / 3.6;
-
+        // At the routing's free-flow speed; <dataDir>/traveltimes.json {"Delay": 1.5} slows the real time down.
         public static void Map(WebApplication app, string dataDir)
         {
             app.MapPost("/traveltimes/custom", async (HttpRequest req) =>
@@ -19,7 +17,7 @@ namespace Server
                     metres += Routing.Distance(Routing.ToGrid(null, (double)points[i - 1]["Longitude"], (double)points[i - 1]["Latitude"]), Routing.ToGrid(null, (double)points[i]["Longitude"], (double)points[i]["Latitude"]));
                 var file = Path.Combine(dataDir, "traveltimes.json");
                 var delay = File.Exists(file) ? (double?)JsonNode.Parse(await File.ReadAllTextAsync(file))?["Delay"] ?? 1 : 1;
-                var optimal = Math.Round(metres / FreeFlowMs);
+                var optimal = Math.Round(metres / Routing.FreeFlowMs);
                 var real = Math.Round(optimal * delay);
                 return ServerApp.Json(new JsonObject { ["RealTime"] = real, ["OptimalTime"] = optimal, ["Status"] = Routing.StatusName(real, optimal) });
             });
