@@ -266,9 +266,5 @@ namespace JallaTro.Tests
             var json = System.Text.Json.Nodes.JsonNode.Parse(http.SendAsync(req).Result.Content.ReadAsStringAsync().Result);
             return json["features"].ToJsonString();
         }
-
-        static int Toasts() { lock (HostNotificationManager.Shown) return HostNotificationManager.Shown.Count; }
-
-        static List<string> NewToasts(int from) { lock (HostNotificationManager.Shown) return HostNotificationManager.Shown.Skip(from).ToList(); }
     }
 }

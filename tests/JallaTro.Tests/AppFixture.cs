@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using JallaTro.Host;
 using Microsoft.AspNetCore.Builder;
@@ -56,6 +58,40 @@ namespace JallaTro.Tests
                 Thread.Sleep(100);
             }
             return condition();
+        }
+
+        /// <summary>Switches location tracking on or off until the result is disposed, which puts the setting back.</summary>
+        public IDisposable Tracking(bool on)
+        {
+            var settings = Caliburn.Micro.IoC.Get<JallaTro.Settings.Settings>();
+            var was = settings.MonitorLocation;
+            Phone.Ui.Invoke(() => settings.MonitorLocation = on);
+            return new Restore(() => Phone.Ui.Invoke(() => settings.MonitorLocation = was));
+        }
+
+        class Restore : IDisposable
+        {
+            readonly Action _back;
+            public Restore(Action back) { _back = back; }
+            public void Dispose() => _back();
+        }
+
+        public static int Toasts() { lock (HostNotificationManager.Shown) return HostNotificationManager.Shown.Count; }
+
+        public static List<string> NewToasts(int from) { lock (HostNotificationManager.Shown) return HostNotificationManager.Shown.Skip(from).ToList(); }
+
+        /// <summary>A fix while driving; fixes closer than 0.5 s apart are dropped by the sensor service.</summary>
+        public void Gps(double lon, double lat, double bearing = 68)
+        {
+            Thread.Sleep(550);
+            Phone.Command(FormattableString.Invariant($"gps {lon} {lat} 25 {bearing}"));
+        }
+
+        /// <summary>The first distance on screen that the pattern's group reads, in km.</summary>
+        public double Km(string pattern)
+        {
+            var m = System.Text.RegularExpressions.Regex.Match(Phone.Screen(), pattern);
+            return m.Success ? double.Parse(m.Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture) : double.NaN;
         }
 
         static void Copy(string from, string to)

@@ -15,7 +15,7 @@ using Xunit;
 
 namespace JallaTro.Tests
 {
-    /// <summary>The dashboard and its content lists (issue 11 items 1-8) and the list timeout.</summary>
+    /// <summary>The dashboard and its content lists: events, roadworks, cameras, bora, border crossings, rest areas and travel times, and the list timeout.</summary>
     [Collection("App")]
     public class ContentJobTests
     {

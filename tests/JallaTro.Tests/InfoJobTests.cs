@@ -13,7 +13,7 @@ using Xunit;
 
 namespace JallaTro.Tests
 {
-    /// <summary>Vignettes, traffic calendar, traffic report, contacts and about (issue 11 items 9-13).</summary>
+    /// <summary>Vignettes, traffic calendar, traffic report, contacts and about.</summary>
     [Collection("App")]
     public class InfoJobTests
     {

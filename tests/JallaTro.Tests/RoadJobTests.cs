@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -14,8 +13,10 @@ using Xunit;
 
 namespace JallaTro.Tests
 {
-    // Jobs on the road: route builder, guidance, on-event banner, event alerts and free ride, along the sample
-    // roads 0011 (Ljubljana - Trojane) and 0012 (Trojane - Vransko) and their events in the dogodki feed.
+    /// <summary>
+    /// Jobs on the road: route builder, guidance, on-event banner, event alerts and free ride, along the sample
+    /// roads 0011 (Ljubljana - Trojane) and 0012 (Trojane - Vransko) and their events in the dogodki feed.
+    /// </summary>
     [Collection("App")]
     public class RoadJobTests
     {
@@ -24,12 +25,7 @@ namespace JallaTro.Tests
 
         Phone Phone => _app.Phone;
 
-        // A fix while driving; fixes closer than 0.5 s apart are dropped by the sensor service.
-        void Gps(double lon, double lat, double bearing = 68)
-        {
-            Thread.Sleep(550);
-            Phone.Command(FormattableString.Invariant($"gps {lon} {lat} 25 {bearing}"));
-        }
+        void Gps(double lon, double lat, double bearing = 68) => _app.Gps(lon, lat, bearing);
 
         // Leftover guidance is closed; location tracking is turned on from the map's location button, as the consent
         // given at the start left it off.
@@ -57,12 +53,6 @@ namespace JallaTro.Tests
             Assert.True(Phone.WaitFor(description), Phone.Screen());
             Phone.Command($"tap {place}");
             Assert.True(Phone.WaitFor("MyRoutesView_Start"), Phone.Screen());
-        }
-
-        double Remaining()
-        {
-            var m = System.Text.RegularExpressions.Regex.Match(Phone.Screen(), @"(\d+\.\d) km ⋅");
-            return m.Success ? double.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture) : double.NaN;
         }
 
         void CloseNavigation()
@@ -124,7 +114,7 @@ namespace JallaTro.Tests
             // Driving on along the road, 20 m a fix: the remaining distance shrinks.
             for (var i = 1; i <= 6; i++)
                 Gps(14.585514 + i * 20 * 1.102e-5, 46.082363 + i * 20 * 4.72e-6, 58);
-            Assert.True(SpinWait.SpinUntil(() => Remaining() <= 19.4, 5000), Phone.Screen());
+            Assert.True(SpinWait.SpinUntil(() => _app.Km(@"(\d+\.\d) km ⋅") <= 19.4, 5000), Phone.Screen());
             // On the road, from that first fix on, the route is not computed again.
             Assert.InRange((double)Source("way.line").First()["geometry"]["coordinates"][0][0], 14.58, 14.59);
 
@@ -150,11 +140,15 @@ namespace JallaTro.Tests
             // Off the road for longer than RouteRecalculationTimeThreshold (3 s here), the route is computed again from the
             // nearest place (Prešernov trg).
             var settings = IoC.Get<Settings.Settings>();
+            var threshold = settings.RouteRecalculationTimeThreshold;
             settings.RouteRecalculationTimeThreshold = 3000;
-            for (var i = 0; i < 24 && ((double)Source("way.line").First()["geometry"]["coordinates"][0][0]) > 14.51; i++)
-                Gps(14.56 - i * 0.001, 46.10 + i * 0.0005, 300);
-            Assert.True(SpinWait.SpinUntil(() => Math.Abs((double)Source("way.line").First()["geometry"]["coordinates"][0][0] - 14.5058) < 0.001, 5000));
-            settings.RouteRecalculationTimeThreshold = 30000;
+            try
+            {
+                for (var i = 0; i < 24 && ((double)Source("way.line").First()["geometry"]["coordinates"][0][0]) > 14.51; i++)
+                    Gps(14.56 - i * 0.001, 46.10 + i * 0.0005, 300);
+                Assert.True(SpinWait.SpinUntil(() => Math.Abs((double)Source("way.line").First()["geometry"]["coordinates"][0][0] - 14.5058) < 0.001, 5000));
+            }
+            finally { settings.RouteRecalculationTimeThreshold = threshold; }
             Assert.Contains("Lukovica", Phone.Screen());
             // Re-routes asked for by the last off-route fixes land before the close.
             Phone.Command("wait 2");

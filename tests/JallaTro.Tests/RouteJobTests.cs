@@ -16,7 +16,7 @@ using static JallaTro.Tests.AppFixture;
 
 namespace JallaTro.Tests
 {
-    /// <summary>My routes, route notifications, event reporting and the audio protocol (issue 14, items 6-9).</summary>
+    /// <summary>My routes, route notifications, event reporting and the audio protocol.</summary>
     [Collection("App")]
     public class RouteJobTests
     {
@@ -44,14 +44,12 @@ namespace JallaTro.Tests
             Assert.True(_app.Phone.Screen().Contains("25.8 km") && _app.Phone.Screen().Contains("12.00 km"), _app.Phone.Screen());
 
             // Driving along the road with tracking on, the remaining length and the events' distances go down.
-            _app.Phone.Ui.Invoke(() => IoC.Get<Settings.Settings>().MonitorLocation = true);
-            for (var i = 1; i <= 4; i++)
+            using (_app.Tracking(true))
             {
-                System.Threading.Thread.Sleep(550);
-                _app.Phone.Command(FormattableString.Invariant($"gps {14.58 + i * 0.0022} {46.08 + i * 0.00094} 25 60"));
+                for (var i = 1; i <= 4; i++)
+                    _app.Gps(14.58 + i * 0.0022, 46.08 + i * 0.00094, 60);
+                Assert.True(Until(() => _app.Km(@"(\d+\.\d) km\b") <= 25.2 && _app.Km(@"(\d+\.\d\d) km") <= 11.4), _app.Phone.Screen());
             }
-            Assert.True(Until(() => Km(@"(\d+\.\d) km\b") <= 25.2 && Km(@"(\d+\.\d\d) km") <= 11.4), _app.Phone.Screen());
-            _app.Phone.Ui.Invoke(() => IoC.Get<Settings.Settings>().MonitorLocation = false);
 
             // The selected route moves down past the next one, and the server keeps the new order.
             _app.Phone.Command("tap \u25bc");
@@ -167,7 +165,7 @@ namespace JallaTro.Tests
         public void AReportedEventReachesTheReportsHubWithTheFixAndTheCallButtonDialsTheTrafficLine()
         {
             _app.Home();
-            _app.Phone.Ui.Invoke(() => IoC.Get<Settings.Settings>().MonitorLocation = true);
+            using var tracking = _app.Tracking(true);
             _app.Phone.Command("gps 14.51 46.06 20 90");
             _app.Phone.Command("tap mid_kolobar_B.png");
             Assert.True(_app.Phone.WaitFor("MapEventReportView_Report"));
@@ -196,10 +194,10 @@ namespace JallaTro.Tests
         public void WithoutTrackingTheReportButtonOnlyTellsItCannotLocate()
         {
             _app.Home();
-            _app.Phone.Ui.Invoke(() => IoC.Get<Settings.Settings>().MonitorLocation = false);
-            var toasts = HostNotificationManager.Shown.Count;
+            using var tracking = _app.Tracking(false);
+            var toasts = Toasts();
             _app.Phone.Command("tap mid_kolobar_B.png");
-            Assert.Contains("CouldNotLocate", HostNotificationManager.Shown.Skip(toasts).LastOrDefault());
+            Assert.Contains("CouldNotLocate", NewToasts(toasts).LastOrDefault());
             Assert.DoesNotContain("MapEventReportView_Report", _app.Phone.Screen());
         }
 
@@ -250,12 +248,6 @@ namespace JallaTro.Tests
         {
             Assert.True(_app.Phone.WaitFor(text), _app.Phone.Screen());
             _app.Phone.Command("tap " + text);
-        }
-
-        double Km(string pattern)
-        {
-            var m = System.Text.RegularExpressions.Regex.Match(_app.Phone.Screen(), pattern);
-            return m.Success ? double.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture) : double.NaN;
         }
 
         static T Find<T>(Xamarin.Forms.Element root) where T : Xamarin.Forms.Element =>
