@@ -26,7 +26,6 @@ namespace Lanvatec.AppXam.Aggregators
         private readonly RHttpClient _httpClient;
         private readonly List<RegisterType> _types = new List<RegisterType>();
         private readonly HashSet<RegisterType> _appendLang = new HashSet<RegisterType>();
-        private readonly HashSet<RegisterType> _unrefreshed = new HashSet<RegisterType>();
         private readonly SemaphoreSlim _fetchLock = new SemaphoreSlim(1, 1);
         private Timer _timer;
 
@@ -57,7 +56,6 @@ namespace Lanvatec.AppXam.Aggregators
                 rt.DeserializeType = type ?? rt.DeserializeType ?? typeof(T);
                 _types.Add(rt);
                 if (appendLang) _appendLang.Add(rt);
-                _unrefreshed.Add(rt);
             }
             await RegisterTypeDataFromDbNew(rt);
             return rt;
@@ -135,8 +133,7 @@ namespace Lanvatec.AppXam.Aggregators
             }
         }
 
-        // Unchanged contents are published again only when publishUnchanged is set (an explicit LoadData), or on the
-        // first refresh after their registration: what the database gave then may have come before its map source.
+        // Unchanged contents are published again only when publishUnchanged is set (an explicit LoadData).
         private async Task Fetch(IList<RegisterType> types, bool publishUnchanged)
         {
             if (types.Count == 0) return;
@@ -156,9 +153,7 @@ namespace Lanvatec.AppXam.Aggregators
                         Apply(rt, content);
                         if (rt.CacheToDatabase) await _database.SaveValue(CacheKey(rt), JsonConvert.SerializeObject(content));
                     }
-                    bool first;
-                    lock (_types) first = _unrefreshed.Remove(rt);
-                    if ((changed || publishUnchanged || first) && rt.Data != null) Publish(rt);
+                    if ((changed || publishUnchanged) && rt.Data != null) Publish(rt);
                 }
             }
             catch (Exception ex)

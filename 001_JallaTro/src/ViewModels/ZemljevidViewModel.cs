@@ -1337,6 +1337,10 @@ namespace JallaTro.ViewModels
                 firstLoad = false;
             }
 
+            // Feeds published before the style had loaded found no source: what the aggregator holds is published again.
+            foreach (var type in IoC.Get<DataAggregator>().GetRegisteredTypes().Where(x => x.Data != null).Select(x => x.Type).Distinct())
+                _eventAggregator.PublishOnBackgroundThread(Activator.CreateInstance(typeof(LoadData<>).MakeGenericType(type)));
+
             var errorPrefix = "Failed setting FCD color values - ";
             var style = MapView.MapStyle;
             if (style != null)
