@@ -137,7 +137,7 @@ namespace JallaTro.Tests
             Assert.DoesNotContain("Počivališče Lopata", Screen());
 
             Assert.Contains("potovalnicasi-2", Cmd("map tap 13.7301 45.5481"));
-            Assert.True(P.WaitFor("70 min (+10 min)"));
+            Assert.True(P.WaitFor("70 min (+10 min) +10 min"), Screen());
             Cmd("back");
         }
 
