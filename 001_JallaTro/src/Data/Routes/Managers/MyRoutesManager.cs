@@ -161,9 +161,8 @@ namespace JallaTro.Data.Routes.Managers
         /// </summary>
         public async Task<List<UserRouteLegacy>> GetAll(bool refresh = false)
         {
-            // The list is read without forcing a refresh; the refresh argument of this method does
-            // not reach the list call.
-            var routeList = await GetList();
+            // The refresh argument of this method is passed on to the list call.
+            var routeList = await GetList(refresh);
 
             // Get from local storage only
 
@@ -211,8 +210,8 @@ namespace JallaTro.Data.Routes.Managers
             
             await Task.WhenAll(routeGetTasksSave);
 
-            // If a server fetch returned null, t.Result is null here and reading its Id throws.
-            foreach (var t in routeGetTasksSave)
+            // A server fetch that returned null is skipped here and left out of the result.
+            foreach (var t in routeGetTasksSave.Where(x => x.Result != null))
             {
                 routeGetTasksSaveFin.Add((DatabaseSave(t.Result)));
 
@@ -226,7 +225,7 @@ namespace JallaTro.Data.Routes.Managers
             await Task.WhenAll(routeGetTasksSaveFin);
             // The result keeps the list order, since each entry is either the stored task or the
             // server task that replaced it.
-            return routeGetTasksFin.Select(x => x.Result).ToList();
+            return routeGetTasksFin.Select(x => x.Result).Where(x => x != null).ToList();
         }
 
         /// <summary>
@@ -418,9 +417,17 @@ namespace JallaTro.Data.Routes.Managers
             {
                 // Each new or changed route is fetched one at a time and kept at the server's
                 // order.
-                var srvCurrent = await ServerGet(item.EntityId);
-                var routeData = await GetRouteData(srvCurrent, nameId, item.Order);
-                await _database.SaveRouteAsync(routeData);
+                try
+                {
+                    var srvCurrent = await ServerGet(item.EntityId);
+                    if (srvCurrent == null) continue;
+                    var routeData = await GetRouteData(srvCurrent, nameId, item.Order);
+                    await _database.SaveRouteAsync(routeData);
+                }
+                catch (Exception e)
+                {
+                    logger.Error(e, $"Failed to refresh route {item.EntityId} with exception: {e.Message}");
+                }
             }
 
             // If an item does not exist in the new list, remove it
@@ -604,7 +611,7 @@ namespace JallaTro.Data.Routes.Managers
             catch (Exception e)
             {
                 logger.Error(e, $"Failed to add route to server with exception: {e.Message}");
-                return null;
+                throw;
             }
         }
 
