@@ -29,6 +29,15 @@ namespace JallaTro.DataTemplates
             _resourcesManager = IoC.Get<ResourcesManager>();
         }
 
+        protected override void OnParentSet()
+        {
+            base.OnParentSet();
+            if (Parent == null)
+                refreshTimer.Change(Timeout.Infinite, Timeout.Infinite);
+            else
+                refreshTimer.Change(30000, 30000);
+        }
+
         public bool Refresh(bool isFavourite)
         {
             ImageContainer.BackgroundColor = isFavourite ? _resourcesManager.ColorYellow : Color.Transparent;
