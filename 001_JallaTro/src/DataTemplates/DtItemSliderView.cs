@@ -18,6 +18,7 @@ namespace JallaTro.DataTemplates
 
 		protected override void OnBindingContextChanged()
 		{
+			SliderElem.RemoveBinding(Slider.ValueProperty);
 			base.OnBindingContextChanged();
 
 			// When the Binding Context changes, we subscribe to its property changes.
@@ -40,6 +41,7 @@ namespace JallaTro.DataTemplates
 				// The format is read once here, so a later ValueFormat change takes effect only on
 				// the next context change.
 				SliderLabel.SetBinding(Label.TextProperty, new Binding(nameof(ItemSliderViewModel.SliderValue), stringFormat: x.ValueFormat));
+				if (x.Minimum >= SliderElem.Maximum) SliderElem.Maximum = x.Maximum;
 				SliderElem.Minimum = x.Minimum;
 				SliderElem.Maximum = x.Maximum;
 				// The range is applied before the value is bound, so the value is not clamped
