@@ -51,6 +51,7 @@ namespace JallaTro.DataTemplates
 				else
 				{
 					DtIcon.IsVisible = false;
+					Icon.Source = null;
 					if (!string.IsNullOrWhiteSpace(vm.Icon))
 					{
 						Icon.Source = _imagePathConverter.Convert(vm.Icon, null, null, null) as ImageSource;
