@@ -26,8 +26,8 @@ namespace JallaTro.DataTemplates.RouteBuilder
         {
             base.OnBindingContextChanged();
 
-            // Only a non-editable entry changes the row; nothing here resets an editable one, so a
-            // recycled row that once showed a read-only entry stays read-only.
+            // A non-editable entry makes the row read-only; any other context restores the editable
+            // layout, so a recycled row does not keep a previous entry's state.
             if (BindingContext is RouteBuilderEntry ent && !ent.CanEdit)
             {
                 LocationEntry.IsReadOnly = true;
@@ -35,6 +35,12 @@ namespace JallaTro.DataTemplates.RouteBuilder
                 // Widens the field from the XAML's width - 80 to width - 50, taking over space the
                 // hidden clear button left.
                 RelativeLayout.SetWidthConstraint(LocationInputContainer, Constraint.RelativeToParent(p => p.Width - 50));
+            }
+            else
+            {
+                LocationEntry.IsReadOnly = false;
+                ClearButton.IsVisible = true;
+                RelativeLayout.SetWidthConstraint(LocationInputContainer, Constraint.RelativeToParent(p => p.Width - 80));
             }
         }
     }
