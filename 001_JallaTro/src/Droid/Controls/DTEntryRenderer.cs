@@ -76,6 +76,11 @@ namespace JallaTro.Droid.Controls
         /// </summary>
         public override void Draw(Canvas canvas)
         {
+            if (_outlineProvider == null)
+            {
+                base.Draw(canvas);
+                return;
+            }
             (RectF, float[]) tuple = _outlineProvider.GetOutlineRoundRect(Width, Height);
             RectF bounds = tuple.Item1;
             float[] radii = tuple.Item2;
