@@ -52,7 +52,7 @@ namespace JallaTro.Droid.Controls
 		/// <summary>
 		/// Attach failures are logged and swallowed in the same way.
 		/// </summary>
-		public override void OnAttachedToWindow()
+		protected override void OnAttachedToWindow()
 		{
 			try
 			{
