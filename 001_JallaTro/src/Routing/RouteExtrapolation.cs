@@ -253,6 +253,7 @@ namespace JallaTro.Routing
             routeSnapData = null;
             route = null;
             routeLineStringsMerged = null;
+            MostProbableRouteId = null;
         }
 
         public void Update(ILocationData input)
