@@ -113,12 +113,20 @@ namespace JallaTro.ViewModels.Dashboard
             _resourcesManager.ThemeChanged += OnThemeChanged;
         }
 
+        protected override void OnActivate()
+        {
+            base.OnActivate();
+
+            _resourcesManager.ThemeChanged -= OnThemeChanged;
+            _resourcesManager.ThemeChanged += OnThemeChanged;
+        }
+
         protected override void OnDeactivate(bool close)
         {
             base.OnDeactivate(close);
 
-            // Unsubscribes on every deactivation; the handler is only attached again in
-            // OnInitialize.
+            // Unsubscribes on every deactivation; the handler is attached again in
+            // OnActivate.
             _resourcesManager.ThemeChanged -= OnThemeChanged;
         }
 
