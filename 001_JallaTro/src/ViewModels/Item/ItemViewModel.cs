@@ -495,12 +495,23 @@ namespace JallaTro.ViewModels.Item
             // A due time and period of -1 keep the timer idle until RefreshInterval is set. The
             // callback runs on a thread-pool thread and calls Refresh, which raises change
             // notification for all properties.
-            refreshTimer = new Timer(
+            // The callback holds the item only weakly, so a discarded item can be collected and its
+            // timer is then disposed on the next tick.
+            var owner = new WeakReference<ItemViewModel>(this);
+            Timer timer = null;
+            refreshTimer = timer = new Timer(
                 new TimerCallback((s) =>
                 {
-                    Refresh();
+                    if (owner.TryGetTarget(out ItemViewModel item))
+                    {
+                        item.Refresh();
+                    }
+                    else
+                    {
+                        timer?.Dispose();
+                    }
                 }),
-                this, -1, -1);
+                null, -1, -1);
         }
 
         /// <summary>
