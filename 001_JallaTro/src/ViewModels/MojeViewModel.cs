@@ -89,7 +89,10 @@ namespace JallaTro.ViewModels
             // the flag, so a late load result cannot rebuild the list while the user is tapping an
             // item.
             if (_init)
+            {
+                Execute.OnUIThread(() => IsRefreshing = false);
                 return;
+            }
 
             // fetch content
             List<ContentEntry> res = new List<ContentEntry>();
