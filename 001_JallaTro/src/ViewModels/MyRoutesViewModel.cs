@@ -213,6 +213,11 @@ namespace JallaTro.ViewModels
                     {
                         logger.Info(e, $"{nameof(StartRoute)} cancelled");
                     }
+                    catch (Exception e)
+                    {
+                        logger.Error(e, $"Error in {nameof(StartRoute)}");
+                        _popupService.HideActivityIndicatorPopup();
+                    }
                 }
 
 
@@ -293,7 +298,7 @@ namespace JallaTro.ViewModels
                             routeSnappingTask = Task.Delay(100).ContinueWith(async t =>
                             {
                                 await RefreshRoute();
-                            });
+                            }).Unwrap();
                         }
                     }
                 }
@@ -691,6 +696,7 @@ namespace JallaTro.ViewModels
                     catch (Exception e)
                     {
                         logger.Error(e);
+                        _popupService.HideActivityIndicatorPopup();
                     }
                 })),
                 new DTSwipeItemView
