@@ -629,17 +629,19 @@ namespace JallaTro.ViewModels
             }
             finally
             {
-                // Always re-arms a single shot, so polling continues after errors. Each pass
-                // schedules the next one after RouteStatusUpdateInterval.
-                _routeStatusUpdateTimer.Change(_settings.RouteStatusUpdateInterval, Timeout.Infinite);
+                // Re-arms a single shot while the screen is active, so polling continues after
+                // errors. Each pass schedules the next one after RouteStatusUpdateInterval.
+                if (IsActive)
+                {
+                    _routeStatusUpdateTimer.Change(_settings.RouteStatusUpdateInterval, Timeout.Infinite);
+                }
             }
         }
 
         private DateTimeOffset getCurrentTime()
         {
-            // Throws if RouteStatus is null. UpdateUI can reach this before any status arrives,
-            // and its catch then skips the rest of the UI update.
-            return RouteStatus.LocalTs;
+            // Falls back to the device time until the first status arrives.
+            return RouteStatus != null ? RouteStatus.LocalTs : DateTimeOffset.Now;
         }
 
         private void UpdateUI()
@@ -1036,6 +1038,7 @@ namespace JallaTro.ViewModels
             catch (Exception ex)
             {
                 logger.Error(ex);
+                if (RecalculatingRoute) RecalculatingRoute = false;
             }
             finally
             {
