@@ -278,9 +278,9 @@ namespace JallaTro.ViewModels.Other
             {
                 var entries = _mapEventService.GetEventContentEntries().ToList();
 
-                // With no entries the method returns early, so the list, refresh spinner and
-                // loaded flag all keep their previous state.
-                if (entries?.Any() != true)
+                // An empty result goes through the normal path, so the list is cleared and the
+                // refresh spinner and loaded flag are updated as usual.
+                if (entries == null)
                 {
                     return;
                 }
