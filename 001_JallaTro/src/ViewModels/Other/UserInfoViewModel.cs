@@ -299,7 +299,8 @@ namespace JallaTro.ViewModels.Other
                 var subObjName = prop.Substring(0, prop.IndexOf('.'));
                 // Rebuilds the child as a new JObject and writes it back under the same name, so
                 // the filtered copy replaces the original value.
-                var subObj = JObject.FromObject(obj.Property(subObjName).Value);
+                var subToken = obj.Property(subObjName)?.Value;
+                var subObj = subToken == null || subToken.Type == JTokenType.Null ? null : JObject.FromObject(subToken);
                 var subProp = prop.Substring(subObjName.Length + 1);
 
                 if (subObj != null)
