@@ -656,9 +656,9 @@ namespace JallaTro.ViewModels
             if (UcUserEntityDTO != null)
             {
                 // Time filters are read back from the on-screen items rather than from the DTO, so
-                // items added or deleted here are what get saved. With no filters group, an empty
-                // list is sent.
-                UcUserEntityDTO.DogodkiSplosnoSettings.TimeFilters = filters?.Where(x => x is ItemTimeFilterViewModel).Select(x => (x as ItemTimeFilterViewModel).Parameter).ToList() ?? new List<NotificationTimeDTO>();
+                // items added or deleted here are what get saved. With no filters group, the entity's
+                // own list is kept.
+                UcUserEntityDTO.DogodkiSplosnoSettings.TimeFilters = filters?.Where(x => x is ItemTimeFilterViewModel).Select(x => (x as ItemTimeFilterViewModel).Parameter).ToList() ?? UcUserEntityDTO.DogodkiSplosnoSettings.TimeFilters;
                 HttpResponseMessage response = await IoC.Get<UCDataPersisterService>().Persist(UcUserEntityDTO);
 
                 // A null response is treated as a failure, in the same way as an unsuccessful
