@@ -39,8 +39,8 @@ namespace JallaTro.ViewModels
         bool doubleBackToExitPressedOnce = false;
 
         /// <summary>
-        /// Always returns true unless the route builder answers, so the platform never handles back
-        /// itself; each press undoes one layer, in the order below.
+        /// Returns true unless the route builder answers or a second press exits the app, so the
+        /// platform handles back only then; each press undoes one layer, in the order below.
         /// </summary>
         public bool? OnBackButtonPressed(object sender)
         {
@@ -63,6 +63,10 @@ namespace JallaTro.ViewModels
                                 if (popupVM.ClosesOnBackButton)
                                 {
                                     await _popupService.Pop();
+                                }
+                                else
+                                {
+                                    break;
                                 }
                             }
                         }
@@ -155,7 +159,8 @@ namespace JallaTro.ViewModels
                         }
                         else if (doubleBackToExitPressedOnce)
                         {
-                            System.Diagnostics.Process.GetCurrentProcess()?.CloseMainWindow();
+                            // The platform handles this press, which closes the app.
+                            return false;
                         }
                         else
                         {
