@@ -1215,6 +1215,7 @@ namespace JallaTro.ViewModels
         void RefreshTrackingModeButtonImage()
         {
             NotifyOfPropertyChange(() => TrackingModeButtonImage);
+            NotifyOfPropertyChange(() => TrackingModeButtonImageDark);
         }
 
         bool IsFacingNorth(double? rotation = null)
