@@ -1302,7 +1302,7 @@ namespace JallaTro.ViewModels
 		{
 			Execute.OnUIThread(delegate
 			{
-				_wrapperView.SetReportEventOverlayVisibility(visible);
+				_wrapperView.SetNaDogodkuOverlayVisibility(visible, navigationItem != null);
 				NaDogodkuOverlayOpen = visible;
 			});
 		}
