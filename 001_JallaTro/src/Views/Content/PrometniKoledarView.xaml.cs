@@ -70,18 +70,19 @@ namespace JallaTro.Views.Content
 							// are inserted ahead of the data so the list stays in date order.
 							addedMonths = vm.Cache.GetRange(startIndex, endIndex - startIndex);
 						}
-						else if (now - lastMonth < TimeSpan.Zero)
+						else if (now - lastMonth > TimeSpan.Zero)
 						{
 							{
-								var startIndex = vm.Cache.FindIndex(x => x.Month == firstMonth.Month && x.Year == firstMonth.Year);
+								var startIndex = vm.Cache.FindIndex(x => x.Month == lastMonth.Month && x.Year == lastMonth.Year) + 1;
 								var endIndex = vm.Cache.FindIndex(x => x.Month == now.Month && x.Year == now.Year);
-								addedMonths = vm.Cache.GetRange(startIndex, endIndex);
+								addedMonths = vm.Cache.GetRange(startIndex, endIndex - startIndex + 1);
 							}
 						}
 
-						// Insert(0) puts each item at the front, so the range is reversed first to
-						// keep ascending order.
-						addedMonths.Reverse();
+						// Earlier months are inserted at the front, so that range is reversed first to
+						// keep ascending order; later months are appended in order.
+						if (now - firstMonth < TimeSpan.Zero)
+							addedMonths.Reverse();
 						foreach (var p in addedMonths)
 						{
 							// Every inserted month is padded to six weeks, so each month keeps the
@@ -89,7 +90,7 @@ namespace JallaTro.Views.Content
 							while (p.Weeks.Count < 6)
 								p.Weeks.Add(new CalendarWeek(CalendarDay.Empty));
 
-							vm.Data.Insert(0, p);
+							vm.Data.Insert(now - firstMonth < TimeSpan.Zero ? 0 : vm.Data.Count, p);
 						}
 
 
