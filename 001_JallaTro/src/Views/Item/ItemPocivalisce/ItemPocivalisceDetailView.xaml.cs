@@ -24,7 +24,7 @@ namespace JallaTro.Views.Item.ItemPocivalisce
             {
                 // Height follows the two-column grid: rows are the item count halved and rounded
                 // up, so 5 images give 3 rows and 126 units.
-                var count = Math.Ceiling((double)ImagesCollection.ItemsSource.Cast<object>().Count() / 2);
+                var count = Math.Ceiling((double)(ImagesCollection.ItemsSource?.Cast<object>().Count() ?? 0) / 2);
                 // 42 per row assumes each cell's 32-unit image plus 5 padding on top and bottom.
                 ImagesCollection.HeightRequest = 42 * count;
             }
