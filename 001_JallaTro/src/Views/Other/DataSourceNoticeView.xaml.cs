@@ -20,6 +20,7 @@ namespace JallaTro.Views.Other
             {
                 // Hidden only when both icon and text are blank; a link alone does not keep the
                 // notice shown.
+                IsVisible = true;
                 if (string.IsNullOrWhiteSpace(vm.SourceNoticeIcon)
                     && string.IsNullOrWhiteSpace(vm.SourceNoticeText))
                 {
