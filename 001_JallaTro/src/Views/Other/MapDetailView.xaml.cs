@@ -63,7 +63,7 @@ namespace JallaTro.Views.Other
             var vm = BindingContext as MapDetailViewModel;
             // FocusedPosition is two-way bound to the CarouselView Position, so swiping raises
             // this and moves the filled dot.
-            if (e.PropertyName == "FocusedPosition")
+            if (vm != null && ReferenceEquals(sender, vm) && e.PropertyName == "FocusedPosition")
             {
                 UpdatePageIndicators(vm.Parameter.Count, vm.FocusedPosition);
             }
