@@ -12,9 +12,21 @@ namespace JallaTro.Views.Other
         public SafeAreaContentView()
         {
             ase = IoC.Get<IPlatformUIElementHelper>();
-            // Each instance subscribes to a static event and never unsubscribes, so panels stay
-            // referenced and keep refreshing.
-            JallaTroForms.ScreenOrientationChange += (s, e) => { RefreshSafeArea(); };
+            // Each instance subscribes to a static event while it has a parent and unsubscribes
+            // when it is removed, so discarded panels stop refreshing.
+        }
+
+        protected override void OnParentSet()
+        {
+            base.OnParentSet();
+            JallaTroForms.ScreenOrientationChange -= OnScreenOrientationChange;
+            if (Parent != null)
+                JallaTroForms.ScreenOrientationChange += OnScreenOrientationChange;
+        }
+
+        private void OnScreenOrientationChange(object sender, ScreenData e)
+        {
+            RefreshSafeArea();
         }
 
         /// <summary>
