@@ -296,7 +296,7 @@ namespace JallaTro.Views.Other {
 				// it.
 				this.CloseProgressRing.IsVisible = VisibleDuration > 0;
 			} else if (e.PropertyName.Equals("HeaderPadding")) {
-				this.GridContainer.Padding = new Thickness(0, HeaderPadding.Top, 0, 0);
+				this.GridContainer.Padding = new Thickness(BodyPadding.Left, HeaderPadding.Top, BodyPadding.Right, 0);
 				// The close button keeps 10 more than the right header padding, and its column
 				// widens by the same padding. For Right 8 the margin is 18 and the column 60; zero
 				// or negative padding leaves the column at 52.
@@ -311,7 +311,7 @@ namespace JallaTro.Views.Other {
 				// that inset so the body still spans the full width. The body's own padding then
 				// insets its content. For Left 10 the grid pads 10, the body margin is -10 and the
 				// content sits 10 in.
-				this.GridContainer.Padding = new Thickness(BodyPadding.Left, 0, BodyPadding.Right, 0);
+				this.GridContainer.Padding = new Thickness(BodyPadding.Left, HeaderPadding.Top, BodyPadding.Right, 0);
 				this.BodyContainer.Margin = new Thickness(-BodyPadding.Left, 0, -BodyPadding.Right, 0);
 				this.BodyContainer.Padding = BodyPadding;
 			}
