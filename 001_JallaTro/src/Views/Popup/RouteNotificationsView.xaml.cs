@@ -60,7 +60,7 @@ namespace JallaTro.Views.Popup
                     int col = i % 3;
                     int row = i / 3;
 
-                    if (TimeOfDayGrid.ColumnDefinitions.Count < col)
+                    if (TimeOfDayGrid.ColumnDefinitions.Count <= col)
                     {
                         TimeOfDayGrid.ColumnDefinitions.Add(new ColumnDefinition
                         {
@@ -68,7 +68,7 @@ namespace JallaTro.Views.Popup
                         });
                     }
 
-                    if (TimeOfDayGrid.RowDefinitions.Count < col)
+                    if (TimeOfDayGrid.RowDefinitions.Count <= row)
                     {
                         TimeOfDayGrid.RowDefinitions.Add(new RowDefinition
                         {
