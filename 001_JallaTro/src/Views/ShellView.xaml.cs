@@ -14,7 +14,7 @@ using Xamarin.Forms.Xaml;
 namespace JallaTro.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class ShellView : NavigationPage, IHandleWithTask<MessageActivateMapButton>, IHandle, IHandleWithTask<JallaTro.Audio.Status>
+    public partial class ShellView : NavigationPage, IHandleWithTask<MessageActivateMapButton>, IHandle, IHandleWithTask<JallaTro.Audio.Status>, IHandleWithTask<MessageCheck>
     {
         private readonly IEventAggregator _eventAggregator;
         /// <summary>
