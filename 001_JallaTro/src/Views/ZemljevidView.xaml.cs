@@ -53,7 +53,7 @@ namespace JallaTro.Views
 
 			// The callback reads _mapView and compassButton when it fires, so it relies on
 			// OnBindingContextChanged having created them before the timer is first armed.
-			compassButtonHideTimer = new Timer(async s => { await _mapView.Controls.HideControl(compassButton, 1000); });
+			compassButtonHideTimer = new Timer(s => Execute.OnUIThread(async () => { await _mapView.Controls.HideControl(compassButton, 1000); }));
 		}
 
 		/// <summary>
@@ -167,7 +167,7 @@ namespace JallaTro.Views
 						}
 						else
 						{
-							// Hiding is delayed 2.5 s and runs on a timer thread; showing the
+							// Hiding is delayed 2.5 s by a timer and runs on the UI thread; showing the
 							// button again within that window cancels it, so a brief toggle
 							// doesn't flicker the button.
 							compassButtonHideTimer.Change(2500, Timeout.Infinite);
@@ -212,6 +212,7 @@ namespace JallaTro.Views
 		{
 			Execute.OnUIThread(async () =>
 			{
+				if (warningButton == null || _mapView == null) return;
 				// The warning shows if either location has gone stale or the internet is down.
 				var visibility = !msg.RecentlyGotLocation || !msg.InternetConnected;
 				var info = GetWarningString(msg);
@@ -238,6 +239,7 @@ namespace JallaTro.Views
 		{
 			Execute.OnUIThread(() =>
 			{
+				if (stopAudioButton == null || _mapView == null) return;
 				if (message.PlayerStatus == AudioStatus.Idle)
 				{
 					//hiding the map view audio visualization when audio is done
@@ -260,9 +262,9 @@ namespace JallaTro.Views
 			{
 				//draw on map
 				var eventsCollection = new FeatureCollection<object, object>();
-				// FindIndex returns -1 when no route matches SelectedRoute; routes[selectedIndex]
-				// below then throws, and ShowRoutes receives -1.
-				var selectedIndex = routes.ToList().FindIndex(r => r.Id.Equals(msg.SelectedRoute));
+				// When no route matches SelectedRoute, the first route is selected, as when none is
+				// given.
+				var selectedIndex = Math.Max(0, routes.ToList().FindIndex(r => r.Id.Equals(msg.SelectedRoute)));
 
 				if (msg.HighlightEvents)
 				{
