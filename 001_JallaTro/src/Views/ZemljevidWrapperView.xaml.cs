@@ -1204,8 +1204,13 @@ namespace JallaTro.Views
                         _routeBuilderView = null;
                         return;
                     }
-                    else
+                    else if (vm.RouteBuilder != null)
                     {
+                        if (_routeBuilderView != null && ViewContainer.Children.Contains(_routeBuilderView))
+                        {
+                            ViewContainer.Children.Remove(_routeBuilderView);
+                        }
+
                         var item = new RouteBuilderMapOverlayView()
                         {
                             VerticalOptions = LayoutOptions.Start,
