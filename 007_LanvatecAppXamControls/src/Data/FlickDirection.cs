@@ -16,11 +16,6 @@ namespace Lanvatec.AppXam.Controls.Data
         /// <summary>
         /// The UI should Shrink.
         /// </summary>
-        Shrink,
-        /// <summary>
-        /// Names by gesture, as the transform actions report them: FlickDown extends, FlickUp shrinks.
-        /// </summary>
-        FlickUp = Shrink,
-        FlickDown = Extend
+        Shrink
     }
 }

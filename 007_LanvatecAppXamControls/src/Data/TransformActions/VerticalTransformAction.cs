@@ -161,11 +161,11 @@ namespace Lanvatec.AppXam.Controls.Data.TransformActions
                         {
                             // Flick direction means "extend" or "shrink" relative to the anchor.
                             // Dragging down opens a top-anchored panel, while for a
-                            // bottom-anchored one the same gesture is reported as FlickUp.
-                            flickDirection = yDistance > 0 ? FlickDirection.FlickDown : FlickDirection.FlickUp;
+                            // bottom-anchored one the same gesture is reported as Shrink.
+                            flickDirection = yDistance > 0 ? FlickDirection.Extend : FlickDirection.Shrink;
                         } else if (_view.Orientation == ExtendableViewOrientation.BottomToTop)
                         {
-                            flickDirection = yDistance > 0 ? FlickDirection.FlickUp : FlickDirection.FlickDown;
+                            flickDirection = yDistance > 0 ? FlickDirection.Shrink : FlickDirection.Extend;
                         }
                     }
                 }
