@@ -32,7 +32,8 @@ namespace Lanvatec.AppXam.Controls
                         
         public static readonly BindableProperty AnchorsProperty =
             BindableProperty.Create(nameof(Anchors), typeof(List<double>), 
-                        typeof(FormsVerticalSlideView), new List<double>(), BindingMode.TwoWay);
+                        typeof(FormsVerticalSlideView), null, BindingMode.TwoWay,
+                        defaultValueCreator: b => new List<double>());
 
         public static readonly BindableProperty MinSizeProperty =
             BindableProperty.Create(nameof(MinSize), typeof(double),
@@ -271,7 +272,7 @@ namespace Lanvatec.AppXam.Controls
             }
             else
             {
-                await OpenToAnchor(openingAnchor - 1);
+                await OpenToAnchor(Anchors.IndexOf(anchors[openingAnchor]));
             }
         }
 
