@@ -236,12 +236,13 @@ namespace Lanvatec.AppXam.Data
                 {
                     // The cleanup needs the table to exist. Reading the property here also assigns
                     // the task, so this await never sees null.
+                    var db = database;
                     await createTableTaskDogodekServiceAreaCache;
 
                     // clean-up of records older than 7 days
                     var timeFilter = DateTime.UtcNow.Subtract(TimeSpan.FromDays(7d));
 
-                    database.GetConnection()
+                    db.GetConnection()
                         .CreateCommand("DELETE FROM DogodekServiceAreaCache WHERE Timestamp < ?", timeFilter)
                         .ExecuteNonQuery();
                 }
@@ -273,12 +274,13 @@ namespace Lanvatec.AppXam.Data
 
                 try
                 {
+                    var db = database;
                     await createTableTaskDogodekServiceAreaCache;
 
                     // clean-up of records older than 7 days
                     var timeFilter = DateTime.UtcNow.Subtract(TimeSpan.FromDays(7d));
 
-                    database.GetConnection()
+                    db.GetConnection()
                         .CreateCommand("DELETE FROM DogodekServiceAreaCache WHERE Timestamp < ?", timeFilter)
                         .ExecuteNonQuery();
                 }
@@ -290,10 +292,11 @@ namespace Lanvatec.AppXam.Data
 
             try
             {
+                var db = database;
                 await createTableTaskDogodekServiceAreaCache;
 
                 // Looks up by primary key and yields null when no entry matches.
-                return await database.FindAsync<DogodekServiceAreaCache>(key);
+                return await db.FindAsync<DogodekServiceAreaCache>(key);
             }
             catch (Exception exc)
             {
