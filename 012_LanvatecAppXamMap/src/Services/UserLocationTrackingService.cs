@@ -208,7 +208,7 @@ namespace Lanvatec.AppXam.Map.Services
                     RMapPanPosition position = null;
                     RMapPanPositionOptions panOpts = null;
 
-                    if (!zoom.HasValue)
+                    if (!zoom.HasValue && (mode == RMapUserTrackingMode.Follow2D || mode == RMapUserTrackingMode.Follow3D))
                     {
                         zoom = GetZoom(location.Coordinates.Speed.Value);
                     }
