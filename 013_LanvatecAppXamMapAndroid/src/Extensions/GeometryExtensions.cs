@@ -29,10 +29,10 @@ namespace Lanvatec.AppXam.Map.Android.Extensions
         {
             return LineString.FromLngLats(ls.coordinates.Select(c =>
             {
-                // First and Last are used instead of indices, so a position with a third value
-                // such as altitude still yields longitude and latitude, but a one-value position
-                // would repeat that value.
-                return Point.FromLngLat(c.First(), c.Last());
+                // The first value and the last of the first two are used instead of indices, so a
+                // position with a third value such as altitude still yields longitude and latitude,
+                // but a one-value position would repeat that value.
+                return Point.FromLngLat(c.First(), c.Take(2).Last());
             }).ToList());
         }
 
@@ -42,7 +42,7 @@ namespace Lanvatec.AppXam.Map.Android.Extensions
             {
                 return LineString.FromLngLats(ls.Select(c =>
                 {
-                    return Point.FromLngLat(c.First(), c.Last());
+                    return Point.FromLngLat(c.First(), c.Take(2).Last());
                 }).ToList());
             }).ToList());
         }
