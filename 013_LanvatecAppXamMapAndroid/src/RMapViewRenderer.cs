@@ -36,6 +36,7 @@ namespace Lanvatec.AppXam.Map.Android
         private MapboxMap _map;
         private IList<string> _clusterCircleIds = new List<string>();
         private Timer handleCameraMoveTimer;
+        private string _currentStyleUrl;
         private IRMapViewSharedHandler RMapHandler => Element;
         /// <summary>
         /// The -1 starting values make the first camera event report a move, rotation and tilt,
@@ -165,7 +166,7 @@ namespace Lanvatec.AppXam.Map.Android
         {
             try
             {
-                string currentStyleUrl = Element.Options.StyleUrl;
+                string currentStyleUrl = _currentStyleUrl ?? Element.Options.StyleUrl;
 
                 // Only a remote style falls back to the bundled asset copy. If the asset style
                 // also fails, only a warning is logged, so failures cannot loop.
@@ -281,7 +282,7 @@ namespace Lanvatec.AppXam.Map.Android
             // Detect move threshold
             if (Math.Abs(newLng - lastLng) >= 0.00005 || Math.Abs(newLat - lastLat) >= 0.00005)
             {
-                RMapHandler.HandleMove(new RMapLngLat(newLat, newLat));
+                RMapHandler.HandleMove(new RMapLngLat(newLng, newLat));
                 lastLng = newLng;
                 lastLat = newLat;
             }
@@ -328,7 +329,18 @@ namespace Lanvatec.AppXam.Map.Android
 
         private void SetStyle(string url)
         {
+            _currentStyleUrl = url;
             _map.SetStyle(url, this);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                XPlatformApp.Current.RequestedThemeChanged -= RequestedThemeChanged;
+            }
+
+            base.Dispose(disposing);
         }
 
         private void RefreshThemeLayers()
