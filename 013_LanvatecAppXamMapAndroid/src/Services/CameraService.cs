@@ -59,10 +59,10 @@ namespace Lanvatec.AppXam.Map.Android.Services
                     (pos.X, pos.Y) = Core.GisHelper.Convert2Epsg4326(pos.X.Value, pos.Y.Value);
                     opts.Projection = "EPSG:4326";
                 }
-                // X is longitude but is checked against ±90, so longitudes beyond 90 degrees east
-                // or west are rejected here and the call returns without moving.
+                // X is longitude and is checked against ±180; out-of-range positions are rejected
+                // here and the call returns without moving.
                 if (pos.Y < -90 || pos.Y > 90 || 
-                    pos.X < -90 || pos.X > 90)
+                    pos.X < -180 || pos.X > 180)
                 {
                     logger.Warn("Lat/Lon out of bounds - Y={0} X={1}", pos.Y, pos.X);
                     return;
