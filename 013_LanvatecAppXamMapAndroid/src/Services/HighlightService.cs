@@ -123,10 +123,10 @@ namespace Lanvatec.AppXam.Map.Android.Services
             var ftColl = new List<Feature>();
             for (var i = 0; i < multiLineString.coordinates.Count(); i++)
             {
-                // Each position is read as longitude first and latitude last, whatever its length.
+                // Each position is read as longitude first and latitude second, whatever its length.
                 var feature = Feature.FromGeometry(Com.Mapbox.Geojson.LineString.FromLngLats(
                     multiLineString.coordinates.ElementAt(i).Select(c =>
-                        Com.Mapbox.Geojson.Point.FromLngLat(c.First(), c.Last())).ToList()));
+                        Com.Mapbox.Geojson.Point.FromLngLat(c.First(), c.ElementAt(1))).ToList()));
                 feature.AddStringProperty(Key_LineColor, colors[i%colors.Count]);
                 feature.AddNumberProperty(Key_LineOpacity, new Java.Lang.Float(opts.Opacity));
                 feature.AddNumberProperty(Key_LineWidth, new Java.Lang.Float(opts.Width));
