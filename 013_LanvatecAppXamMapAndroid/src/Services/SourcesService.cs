@@ -58,9 +58,9 @@ namespace Lanvatec.AppXam.Map.Android.Services
                 }
                 else
                 {
-                    // This throws inside the UI thread callback, so the caller of SetSourceData
-                    // never sees it.
-                    throw new Exception($"Cannot find source with ID '{sourceId}'.");
+                    // This runs inside the UI thread callback, so the caller of SetSourceData
+                    // never sees it; it is logged instead.
+                    NLog.LogManager.GetCurrentClassLogger().Error($"Cannot find source with ID '{sourceId}'.");
                 }
             });
         }
