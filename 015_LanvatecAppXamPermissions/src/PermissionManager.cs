@@ -99,6 +99,7 @@ namespace Lanvatec.AppXam.Permissions
                         {
                             var location = await Permissions.RequestAsync<Permissions.LocationAlways>();
                             result?.Invoke(location.ToBool());
+                            return;
                         }
                     }
                     else if (status == PermissionStatus.Unknown)
@@ -107,6 +108,7 @@ namespace Lanvatec.AppXam.Permissions
                         // platform.
                         var location = await Permissions.RequestAsync<Permissions.LocationAlways>();
                         result?.Invoke(location.ToBool());
+                        return;
                     }
                     
                     result?.Invoke(status.ToBool());
@@ -141,12 +143,14 @@ namespace Lanvatec.AppXam.Permissions
                         {
                             var location = await Permissions.RequestAsync<Permissions.LocationWhenInUse>();
                             result?.Invoke(location.ToBool());
+                            return;
                         }
                     }
                     else if (status == PermissionStatus.Unknown)
                     {
                         var location = await Permissions.RequestAsync<Permissions.LocationWhenInUse>();
                         result?.Invoke(location.ToBool());
+                        return;
                     }
 
                     result?.Invoke(status.ToBool());
