@@ -62,6 +62,8 @@ namespace Lanvatec.Owin.Common.GeoJSON
         {
             List<Type> geometries = new List<Type>();
             geometries.Add(typeof(LineString));
+            geometries.Add(typeof(MultiLineString));
+            geometries.Add(typeof(MultiPoint));
             geometries.Add(typeof(MultiPolygon));
             geometries.Add(typeof(Point));
             geometries.Add(typeof(Polygon));
@@ -89,7 +91,7 @@ namespace Lanvatec.Owin.Common.GeoJSON
                 var jsonObj = JToken.Load(reader);
                 // Comparison is case-insensitive: "POINT" and "point" both resolve to Point.
                 var typePropVal = ((string)jsonObj["type"]).ToLower();
-                // A missing type, a null type, or a type not in the cache (such as MultiPoint)
+                // A missing type, a null type, or a type not in the cache
                 // throws here and yields a null geometry.
                 retVal = jsonObj.ToObject(geometryCache[typePropVal]);
             }

@@ -35,8 +35,7 @@ namespace JallaTro.Tests
             var line = Assert.IsType<LineString>(fc.features[1].geometry);
             Assert.Equal(new[] { 3.5, 4.5 }, line.coordinates.Last());
 
-            // Geometry kinds the reader does not know become null; the feature itself is kept.
-            Assert.Null(fc.features[2].geometry);
+            Assert.IsType<MultiPoint>(fc.features[2].geometry);
             Assert.NotNull(fc.features[2].properties);
         }
     }
