@@ -68,7 +68,7 @@ namespace Lanvatec.Owin.Common.GeoJSON.Geometry
             // this call.  The magic here is in the serializer settings, or better, the bindertype used within the settings
             var jss = JsonSerializer.Create(Feature.JsonSerializerSettings);
 
-            var feature = jdata.ToObject<T>(jss);
+            var feature = geomProp != null ? geomProp.ToObject<T>(jss) : default(T);
 
             return feature;
         }
