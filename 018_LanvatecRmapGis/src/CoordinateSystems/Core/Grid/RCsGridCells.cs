@@ -79,8 +79,8 @@ namespace Lanvatec.Rmap.Gis.CoordinateSystems.Core.Grid {
 					cell.y = prevCell.y;
 				}
 			} else {
-				if (prevCell.x == upperLeftCell.x) {
-					cell.x = lowerRightCell.x;
+				if (prevCell.x == lowerRightCell.x) {
+					cell.x = upperLeftCell.x;
 					cell.y = prevCell.y + yAxisOrientation;
 				} else {
 					cell.x = prevCell.x + xAxisOrientation;
