@@ -49,9 +49,8 @@ namespace Lanvatec.Rmap.Gis.CoordinateSystems.Core.Projection
 		{
 			// latitudeOfOrigin is already in radians here, converted in the base constructor.
 			clo = Math.Cos(latitudeOfOrigin);
-			// The radius takes its ellipsoid term from the sine of the central meridian, not of a
-			// latitude.
-			double testval = Math.Sin(centralMeridian);
+			// The radius takes its ellipsoid term from the sine of the latitude of origin.
+			double testval = Math.Sin(latitudeOfOrigin);
 			double testdet = 1 - ellipsoid.eccentricitySquared * testval * testval;
 			double testrad = (ellipsoid.semiMajorAxis * ellipsoid.semiMajorAxis) / (linearUnits.conversionFactor * linearUnits.conversionFactor);
 			// r is in projection linear units; the semi-major axis is divided by the unit
