@@ -61,17 +61,16 @@ namespace Lanvatec.Rmap.Gis.CoordinateSystems.Core.Projection
 			minMaxLonLat.upperLeft.y = 85.0 * RProjection.degrees.conversionFactor;
 			minMaxLonLat.lowerRight.y = -85.0 * RProjection.degrees.conversionFactor;
 			// With scale factor 1, ak0 is the semi-major axis in linear units; any other value
-			// ignores scaleFactor and uses the latitude of origin instead.
+			// applies scaleFactor together with the latitude of origin.
 			if (scaleFactor == 1)
 			{
 				ak0 = ellipsoid.semiMajorAxis * scaleFactor / linearUnits.conversionFactor;
 			}
 			else
 			{
-				// latitudeOfOrigin is already in radians, so this second multiplication by the
-				// degree factor shrinks it again.
-				double ts = Math.Abs(latitudeOfOrigin * RProjection.degrees.conversionFactor);
-				ak0 = (ellipsoid.semiMajorAxis / linearUnits.conversionFactor) * msfn(Math.Sin(ts), Math.Cos(ts));
+				// latitudeOfOrigin is already in radians, so it is used as is.
+				double ts = Math.Abs(latitudeOfOrigin);
+				ak0 = (ellipsoid.semiMajorAxis * scaleFactor / linearUnits.conversionFactor) * msfn(Math.Sin(ts), Math.Cos(ts));
 			}
 		}
 
