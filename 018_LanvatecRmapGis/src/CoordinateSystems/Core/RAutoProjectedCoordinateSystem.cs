@@ -41,17 +41,22 @@ namespace Lanvatec.Rmap.Gis.CoordinateSystems.Core
                 return false;
             }
 
-            // Beyond base identity, the hashes must match, and the hash includes the projection
-            // center.
-            return GetHashCode() == ((RCoordinateSystem)otherCs).GetHashCode();
+            // Beyond base identity, the projection centers must match exactly.
+            RAutoProjectedCoordinateSystem other = otherCs as RAutoProjectedCoordinateSystem;
+            if (other == null)
+            {
+                return false;
+            }
+            RCoordinate c = projection.getProjectionCenterLonLat();
+            RCoordinate oc = other.projection.getProjectionCenterLonLat();
+            return c.x == oc.x && c.y == oc.y;
         }
 
         public override int GetHashCode()
         {
             long hash = base.GetHashCode();
             RCoordinate c = projection.getProjectionCenterLonLat();
-            // The center is truncated to whole values. Centers of 10.2 and 10.8 hash the same and
-            // therefore compare equal.
+            // The center is truncated to whole values. Centers of 10.2 and 10.8 hash the same.
             hash = 17 * hash + 37 * ((long)c.x);
             hash = 17 * hash + 37 * ((long)c.y);
             return (int)hash;
