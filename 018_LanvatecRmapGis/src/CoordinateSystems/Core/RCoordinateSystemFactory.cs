@@ -193,10 +193,9 @@ namespace Lanvatec.Rmap.Gis.CoordinateSystems.Core
             }
             else if (number == 4267)
             {
-                // Unlike other areas here, this one is built from a positive western x of -52 to
-                // 172.
-                validArea = new REnvelope(new RCoordinate(-52.0, 72.0),
-                        new RCoordinate(172.0, 8.0));
+                // This area covers North America, with x running from -172 to -52.
+                validArea = new REnvelope(new RCoordinate(-172.0, 72.0),
+                        new RCoordinate(-52.0, 8.0));
                 ellipsoid = new REllipsoid(6378206.4, 294.978698213898);
                 // Three translations in meters, no rotation or scale; rotations would be read in
                 // arc-seconds.
