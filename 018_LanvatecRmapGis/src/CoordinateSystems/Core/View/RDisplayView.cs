@@ -88,9 +88,10 @@ namespace Lanvatec.Rmap.Gis.CoordinateSystems.Core.View
 
         public virtual bool zoomToExtent(RMapView mapView, REnvelope extent)
         {
-            // Uses the larger of width and height but divides only by the display width, so a tall
-            // extent fits its height only on a screen at least as high as it is wide.
-            double worldUnitsPerPixelRequired = Math.Max(extent.Width, extent.Height) / (this.displayWidth * Math.Abs(this.conFx));
+            // Takes the larger of the units per pixel needed to fit the width and the height, so the
+            // whole extent fits on the display.
+            double worldUnitsPerPixelRequired = Math.Max(extent.Width / (this.displayWidth * Math.Abs(this.conFx)),
+                extent.Height / (this.displayHeight * Math.Abs(this.conFy)));
             return mapView.setByUnitsPerPixel(extent.Center, worldUnitsPerPixelRequired);
         }
 
