@@ -40,7 +40,7 @@ namespace Lanvatec.Rmap.Gis.Coordinates {
         /// check is made first.
         /// </summary>
         public void Close() {
-            if (!IsClosed && this.Count() > 0) {
+            if (this.Count() > 0 && !IsClosed) {
                 var firstPoint = this[0];
                 _ordinates = _ordinates.Concat(firstPoint.Ordinates).ToArray();
             }
