@@ -111,8 +111,8 @@ namespace Lanvatec.Rmap.Gis.Geometries
 
     public override int CoordinatesCount
     {
-      // This returns 2 even for an empty point.
-      get { return 2; }
+      // An empty point has no coordinates.
+      get { return this.IsEmpty ? 0 : 1; }
     }
 
     #endregion
