@@ -29,46 +29,46 @@ namespace Lanvatec.IO
 
     public override short ReadInt16()
     {
-      byte[] bytes = new byte[2];
-      // The count returned by Read is not checked, so near the end of the stream the missing bytes
-      // stay zero.
-      Read(bytes, 0, 2);
+      byte[] bytes = ReadBytes(2);
+      // ReadBytes reads until it has all the bytes or the stream ends, and a short read ends in
+      // EndOfStreamException.
+      if (bytes.Length < 2) throw new EndOfStreamException();
       // Reversing turns the big-endian bytes into host order; e.g. bytes 01 02 read as 258.
       Array.Reverse(bytes);
       return BitConverter.ToInt16(bytes, 0);
     }
     public override ushort ReadUInt16()
     {
-      byte[] bytes = new byte[2];
-      Read(bytes, 0, 2);
+      byte[] bytes = ReadBytes(2);
+      if (bytes.Length < 2) throw new EndOfStreamException();
       Array.Reverse(bytes);
       return BitConverter.ToUInt16(bytes, 0);
     }
     public override int ReadInt32()
     {
-      byte[] bytes = new byte[4];
-      Read(bytes, 0, 4);
+      byte[] bytes = ReadBytes(4);
+      if (bytes.Length < 4) throw new EndOfStreamException();
       Array.Reverse(bytes);
       return BitConverter.ToInt32(bytes, 0);
     }
     public override uint ReadUInt32()
     {
-      byte[] bytes = new byte[4];
-      Read(bytes, 0, 4);
+      byte[] bytes = ReadBytes(4);
+      if (bytes.Length < 4) throw new EndOfStreamException();
       Array.Reverse(bytes);
       return BitConverter.ToUInt32(bytes, 0);
     }
     public override long ReadInt64()
     {
-      byte[] bytes = new byte[8];
-      Read(bytes, 0, 8);
+      byte[] bytes = ReadBytes(8);
+      if (bytes.Length < 8) throw new EndOfStreamException();
       Array.Reverse(bytes);
       return BitConverter.ToInt64(bytes, 0);
     }
     public override ulong ReadUInt64()
     {
-      byte[] bytes = new byte[8];
-      Read(bytes, 0, 8);
+      byte[] bytes = ReadBytes(8);
+      if (bytes.Length < 8) throw new EndOfStreamException();
       Array.Reverse(bytes);
       return BitConverter.ToUInt64(bytes, 0);
     }
@@ -79,16 +79,16 @@ namespace Lanvatec.IO
     /// </summary>
     public override float ReadSingle()
     {
-      byte[] bytes = new byte[4];
-      Read(bytes, 0, 4);
+      byte[] bytes = ReadBytes(4);
+      if (bytes.Length < 4) throw new EndOfStreamException();
       Array.Reverse(bytes);
       return BitConverter.ToSingle(bytes, 0);
     }
 
     public override double ReadDouble()
     {
-      byte[] bytes = new byte[8];
-      Read(bytes, 0, 8);
+      byte[] bytes = ReadBytes(8);
+      if (bytes.Length < 8) throw new EndOfStreamException();
       Array.Reverse(bytes);
       return BitConverter.ToDouble(bytes, 0);
     }
