@@ -178,9 +178,9 @@ namespace Lanvatec.AppXam.Map.Services
                 var coordinates = new List<List<double>>();
                 foreach (var coordinate in lineString.coordinates)
                 {
-                    // Only the first and last values of each coordinate are used, so a third value
-                    // such as altitude is dropped.
-                    var (lon, lat) = GisHelper.Convert2Epsg4326((coordinate.First(), coordinate.Last()));
+                    // Only the first two values of each coordinate are used, so a third value such
+                    // as altitude is dropped.
+                    var (lon, lat) = GisHelper.Convert2Epsg4326((coordinate.First(), coordinate.ElementAt(1)));
                     coordinates.Add(new List<double> { lon, lat });
                 }
                 return new LineString
