@@ -620,8 +620,8 @@ namespace JallaTro.Host
             var features = (JObject.Parse(JsonConvert.SerializeObject(data))["features"] as JArray)?.OfType<JObject>().ToList() ?? new List<JObject>();
             Execute.OnUIThread(() =>
             {
-                if (!_map.Sources.ContainsKey(sourceId)) throw new Exception($"Cannot find source with ID '{sourceId}'.");
-                _map.Sources[sourceId] = features;
+                if (_map.Sources.ContainsKey(sourceId)) _map.Sources[sourceId] = features;
+                else LogManager.GetCurrentClassLogger().Error($"Cannot find source with ID '{sourceId}'.");
             });
         }
     }
