@@ -53,9 +53,9 @@ namespace JallaTro.Tests
         {
             // Whole months around today, each day's texts naming its date; today is red in the morning.
             var today = DateTime.Today;
-            var first = new DateTime(today.Year, today.Month, 1).AddMonths(-1);
+            var first = new DateTime(today.Year, today.Month, 1).AddMonths(-3);
             var features = new JsonArray();
-            for (var d = first; d < first.AddMonths(3); d = d.AddDays(1))
+            for (var d = first; d < first.AddMonths(5); d = d.AddDays(1))
             {
                 var iso = d.ToString("yyyy-MM-dd'T'00:00:00", CultureInfo.InvariantCulture);
                 features.Add(new JsonObject
@@ -101,6 +101,17 @@ namespace JallaTro.Tests
             _app.Phone.Command("tap PrometniKoledarView_Now");
             Assert.Contains($"prometnikoledarview_month{today.Month} {today.Year}", _app.Phone.Screen());
             Assert.Contains($"am {today:yyyy-MM-dd}", _app.Phone.Screen());
+
+            // A day chosen two months back is kept, and the next visit adds the months up to today to open on it.
+            if (today.Month > 3)
+            {
+                _app.Phone.Command("tap ChevronLeft");
+                _app.Phone.Command("tap ChevronLeft");
+                _app.Phone.Command("tap 1");
+                _app.Home();
+                OpenTile("Content_PrometniKoledar");
+                Assert.True(_app.Phone.WaitFor($"am {today:yyyy-MM-dd}"), _app.Phone.Screen());
+            }
             _app.Home();
         }
 
