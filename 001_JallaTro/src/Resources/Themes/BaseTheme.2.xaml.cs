@@ -1,9 +1,0 @@
-using Xamarin.Forms;
-
-namespace JallaTro.Resources.Themes
-{
-    public partial class BaseTheme : ResourceDictionary
-    {
-
-    }
-}
