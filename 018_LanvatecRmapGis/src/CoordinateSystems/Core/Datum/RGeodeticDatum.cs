@@ -16,7 +16,7 @@ namespace Lanvatec.Rmap.Gis.CoordinateSystems.Core.Datum {
 			// With no shift given, an all-zero shift is used, so needsBursaWolf is false and
 			// positions pass through unchanged.
 			if (toWgs84Parameters == null) {
-				this.toWgs84Parameters = new RToWgs84Parameters(0, 0, 0, 0, 0, 0, 0, RUnit.createAngularUnit(1));
+				this.toWgs84Parameters = new RToWgs84Parameters(0, 0, 0, 0, 0, 0, 0, RUnit.createAngularUnit(RUnit.RADIAN));
 			} else {
 				this.toWgs84Parameters = toWgs84Parameters;
 			}

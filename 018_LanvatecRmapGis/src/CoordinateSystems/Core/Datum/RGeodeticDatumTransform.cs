@@ -3,7 +3,7 @@ using System;
 namespace Lanvatec.Rmap.Gis.CoordinateSystems.Core.Datum {
 	public class RGeodeticDatumTransform {
 		private static readonly RGeodeticDatum wgs84Datum = new RGeodeticDatum(new REllipsoid(6378137.0, 298.257223563), 0.0, null);
-		private static readonly RUnit degrees = RUnit.createAngularUnit(2);
+		private static readonly RUnit degrees = RUnit.createAngularUnit(RUnit.DEGREE);
 
 		private const double AD_C = 1.0026;
 		private const double COS_67P5 = 0.38268343236508977;
