@@ -21,7 +21,7 @@ namespace JallaTro.Abstract
 
         protected override void RefreshSafeArea()
         {
-            var sa = ase.GetSafeArea();
+            var sa = _uiHelper.GetSafeArea();
             ContainerRefresh.Padding = new Thickness(sa.Left, 0, sa.Right, 0);
             // Footer height is the 10-unit base plus the bottom inset, e.g. a 34 inset gives 44,
             // so the last row clears the inset.

@@ -21,7 +21,7 @@ namespace JallaTro.Views
 
         protected override void RefreshSafeArea()
         {
-            var safeArea = ase.GetSafeArea();
+            var safeArea = _uiHelper.GetSafeArea();
             var padding = new Thickness(15 + safeArea.Left, 10, 15 + safeArea.Right, 10);
             AboutHeader.Padding = TrafficMapSourcesHeader.Padding = PPHeader.Padding = padding;
             AboutContainer.Padding = TrafficMapSourcesContainer.Padding = PPContainer.Padding = padding;

@@ -18,7 +18,7 @@ namespace JallaTro.Views
 
         protected override void RefreshSafeArea()
         {
-            var safearea = ase.GetSafeArea();
+            var safearea = _uiHelper.GetSafeArea();
             // Only the side insets are added, e.g. left inset 24 gives 39; top and bottom stay 15.
             ContainerGrid.Padding = new Thickness(safearea.Left + 15, 15, safearea.Right + 15, 15);
         }

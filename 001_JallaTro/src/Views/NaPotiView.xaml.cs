@@ -28,7 +28,7 @@ namespace JallaTro.Views
         /// </summary>
         protected override void RefreshSafeArea()
         {
-            Thickness colorContainerSafeArea = ase.GetSafeArea();
+            Thickness colorContainerSafeArea = _uiHelper.GetSafeArea();
             Thickness colorContainerMargin = new Thickness
             (
                 left: 15, // left

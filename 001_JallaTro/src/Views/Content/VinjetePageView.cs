@@ -13,7 +13,7 @@ namespace JallaTro.Views.Content {
         }
         
         protected override void RefreshSafeArea() {
-            global::Xamarin.Forms.Thickness safeArea = this.ase.GetSafeArea();
+            global::Xamarin.Forms.Thickness safeArea = this._uiHelper.GetSafeArea();
             // Horizontal padding is 15 plus the safe-area inset; vertical stays 15. Example: left
             // inset 44 gives left padding 59.
             this.Container.Padding = new global::Xamarin.Forms.Thickness((15 + safeArea.Left), 15, (15 + safeArea.Right), 15);

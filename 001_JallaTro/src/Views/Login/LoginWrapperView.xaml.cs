@@ -45,7 +45,7 @@ namespace JallaTro.Views.Login
 
 		protected override void RefreshSafeArea()
 		{
-			var safeArea = ase.GetSafeArea();
+			var safeArea = _uiHelper.GetSafeArea();
 			// The bottom inset is left at 0, so only the left, top and right edges are padded.
 			Padding = new Thickness(safeArea.Left, safeArea.Top, safeArea.Right, 0);
 		}

@@ -7,11 +7,11 @@ namespace JallaTro.Views.Other
 {
     public abstract class SafeAreaContentView : ContentView
     {
-        protected readonly IPlatformUIElementHelper ase;
+        protected readonly IPlatformUIElementHelper _uiHelper;
 
         public SafeAreaContentView()
         {
-            ase = IoC.Get<IPlatformUIElementHelper>();
+            _uiHelper = IoC.Get<IPlatformUIElementHelper>();
             // Each instance subscribes to a static event while it has a parent and unsubscribes
             // when it is removed, so discarded panels stop refreshing.
         }
