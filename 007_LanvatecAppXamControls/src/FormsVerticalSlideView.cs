@@ -235,14 +235,14 @@ namespace Lanvatec.AppXam.Controls
             anchors.Insert(0, MinSize);
             anchors.Add(MaxSize);
 
-            double? topc = null, dit = null;
+            double? lowerAnchor = null, upperAnchor = null;
 
             for (int i = 0; i < anchors.Count - 1; i++) 
             {
                 if (anchors[i] <= y && y <= anchors[i + 1])
                 {
-                    topc = anchors[i];
-                    dit = anchors[i + 1];
+                    lowerAnchor = anchors[i];
+                    upperAnchor = anchors[i + 1];
 
                     break;
                 }
@@ -250,17 +250,17 @@ namespace Lanvatec.AppXam.Controls
 
             // An extent outside MinSize..MaxSize matches no pair, and the sheet is left where it
             // is.
-            if (!topc.HasValue || !dit.HasValue) return;
+            if (!lowerAnchor.HasValue || !upperAnchor.HasValue) return;
 
-            var bottomDelta = dit - y;
-            var topDelta = y - topc;
+            var bottomDelta = upperAnchor - y;
+            var topDelta = y - lowerAnchor;
 
             // Snaps to the nearer stop, and a tie goes to the upper one. With MinSize 100, anchors
             // [250], MaxSize 400 and extent 200, the distances 100 and 50 pick 250 at index 1.
             // IndexOf returns the first equal value, so an anchor equal to MinSize counts as
             // closing.
             var openingAnchor = anchors
-                .IndexOf(topDelta < bottomDelta ? topc.Value : dit.Value);
+                .IndexOf(topDelta < bottomDelta ? lowerAnchor.Value : upperAnchor.Value);
 
             if (openingAnchor == 0)
             {
