@@ -81,7 +81,7 @@ namespace JallaTro.ViewModels
         private readonly MapEventService _mapEventService;
 
         private readonly Timer _isRefreshingTimer;
-        private readonly Timer _serveTimer;
+        private readonly Timer _modeTimer;
         private readonly Timer _mapEventsTimer;
 
         private CancellationTokenSource startRouteCts;
@@ -362,7 +362,7 @@ namespace JallaTro.ViewModels
             _zemljevid = zemljevid;
             _mapEventService = mapEventService;
             RouteSnapping.SnapHistoryTimeLength = _settings.RouteRecalculationTimeThreshold;
-            _serveTimer = new Timer(OnTimer, null, Timeout.Infinite, Timeout.Infinite);
+            _modeTimer = new Timer(OnTimer, null, Timeout.Infinite, Timeout.Infinite);
             _mapEventsTimer = new Timer(SetEvents, null, Timeout.Infinite, Timeout.Infinite);
 
             _isRefreshingTimer = new Timer(OnIsRefreshingTimer, null, Timeout.Infinite, Timeout.Infinite);
@@ -1293,20 +1293,20 @@ namespace JallaTro.ViewModels
                             // The remaining distance is the route length minus the chainage of the
                             // last snap, both in metres. For example, a 42,300 m route snapped at
                             // 12,000 m shows "30.3 km".
-                            var d1 = Route?.Routing != null ? string.Format("{0:N1} km", (Route.Routing.RouteLength - RouteSnapping.LastSnapRouteStacionaza) / 1000.00) : "...";
+                            var remainingDistance = Route?.Routing != null ? string.Format("{0:N1} km", (Route.Routing.RouteLength - RouteSnapping.LastSnapRouteStacionaza) / 1000.00) : "...";
                             // The arrival time is the local time now plus the remaining travel
                             // time. It is left out while the road is closed.
-                            var d2 = Route?.Events?.Any(x => x.Data.RoadClosed) == true ? "" : lastMode4TimeSpan.HasValue ? string.Format(LocalizationManager.Localize("NaPotiView_ArrivalTime"), DateTimeOffset.Now + lastMode4TimeSpan.Value) : "";
+                            var arrivalTime = Route?.Events?.Any(x => x.Data.RoadClosed) == true ? "" : lastMode4TimeSpan.HasValue ? string.Format(LocalizationManager.Localize("NaPotiView_ArrivalTime"), DateTimeOffset.Now + lastMode4TimeSpan.Value) : "";
 
-                            if (string.IsNullOrWhiteSpace(d2))
+                            if (string.IsNullOrWhiteSpace(arrivalTime))
                             {
-                                Distance = d1;
-                                SetDistanceFs(d1);
+                                Distance = remainingDistance;
+                                SetDistanceFs(remainingDistance);
                             }
                             else
                             {
-                                Distance = $"{d1} ({d2})";
-                                SetDistanceFs(d1, d2);
+                                Distance = $"{remainingDistance} ({arrivalTime})";
+                                SetDistanceFs(remainingDistance, arrivalTime);
                             }
                             Arrival = "";
                             Tracking = $"{LocalizationManager.Localize("NaPotiView_Tracking")} - {Route?.Title}";
@@ -1609,7 +1609,7 @@ namespace JallaTro.ViewModels
 
             // The mode timer fires immediately and then repeats every LocationTimerTime
             // milliseconds, 5000 by default.
-            _serveTimer.Change(TimeSpan.FromMilliseconds(0), TimeSpan.FromMilliseconds(LocationTimerTime));
+            _modeTimer.Change(TimeSpan.FromMilliseconds(0), TimeSpan.FromMilliseconds(LocationTimerTime));
         }
 
         private void SetEvents(object e)
