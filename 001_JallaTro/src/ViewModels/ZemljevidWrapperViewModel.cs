@@ -637,15 +637,15 @@ namespace JallaTro.ViewModels
 				RefreshMapMode();
 				ReportEventItem = IoC.Get<MapEventReportViewModel>();
 				_eventAggregator.PublishOnBackgroundThread(new MessageSideMenuFocusChange(GetType()));
-				string text = "AppVersion";
-				string text2 = Essentials.Preferences.Get(text, string.Empty);
-				if (string.IsNullOrEmpty(text2))
+				string appVersionKey = "AppVersion";
+				string storedAppVersion = Essentials.Preferences.Get(appVersionKey, string.Empty);
+				if (string.IsNullOrEmpty(storedAppVersion))
 				{
-					text2 = await _database.GetValueOrDefault(text);
+					storedAppVersion = await _database.GetValueOrDefault(appVersionKey);
 				}
-				if (string.IsNullOrEmpty(text2))
+				if (string.IsNullOrEmpty(storedAppVersion))
 				{
-					Essentials.Preferences.Set(text, _settings.AppVersion ?? string.Empty);
+					Essentials.Preferences.Set(appVersionKey, _settings.AppVersion ?? string.Empty);
 				}
 				if (!_settings.PrivacyPolicyAccepted || !_settings.TermsOfServiceAccepted)
 				{
@@ -1121,7 +1121,7 @@ namespace JallaTro.ViewModels
 				// empty Point and the method returns without moving the camera.
 				routes = routes.Where((UserRouteNew x) => x.Routing != null).ToList();
 				step = 1;
-				int num = 30;
+				int fitMargin = 30;
 				step = 2;
 				Forms.Thickness thickness = _platformUIElementHelper?.GetSafeArea() ?? default(Forms.Thickness);
 				step = 3;
@@ -1132,16 +1132,16 @@ namespace JallaTro.ViewModels
 					Animate = animate,
 					Padding = (ScreenExtensions.IsLandscape(JallaTroForms.ScreenOrientation) ? new int[4]
 					{
-						(int)(JallaTroForms.ScreenWidth / 2.0) + num,
-						(int)thickness.Top + num,
-						(int)thickness.Right + num,
-						(int)thickness.Bottom + num
+						(int)(JallaTroForms.ScreenWidth / 2.0) + fitMargin,
+						(int)thickness.Top + fitMargin,
+						(int)thickness.Right + fitMargin,
+						(int)thickness.Bottom + fitMargin
 					} : new int[4]
 					{
-						num + (int)thickness.Left,
-						(_wrapperView?.RouteBuilderTopHeight ?? 0) + num,
-						num + (int)thickness.Right,
-						(_wrapperView?.RouteBuilderBottomHeight ?? 0) + num
+						fitMargin + (int)thickness.Left,
+						(_wrapperView?.RouteBuilderTopHeight ?? 0) + fitMargin,
+						fitMargin + (int)thickness.Right,
+						(_wrapperView?.RouteBuilderBottomHeight ?? 0) + fitMargin
 					})
 				};
 				step = 4;
@@ -1334,15 +1334,15 @@ namespace JallaTro.ViewModels
 			}
 			// Returning to Normal mode also clears Back and the route builder state, and restores
 			// the search bar and shortcuts.
-			bool flag = mapMode == MapMode.Normal;
-			if (flag)
+			bool isNormalMode = mapMode == MapMode.Normal;
+			if (isNormalMode)
 			{
 				Back = null;
 				RouteBuilder = null;
 				RouteBuilderBottomData = null;
 			}
-			_wrapperView.SetShortcutsVisibility(flag);
-			_wrapperView.SetSearchBarVisibility(flag);
+			_wrapperView.SetShortcutsVisibility(isNormalMode);
+			_wrapperView.SetSearchBarVisibility(isNormalMode);
 			switch (mapMode)
 			{
 			case MapMode.FeatureHighlight:

@@ -366,8 +366,8 @@ namespace JallaTro.ViewModels.Content
 				return;
 			}
 			PlayLoading = false;
-			bool flag = msg.PlayerStatus == AudioStatus.Playing;
-			PlayIcon = (flag ? stop : play);
+			bool isPlaying = msg.PlayerStatus == AudioStatus.Playing;
+			PlayIcon = (isPlaying ? stop : play);
 		}
 	}
 	public class PrometnoPorociloSection
