@@ -7,7 +7,6 @@ using Caliburn.Micro;
 using JallaTro.ViewModels.Content;
 using NLog;
 using EventAggregator = Caliburn.Micro.EventAggregator;
-using FormsApplication = Xamarin.Forms.Application;
 
 namespace JallaTro
 {
@@ -182,7 +181,7 @@ namespace JallaTro
         {
             // Every tile has a light and a dark icon file; this flag picks between them for the
             // whole enumeration.
-            var dark = FormsApplication.Current.RequestedTheme == Xamarin.Forms.OSAppTheme.Dark;
+            var dark = Xamarin.Forms.Application.Current.RequestedTheme == Xamarin.Forms.OSAppTheme.Dark;
 
             yield return new List<ContentViewModel>
                 {
@@ -220,7 +219,7 @@ namespace JallaTro
         /// </summary>
         public static IEnumerable<ContentViewModel> ShortcutsViewModelList()
         {
-            var dark = FormsApplication.Current.RequestedTheme == Xamarin.Forms.OSAppTheme.Dark;
+            var dark = Xamarin.Forms.Application.Current.RequestedTheme == Xamarin.Forms.OSAppTheme.Dark;
             // This value is not used below; resolving it still needs the container from
             // CreateSimpleContainer to be set up through IoC first, or the call fails.
             var settings = IoC.Get<Settings.Settings>();

@@ -25,7 +25,6 @@ using System.Linq;
 using System.Threading;
 using Xamarin.Forms.Platform.Android;
 using Point = Xamarin.Forms.Point;
-using XPlatformApp = Xamarin.Forms.Application;
 
 namespace Lanvatec.AppXam.Map.Android
 {
@@ -191,7 +190,7 @@ namespace Lanvatec.AppXam.Map.Android
             _map.MapLongClick += OnMapLongClick;
             _map.Move += OnMapMove;
             _map.CameraMove += HandleCameraMove;
-            XPlatformApp.Current.RequestedThemeChanged += RequestedThemeChanged;
+            Xamarin.Forms.Application.Current.RequestedThemeChanged += RequestedThemeChanged;
         }
 
         private void SetInitialLayerVisibility()
@@ -337,7 +336,7 @@ namespace Lanvatec.AppXam.Map.Android
         {
             if (disposing)
             {
-                XPlatformApp.Current.RequestedThemeChanged -= RequestedThemeChanged;
+                Xamarin.Forms.Application.Current.RequestedThemeChanged -= RequestedThemeChanged;
             }
 
             base.Dispose(disposing);
@@ -346,7 +345,7 @@ namespace Lanvatec.AppXam.Map.Android
         private void RefreshThemeLayers()
         {
             // Any theme other than Dark, including Unspecified, is treated as "light".
-            string newTheme = XPlatformApp.Current.UserAppTheme == Xamarin.Forms.OSAppTheme.Dark ? Xamarin.Forms.OSAppTheme.Dark.ToString().ToLower() : Xamarin.Forms.OSAppTheme.Light.ToString().ToLower();
+            string newTheme = Xamarin.Forms.Application.Current.UserAppTheme == Xamarin.Forms.OSAppTheme.Dark ? Xamarin.Forms.OSAppTheme.Dark.ToString().ToLower() : Xamarin.Forms.OSAppTheme.Light.ToString().ToLower();
 
             // set visibility for theme-dependent layers
             foreach (var newThemeLayer in _map.Style.Layers.Where(l => l.Id.EndsWith(newTheme, ignoreCase: true, null)))
