@@ -53,66 +53,108 @@ namespace JallaTro.Tests
         {
             // Whole months around today, each day's texts naming its date; today is red in the morning.
             var today = DateTime.Today;
-            var first = new DateTime(today.Year, today.Month, 1).AddMonths(-3);
-            var features = new JsonArray();
-            for (var d = first; d < first.AddMonths(5); d = d.AddDays(1))
-            {
-                var iso = d.ToString("yyyy-MM-dd'T'00:00:00", CultureInfo.InvariantCulture);
-                features.Add(new JsonObject
-                {
-                    ["type"] = "Feature", ["geometry"] = null,
-                    ["properties"] = new JsonObject
-                    {
-                        ["startTime"] = iso, ["ContentName"] = "koledar", ["Id"] = "koledar-" + iso,
-                        ["AmebisItem"] = new JsonObject
-                        {
-                            ["datum"] = iso, ["statusMorning"] = d == today ? "red" : "green", ["statusAfternoon"] = "yellow",
-                            ["opisMorning"] = $"am {d:yyyy-MM-dd}", ["opisAfternoon"] = $"pm {d:yyyy-MM-dd}"
-                        }
-                    }
-                });
-            }
-            File.WriteAllText(Path.Combine(_app.ServerData, "feeds", "koledar.json"),
-                new JsonObject { ["type"] = "FeatureCollection", ["features"] = features, ["properties"] = new JsonObject { ["ContentName"] = "koledar" } }.ToJsonString());
+            var path = Path.Combine(_app.ServerData, "feeds", "koledar.json");
+            var original = File.ReadAllText(path);
             var agg = IoC.Get<DataAggregator>();
-            agg.FetchNewDataForType(agg.GetRegisteredTypes().Single(t => t.ContentName == "koledar")).Wait();
-
-            OpenTile("Content_PrometniKoledar");
-            Assert.True(_app.Phone.WaitFor($"am {today:yyyy-MM-dd}"));
-            Assert.Contains($"pm {today:yyyy-MM-dd}", _app.Phone.Screen());
-            Assert.Contains($"prometnikoledarview_month{today.Month} {today.Year}", _app.Phone.Screen());
-            var colours = _app.Phone.Ui.Invoke(() => Current<PrometniKoledarViewModel>().SelectedDay);
-            var resources = IoC.Get<JallaTro.Resources.ResourcesManager>();
-            Assert.Equal((resources.ColorRed, resources.ColorYellow), (colours.MorningColor, colours.AfternoonColor));
-            // A width change (the view's resize) gives each page the height of its six weeks, as the load does.
-            var pages = _app.Phone.Ui.Invoke(() => { var vm = Current<PrometniKoledarViewModel>(); vm.DayWidth = 40; return vm.Data.Select(m => m.TotalHeight).ToList(); });
-            Assert.All(pages, h => Assert.Equal(30 * 6, h));
-
-            var other = new DateTime(today.Year, today.Month, today.Day == 1 ? 2 : 1);
-            _app.Phone.Command("tap " + other.Day);
-            Assert.Contains($"am {other:yyyy-MM-dd}", _app.Phone.Screen());
-
-            // A page turn stays within the year: January pages forward, other months back.
-            var step = today.Month > 1 ? -1 : 1;
-            _app.Phone.Command(step < 0 ? "tap ChevronLeft" : "tap ChevronRight");
-            var turned = today.AddMonths(step);
-            Assert.Contains($"prometnikoledarview_month{turned.Month} {turned.Year}", _app.Phone.Screen());
-
-            _app.Phone.Command("tap PrometniKoledarView_Now");
-            Assert.Contains($"prometnikoledarview_month{today.Month} {today.Year}", _app.Phone.Screen());
-            Assert.Contains($"am {today:yyyy-MM-dd}", _app.Phone.Screen());
-
-            // A day chosen two months back is kept, and the next visit adds the months up to today to open on it.
-            if (today.Month > 3)
+            var rt = agg.GetRegisteredTypes().Single(t => t.ContentName == "koledar");
+            void Feed(DateTime first, DateTime end)
             {
-                _app.Phone.Command("tap ChevronLeft");
-                _app.Phone.Command("tap ChevronLeft");
-                _app.Phone.Command("tap 1");
-                _app.Home();
-                OpenTile("Content_PrometniKoledar");
-                Assert.True(_app.Phone.WaitFor($"am {today:yyyy-MM-dd}"), _app.Phone.Screen());
+                var features = new JsonArray();
+                for (var d = first; d < end; d = d.AddDays(1))
+                {
+                    var iso = d.ToString("yyyy-MM-dd'T'00:00:00", CultureInfo.InvariantCulture);
+                    features.Add(new JsonObject
+                    {
+                        ["type"] = "Feature", ["geometry"] = null,
+                        ["properties"] = new JsonObject
+                        {
+                            ["startTime"] = iso, ["ContentName"] = "koledar", ["Id"] = "koledar-" + iso,
+                            ["AmebisItem"] = new JsonObject
+                            {
+                                ["datum"] = iso, ["statusMorning"] = d == today ? "red" : "green", ["statusAfternoon"] = "yellow",
+                                ["opisMorning"] = $"am {d:yyyy-MM-dd}", ["opisAfternoon"] = $"pm {d:yyyy-MM-dd}"
+                            }
+                        }
+                    });
+                }
+                File.WriteAllText(path, new JsonObject { ["type"] = "FeatureCollection", ["features"] = features, ["properties"] = new JsonObject { ["ContentName"] = "koledar" } }.ToJsonString());
+                agg.FetchNewDataForType(rt).Wait();
             }
-            _app.Home();
+            Feed(new DateTime(today.Year, today.Month, 1).AddMonths(-3), new DateTime(today.Year, today.Month, 1).AddMonths(2));
+            try
+            {
+                OpenTile("Content_PrometniKoledar");
+                Assert.True(_app.Phone.WaitFor($"am {today:yyyy-MM-dd}"));
+                Assert.Contains($"pm {today:yyyy-MM-dd}", _app.Phone.Screen());
+                Assert.Contains($"prometnikoledarview_month{today.Month} {today.Year}", _app.Phone.Screen());
+                var colours = _app.Phone.Ui.Invoke(() => Current<PrometniKoledarViewModel>().SelectedDay);
+                var resources = IoC.Get<JallaTro.Resources.ResourcesManager>();
+                Assert.Equal((resources.ColorRed, resources.ColorYellow), (colours.MorningColor, colours.AfternoonColor));
+                // A width change (the view's resize) gives each page the height of its six weeks, as the load does.
+                var pages = _app.Phone.Ui.Invoke(() => { var vm = Current<PrometniKoledarViewModel>(); vm.DayWidth = 40; return vm.Data.Select(m => m.TotalHeight).ToList(); });
+                Assert.All(pages, h => Assert.Equal(30 * 6, h));
+
+                var other = new DateTime(today.Year, today.Month, today.Day == 1 ? 2 : 1);
+                _app.Phone.Command("tap " + other.Day);
+                Assert.Contains($"am {other:yyyy-MM-dd}", _app.Phone.Screen());
+
+                // A page turn stays within the year: January pages forward, other months back.
+                var step = today.Month > 1 ? -1 : 1;
+                _app.Phone.Command(step < 0 ? "tap ChevronLeft" : "tap ChevronRight");
+                var turned = today.AddMonths(step);
+                Assert.Contains($"prometnikoledarview_month{turned.Month} {turned.Year}", _app.Phone.Screen());
+
+                _app.Phone.Command("tap PrometniKoledarView_Now");
+                Assert.Contains($"prometnikoledarview_month{today.Month} {today.Year}", _app.Phone.Screen());
+                Assert.Contains($"am {today:yyyy-MM-dd}", _app.Phone.Screen());
+
+                // A day chosen two months back is kept, and the next visit adds the months up to today to open on it.
+                if (today.Month > 3)
+                {
+                    _app.Phone.Command("tap ChevronLeft");
+                    _app.Phone.Command("tap ChevronLeft");
+                    _app.Phone.Command("tap 1");
+                    _app.Home();
+                    OpenTile("Content_PrometniKoledar");
+                    Assert.True(_app.Phone.WaitFor($"am {today:yyyy-MM-dd}"), _app.Phone.Screen());
+                }
+
+                // Left while it loads, the calendar does not time out later over another screen.
+                var silent = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+                silent.Start();
+                var settings = IoC.Get<Settings.Settings>();
+                var aggSettings = IoC.Get<Lanvatec.AppXam.Aggregators.Settings>();
+                var (timeout, url, eachTime) = (settings.ContentTimeout, aggSettings.Url, rt.RequestsEachTime);
+                int Timeouts() { lock (HostAlerts.Shown) return HostAlerts.Shown.Count(a => a == "Warning: TimeoutMessage"); }
+                var shown = Timeouts();
+                try
+                {
+                    (settings.ContentTimeout, aggSettings.Url, rt.RequestsEachTime) = (TimeSpan.FromSeconds(1), "http://127.0.0.1:" + ((System.Net.IPEndPoint)silent.LocalEndpoint).Port + "/agg", true);
+                    OpenTile("Content_PrometniKoledar");
+                    _app.Phone.Command("back");
+                    System.Threading.Thread.Sleep(1500);
+                    Assert.Equal(shown, Timeouts());
+                }
+                finally
+                {
+                    (settings.ContentTimeout, aggSettings.Url, rt.RequestsEachTime) = (timeout, url, eachTime);
+                    silent.Stop();
+                }
+
+                // A feed without today's month opens on its first day, and the today button stays there.
+                var gap = new DateTime(today.Year, today.Month, 1).AddMonths(today.Month > 1 ? -1 : 1);
+                Feed(gap, gap.AddMonths(1));
+                OpenTile("Content_PrometniKoledar");
+                Assert.True(_app.Phone.WaitFor($"am {gap:yyyy-MM-dd}"), _app.Phone.Screen());
+                _app.Phone.Command("tap PrometniKoledarView_Now");
+                Assert.Contains($"am {gap:yyyy-MM-dd}", _app.Phone.Screen());
+            }
+            finally
+            {
+                File.WriteAllText(path, original);
+                agg.FetchNewDataForType(rt).Wait();
+                _app.Home();
+            }
         }
 
         [Fact]

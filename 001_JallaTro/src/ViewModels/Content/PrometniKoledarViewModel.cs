@@ -173,9 +173,11 @@ namespace JallaTro.ViewModels.Content
 
                         _cache = months.ToList();
 
-                        // Without a persisted day, today is used; if today's month has no data,
-                        // selectedMonth is null and the First below throws into the catch.
+                        // Without a persisted day, today is used; when that day's month has no
+                        // data, the first day of the feed is used instead.
                         var selected = _persistedDay ?? DateTime.Now;
+                        if (!months.Exists(x => x.Month == selected.Month && x.Year == selected.Year))
+                            selected = fc.features[0].properties.AmebisItem.datum.Value;
                         var previous = GetPreviousMonth(selected.Month, selected.Year);
                         var next = GetNextMonth(selected.Month, selected.Year);
                         var selectedMonth = months.Find(x => x.Month == selected.Month && x.Year == selected.Year);
@@ -408,6 +410,8 @@ namespace JallaTro.ViewModels.Content
             Execute.OnUIThread(async () =>
             {
                 IsRefreshing = false;
+                // A screen the user has left shows no alert and sends no one back.
+                if (!IsActive) return;
                 // Warn user with message popup
                 await IoC.Get<ShellViewModel>().DisplayAlert(
                     LocalizationManager.Localize("Warning"),

@@ -50,7 +50,8 @@ namespace JallaTro.Views.Content
 			{
 				if (this.BindingContext is PrometniKoledarViewModel vm)
 				{
-					var now = DateTime.Now;
+					// Without data for today's month, the selected day stands in for today.
+					var now = vm.Cache.Exists(x => x.Month == DateTime.Now.Month && x.Year == DateTime.Now.Year) ? DateTime.Now : vm.SelectedDay.Date;
 					var nowMonthId = vm.Data.ToList().FindIndex(d => d.Month == now.Month && d.Year == now.Year);
 
 					// Potegni mesece
