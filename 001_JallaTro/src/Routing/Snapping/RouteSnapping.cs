@@ -274,9 +274,9 @@ namespace JallaTro.Routing.Snapping
                           var xx = res
                          .Where(x1 => Math.Abs(x1.RouteStacionazaSnap - x0.RouteStacionazaSnap) < coordinateDelta * NextSnapRelativeDistanceChangeFactor)
                          .Where(x1 => (LastSnapPoints.Count == 1 && (sh == null || sh.SnappedToRoute)) || (Math.Abs(x1.RouteStacionazaSnap - x0.RouteStacionazaSnap) > coordinateDelta * FirstSnapRelativeDistanceChangeFactor))
-                         .Where(x1 => (driveBearing == null || Math.Abs(x1.Bearing - driveBearing.Value) < SnapMaxBearingChange))
+                         .Where(x1 => (driveBearing == null || Math.Abs(GisHelper.AngleDiffSigned(driveBearing.Value, x1.Bearing)) < SnapMaxBearingChange))
                          .Where(x1 => x1.RouteStacionazaSnap > x0.RouteStacionazaSnap) // only snaps ahead can be accepted
-                         .Where(x1 => Math.Abs(x1.Bearing - x0.Bearing) < SnapMaxBearingChange) // bearing change should never be too big
+                         .Where(x1 => Math.Abs(GisHelper.AngleDiffSigned(x0.Bearing, x1.Bearing)) < SnapMaxBearingChange) // bearing change should never be too big
                          .Select(x1 => { //best points x, distance, widest stationing diff
                              var stDel = Math.Abs(x1.RouteStacionazaSnap - x0.RouteStacionazaSnap);
                              var d = Math.Abs(stDel - coordinateDelta) + x0.Distance + x1.Distance;
