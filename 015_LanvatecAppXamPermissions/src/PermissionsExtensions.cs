@@ -5,12 +5,11 @@ namespace Lanvatec.AppXam.Permissions
     public static class PermissionsExtensions
     {
         /// <summary>
-        /// Only Denied and Unknown map to false. Every other status counts as granted.
+        /// Only Granted maps to true; every other status, such as Disabled, counts as not granted.
         /// </summary>
         public static bool ToBool(this PermissionStatus status)
         {
-            return status != PermissionStatus.Denied &&
-                   status != PermissionStatus.Unknown;
+            return status == PermissionStatus.Granted;
         }
     }
 }
