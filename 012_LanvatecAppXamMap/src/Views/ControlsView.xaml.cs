@@ -129,7 +129,8 @@ namespace Lanvatec.AppXam.Map.Views
             }
         }
         /// <summary>
-        /// Every button made here gets the same compass images, whatever icon is passed.
+        /// The icon names the button's images, as the compass's: mid_kompas gives mid_kompas.png
+        /// and, for the dark theme, mid_kompas_W.png.
         /// </summary>
         public RMapControlView AddControl(string icon, Command command, RMapControlPosition position, int column = 0, int row = 0, bool hidden = false)
         {
@@ -138,8 +139,8 @@ namespace Lanvatec.AppXam.Map.Views
                 VerticalOptions = LayoutOptions.CenterAndExpand,
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
                 IsVisible = !hidden,
-                ImageLight = new FileImageSource { File = "mid_kompas.png" },
-                ImageDark = new FileImageSource { File = "mid_kompas_W.png" },
+                ImageLight = new FileImageSource { File = $"{icon}.png" },
+                ImageDark = new FileImageSource { File = $"{icon}_W.png" },
                 Command = command
             };
             AddControl(btn, position, column, row);
