@@ -2,8 +2,11 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
+using System.Threading;
 using Caliburn.Micro;
 using JallaTro.Host;
 using JallaTro.ViewModels.Content;
@@ -120,7 +123,7 @@ namespace JallaTro.Tests
                 }
 
                 // Left while it loads, the calendar does not time out later over another screen.
-                var silent = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+                var silent = new TcpListener(IPAddress.Loopback, 0);
                 silent.Start();
                 var settings = IoC.Get<Settings.Settings>();
                 var aggSettings = IoC.Get<Lanvatec.AppXam.Aggregators.Settings>();
@@ -129,10 +132,10 @@ namespace JallaTro.Tests
                 var shown = Timeouts();
                 try
                 {
-                    (settings.ContentTimeout, aggSettings.Url, rt.RequestsEachTime) = (TimeSpan.FromSeconds(1), "http://127.0.0.1:" + ((System.Net.IPEndPoint)silent.LocalEndpoint).Port + "/agg", true);
+                    (settings.ContentTimeout, aggSettings.Url, rt.RequestsEachTime) = (TimeSpan.FromSeconds(1), "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/agg", true);
                     OpenTile("Content_PrometniKoledar");
                     _app.Phone.Command("back");
-                    System.Threading.Thread.Sleep(1500);
+                    Thread.Sleep(1500);
                     Assert.Equal(shown, Timeouts());
                 }
                 finally

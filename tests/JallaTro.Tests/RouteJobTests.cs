@@ -141,19 +141,19 @@ namespace JallaTro.Tests
         {
             // 200 m at a bearing of 350, then 200 m at 10, driven with a fix every 20 m.
             var (x, y) = GisHelper.ConvertEpsg4326ToEpsg3912(14.5, 46.05);
-            var line = new[] { (x, y), (x - 35, y + 197), (x, y + 394) };
+            var line = new (double x, double y)[] { (x, y), (x - 35, y + 197), (x, y + 394) };
             var length = 2 * GisHelper.Length(line[0], line[1]);
             var snapping = new Routing.Snapping.RouteSnapping { SnapHistoryTimeLength = 60000 };
             snapping.LoadPathData(new[] { new Routing.Snapping.RouteSnappingDataItem
             {
-                Geometry = new NetTopologySuite.Geometries.LineString(line.Select(c => new NetTopologySuite.Geometries.Coordinate(c.Item1, c.Item2)).ToArray()),
+                Geometry = new NetTopologySuite.Geometries.LineString(line.Select(c => new NetTopologySuite.Geometries.Coordinate(c.x, c.y)).ToArray()),
                 Odsek = "N", StacionazaStop = length, RouteStacionazaStop = length, Direction = 1
             } });
             for (var along = 0.0; along <= 380; along += 20)
             {
                 var (from, to) = along < 200 ? (line[0], line[1]) : (line[1], line[2]);
                 var f = (along % 200) / 200;
-                var (lon, lat) = GisHelper.Convert2Epsg4326(from.Item1 + f * (to.Item1 - from.Item1), from.Item2 + f * (to.Item2 - from.Item2));
+                var (lon, lat) = GisHelper.Convert2Epsg4326(from.x + f * (to.x - from.x), from.y + f * (to.y - from.y));
                 snapping.Snap(lon, lat, 5);
             }
             Assert.InRange(snapping.LastSnapRouteStacionaza, 370, 390);
